@@ -1,0 +1,971 @@
+namespace CYDARA
+{
+    using System;
+    using CYDARA.DAL.DataModel;
+    using PCLStorage;
+    using Syncfusion.SfDataGrid.XForms;
+    using Syncfusion.XForms.Buttons;
+    using Syncfusion.XForms.Pickers;
+    using Xamarin.Essentials;
+    using Xamarin.Forms;
+    using Xamarin.Forms.PancakeView;
+    using Xamarin.Forms.Xaml;
+
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class PageDispoTime : PageBase
+    {
+        private readonly PageProperties pageProperties = new PageProperties();
+
+        public PageDispoTime()
+        {
+            this.InitializeComponent();
+
+            // The page uses its own footer instead of the standard one and hides the group line.
+            this.pageProperties.ShowFooter = true;
+            this.pageProperties.UseStandardFooter = false;
+            this.pageProperties.ShowGroupLine = false;
+
+            this.DataContext = new DispoTimeViewModel(this);
+
+            // Falls back to an empty title when the application resources have no PageSubTitle
+            // entry.
+            if (Application.Current.Resources.ContainsKey("PageSubTitle") == true)
+            {
+                this.Title = (string)Application.Current.Resources["PageSubTitle"];
+            }
+            else
+            {
+                this.Title = string.Empty;
+            }
+
+            // Runs after InitializeComponent because it reads GridControlJobsPresence, which is
+            // created there.
+            this.Init();
+        }
+
+        private void InitializeComponent()
+        {
+            var accentColor = Color.FromHex("#F7AE40");
+            var barColor = Color.FromHex("#F9F9F9");
+            var titleBarColor = Color.FromHex("#E6E6E6");
+
+            this.Title = "";
+            NavigationPage.SetHasNavigationBar(this, true);
+            this.Padding = new Thickness(0);
+
+            this.MainGrid = new Grid
+            {
+                Padding = new Thickness(15, 15, 15, 15),
+            };
+            this.MainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            this.MainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            this.MainGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
+            this.MainGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(0) });
+            this.MainGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            this.MainGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(3, GridUnitType.Star) });
+            this.MainGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+
+            // Date picker dialog with a footer button to jump to today
+            this.txtReportDate = new SfDatePicker
+            {
+                Format = DateFormat.MM_yyyy,
+                PickerMode = PickerMode.Dialog,
+                HeaderBackgroundColor = accentColor,
+                HeaderText = "Datumsauswahl",
+                ShowHeader = false,
+                SelectionBackgroundColor = accentColor,
+                HeaderFontAttribute = FontAttributes.Bold,
+                DayHeaderText = "Tag",
+                MonthHeaderText = "Monat",
+                YearHeaderText = "Jahr",
+                BackgroundColor = Color.White,
+                BorderColor = Color.FromHex("#999999"),
+                ColumnHeaderFontAttribute = FontAttributes.Bold,
+                ShowFooter = true,
+                FooterHeight = 50,
+            };
+            Grid.SetRow(this.txtReportDate, 0);
+            Grid.SetRowSpan(this.txtReportDate, 4);
+            Grid.SetColumnSpan(this.txtReportDate, 3);
+            this.txtReportDate.DateSelected += this.DateChanged;
+            this.txtReportDate.SetValue(FlyoutItem.IsVisibleProperty, true);
+
+            var footerLayout = new StackLayout
+            {
+                Padding = new Thickness(10, 5, 10, 7),
+            };
+
+            this.ButtonToday = new SfButton
+            {
+                HeightRequest = 40,
+                BackgroundColor = accentColor,
+                TextColor = Color.White,
+                FontAttributes = FontAttributes.Bold,
+                CornerRadius = new Thickness(5),
+                Margin = new Thickness(0, 0, 0, 0),
+                Text = "Zu Heute gehen",
+            };
+            this.ButtonToday.Clicked += this.OnGotoToday;
+            footerLayout.Children.Add(this.ButtonToday);
+
+            this.txtReportDate.FooterView = footerLayout;
+            this.MainGrid.Children.Add(this.txtReportDate);
+
+            // Schedule panel
+            this.GridLayoutSchedule = new PancakeView
+            {
+                Margin = new Thickness(0, 0, 0, 15),
+                BackgroundColor = Color.FromHex("#FFFFFF"),
+                CornerRadius = 3,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Border = new Border { Color = Color.FromHex("#AAAAAA"), Thickness = 1 },
+                Shadow = new DropShadow { Color = Color.FromHex("#888888"), BlurRadius = 10f, Offset = new Point(0, 0) },
+            };
+            Grid.SetRow(this.GridLayoutSchedule, 0);
+            Grid.SetColumnSpan(this.GridLayoutSchedule, 3);
+
+            var scheduleLayout = new StackLayout
+            {
+                Spacing = 0,
+                Margin = new Thickness(0),
+                BackgroundColor = Color.WhiteSmoke,
+                Padding = new Thickness(0),
+            };
+
+            this.TitleScheduleLayout = new StackLayout
+            {
+                Spacing = 0,
+                BackgroundColor = titleBarColor,
+                Margin = new Thickness(0, 1, 0, 0),
+                Padding = new Thickness(0, 0, 0, 7),
+                HeightRequest = 25,
+            };
+
+            this.lblTitleSchedule = new Label
+            {
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 16,
+                TextColor = Color.Black,
+                Margin = new Thickness(10, 5, 0, 0),
+                Text = "DispoTime Leistungserfassung",
+            };
+            this.TitleScheduleLayout.Children.Add(this.lblTitleSchedule);
+            scheduleLayout.Children.Add(this.TitleScheduleLayout);
+
+            // Day navigation
+            var dateNavigationLayout = new StackLayout
+            {
+                Orientation = StackOrientation.Horizontal,
+                Spacing = 0,
+                Margin = new Thickness(0),
+                Padding = new Thickness(0),
+                BackgroundColor = barColor,
+            };
+            Grid.SetRow(dateNavigationLayout, 0);
+
+            var leftSpacer = new Label
+            {
+                BackgroundColor = barColor,
+                TextColor = Color.Black,
+                FontAttributes = FontAttributes.Bold,
+                HeightRequest = 45,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Text = "",
+                IsEnabled = false,
+            };
+            dateNavigationLayout.Children.Add(leftSpacer);
+
+            this.cmdPreviousDay = new SfButton
+            {
+                BackgroundColor = barColor,
+                BorderColor = barColor,
+                TextColor = Color.Black,
+                FontAttributes = FontAttributes.Bold,
+                CornerRadius = new Thickness(5),
+                Margin = new Thickness(0),
+                HeightRequest = 45,
+                WidthRequest = 30,
+                Text = "<",
+            };
+            this.cmdPreviousDay.Clicked += this.OnGotoPreviousDay;
+            dateNavigationLayout.Children.Add(this.cmdPreviousDay);
+
+            this.btnDate = new SfButton
+            {
+                BackgroundColor = barColor,
+                BorderColor = barColor,
+                FontSize = 18,
+                WidthRequest = 240,
+                HeightRequest = 30,
+                BorderWidth = 0,
+                FontAttributes = FontAttributes.Bold,
+                TextColor = Color.Black,
+                HorizontalOptions = LayoutOptions.Center,
+                HorizontalTextAlignment = TextAlignment.Center,
+                Text = "",
+            };
+            this.btnDate.Clicked += this.OnOpenDatePicker;
+            dateNavigationLayout.Children.Add(this.btnDate);
+
+            this.cmdNextDay = new SfButton
+            {
+                BackgroundColor = barColor,
+                BorderColor = barColor,
+                TextColor = Color.Black,
+                FontAttributes = FontAttributes.Bold,
+                CornerRadius = new Thickness(5),
+                Margin = new Thickness(0),
+                HeightRequest = 45,
+                WidthRequest = 30,
+                Text = ">",
+            };
+            this.cmdNextDay.Clicked += this.OnGotoNextDay;
+            dateNavigationLayout.Children.Add(this.cmdNextDay);
+
+            var rightSpacer = new Label
+            {
+                BackgroundColor = barColor,
+                TextColor = Color.Black,
+                FontAttributes = FontAttributes.Bold,
+                Margin = new Thickness(0),
+                HeightRequest = 45,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Text = "",
+                IsEnabled = false,
+            };
+            dateNavigationLayout.Children.Add(rightSpacer);
+            scheduleLayout.Children.Add(dateNavigationLayout);
+
+            scheduleLayout.Children.Add(new BoxView { HeightRequest = 1, BackgroundColor = Color.FromHex("#CCCCCC"), Margin = new Thickness(0, 0, 0, 0) });
+            scheduleLayout.Children.Add(new BoxView { HeightRequest = 1, BackgroundColor = Color.FromHex("#EEEEEE"), Margin = new Thickness(0, 0, 0, 0) });
+            scheduleLayout.Children.Add(new BoxView { HeightRequest = 1, BackgroundColor = Color.FromHex("#FAFAFA"), Margin = new Thickness(0, 0, 0, 0) });
+
+            // Presence controls
+            this.GridControlJobsPresence = new Grid
+            {
+                Margin = new Thickness(0, 0, 0, 0),
+                Padding = new Thickness(5, 0, 0, 0),
+                ColumnSpacing = 5,
+                RowSpacing = 0,
+                BackgroundColor = Color.FromHex("#FFFFFF"),
+            };
+            this.GridControlJobsPresence.RowDefinitions.Add(new RowDefinition { Height = new GridLength(55) });
+            this.GridControlJobsPresence.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            this.GridControlJobsPresence.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+
+            var presenceInfoLayout = new StackLayout
+            {
+                Orientation = StackOrientation.Vertical,
+                Padding = new Thickness(5, 6, 0, 0),
+                Spacing = 2,
+            };
+            Grid.SetRow(presenceInfoLayout, 0);
+            Grid.SetColumn(presenceInfoLayout, 0);
+
+            presenceInfoLayout.Children.Add(new Label
+            {
+                FontSize = 13,
+                TextColor = Color.Black,
+                FontAttributes = FontAttributes.Bold,
+                LineBreakMode = LineBreakMode.TailTruncation,
+                Text = "Anwesenheitszeit",
+            });
+
+            this.LabelPresenceInfo = new Label
+            {
+                FontSize = 13,
+                TextColor = Color.Black,
+                LineBreakMode = LineBreakMode.TailTruncation,
+                Text = "wird geladen...",
+            };
+            presenceInfoLayout.Children.Add(this.LabelPresenceInfo);
+            this.GridControlJobsPresence.Children.Add(presenceInfoLayout);
+
+            var presenceButtonsLayout = new StackLayout
+            {
+                Orientation = StackOrientation.Horizontal,
+                Margin = new Thickness(0, 7, 7, 7),
+            };
+            Grid.SetRow(presenceButtonsLayout, 0);
+            Grid.SetColumn(presenceButtonsLayout, 1);
+
+            this.ButtonPresenceStart = new SfButton
+            {
+                IsVisible = false,
+                WidthRequest = 75,
+                BackgroundColor = Color.FromHex("#77CC77"),
+                TextColor = Color.White,
+                FontAttributes = FontAttributes.Bold,
+                CornerRadius = new Thickness(5),
+                Text = "Start",
+                FontSize = 14,
+            };
+            this.ButtonPresenceStart.Clicked += this.OnPresenceStart;
+            presenceButtonsLayout.Children.Add(this.ButtonPresenceStart);
+
+            this.ButtonPresenceStop = new SfButton
+            {
+                IsVisible = false,
+                WidthRequest = 75,
+                BackgroundColor = Color.FromHex("#CC7777"),
+                TextColor = Color.White,
+                FontAttributes = FontAttributes.Bold,
+                CornerRadius = new Thickness(5),
+                Text = "Stop",
+                FontSize = 14,
+            };
+            this.ButtonPresenceStop.Clicked += this.OnPresenceStop;
+            presenceButtonsLayout.Children.Add(this.ButtonPresenceStop);
+
+            this.ButtonPresenceInsertWizardWorktime = new SfButton
+            {
+                IsVisible = false,
+                WidthRequest = 75,
+                BackgroundColor = accentColor,
+                TextColor = Color.White,
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 16,
+                CornerRadius = new Thickness(5),
+                Margin = new Thickness(0, 0, 0, 0),
+                Text = "+A",
+            };
+            this.ButtonPresenceInsertWizardWorktime.Clicked += this.OnPresenceInsertWizardWorktime;
+            presenceButtonsLayout.Children.Add(this.ButtonPresenceInsertWizardWorktime);
+
+            this.ButtonPresenceInsert = new SfButton
+            {
+                IsVisible = false,
+                WidthRequest = 75,
+                BackgroundColor = accentColor,
+                TextColor = Color.White,
+                FontAttributes = FontAttributes.Bold,
+                CornerRadius = new Thickness(5),
+                Margin = new Thickness(0, 0, 0, 0),
+                FontSize = 20,
+                Text = "+",
+            };
+            this.ButtonPresenceInsert.Clicked += this.OnPresenceInsert;
+            presenceButtonsLayout.Children.Add(this.ButtonPresenceInsert);
+
+            this.GridControlJobsPresence.Children.Add(presenceButtonsLayout);
+            scheduleLayout.Children.Add(this.GridControlJobsPresence);
+
+            this.Line1 = new BoxView
+            {
+                HeightRequest = 1,
+                BackgroundColor = Color.FromHex("#EEEEEE"),
+                Margin = new Thickness(0, 0, 0, 0),
+            };
+            scheduleLayout.Children.Add(this.Line1);
+
+            // Job controls
+            this.GridControlJobsWork = new Grid
+            {
+                Margin = new Thickness(0, 0, 0, 0),
+                ColumnSpacing = 5,
+                RowSpacing = 0,
+                Padding = new Thickness(5, 0, 0, 0),
+                BackgroundColor = Color.FromHex("#FFFFFF"),
+            };
+            this.GridControlJobsWork.RowDefinitions.Add(new RowDefinition { Height = new GridLength(55) });
+            this.GridControlJobsWork.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+            this.GridControlJobsWork.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+
+            var workInfoLayout = new StackLayout
+            {
+                Orientation = StackOrientation.Vertical,
+                Padding = new Thickness(5, 6, 0, 0),
+                Spacing = 2,
+            };
+            Grid.SetRow(workInfoLayout, 0);
+            Grid.SetColumn(workInfoLayout, 0);
+
+            workInfoLayout.Children.Add(new Label
+            {
+                Margin = new Thickness(0, 3, 0, 0),
+                FontSize = 13,
+                TextColor = Color.Black,
+                FontAttributes = FontAttributes.Bold,
+                LineBreakMode = LineBreakMode.TailTruncation,
+                Text = "Auftragszeit",
+            });
+
+            this.LabelWorkInfo = new Label
+            {
+                Margin = new Thickness(0),
+                FontSize = 13,
+                TextColor = Color.Black,
+                LineBreakMode = LineBreakMode.TailTruncation,
+                Text = "wird geladen...",
+            };
+            workInfoLayout.Children.Add(this.LabelWorkInfo);
+            this.GridControlJobsWork.Children.Add(workInfoLayout);
+
+            var workButtonsLayout = new StackLayout
+            {
+                Orientation = StackOrientation.Horizontal,
+                Margin = new Thickness(0, 7, 7, 7),
+            };
+            Grid.SetRow(workButtonsLayout, 0);
+            Grid.SetColumn(workButtonsLayout, 1);
+
+            this.ButtonStart = new SfButton
+            {
+                IsVisible = false,
+                WidthRequest = 75,
+                BackgroundColor = Color.FromHex("#77CC77"),
+                TextColor = Color.White,
+                FontAttributes = FontAttributes.Bold,
+                CornerRadius = new Thickness(5),
+                Text = "Start",
+                FontSize = 14,
+            };
+            this.ButtonStart.Clicked += this.OnStart;
+            workButtonsLayout.Children.Add(this.ButtonStart);
+
+            this.ButtonStop = new SfButton
+            {
+                IsVisible = false,
+                WidthRequest = 75,
+                BackgroundColor = Color.FromHex("#CC7777"),
+                TextColor = Color.White,
+                FontAttributes = FontAttributes.Bold,
+                CornerRadius = new Thickness(5),
+                Text = "Stop",
+                FontSize = 14,
+            };
+            this.ButtonStop.Clicked += this.OnStop;
+            workButtonsLayout.Children.Add(this.ButtonStop);
+
+            this.ButtonInsertWizardWorktime = new SfButton
+            {
+                IsVisible = false,
+                WidthRequest = 75,
+                BackgroundColor = accentColor,
+                TextColor = Color.White,
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 16,
+                CornerRadius = new Thickness(5),
+                Margin = new Thickness(0, 0, 0, 0),
+                Text = "+A",
+            };
+            this.ButtonInsertWizardWorktime.Clicked += this.OnInsertWizardWorktime;
+            workButtonsLayout.Children.Add(this.ButtonInsertWizardWorktime);
+
+            this.ButtonInsert = new SfButton
+            {
+                IsVisible = false,
+                WidthRequest = 75,
+                BackgroundColor = accentColor,
+                TextColor = Color.White,
+                FontAttributes = FontAttributes.Bold,
+                CornerRadius = new Thickness(5),
+                Margin = new Thickness(0, 0, 0, 0),
+                FontSize = 20,
+                Text = "+",
+            };
+            this.ButtonInsert.Clicked += this.OnInsert;
+            workButtonsLayout.Children.Add(this.ButtonInsert);
+
+            this.GridControlJobsWork.Children.Add(workButtonsLayout);
+            scheduleLayout.Children.Add(this.GridControlJobsWork);
+
+            this.GridLayoutSchedule.Content = scheduleLayout;
+            this.MainGrid.Children.Add(this.GridLayoutSchedule);
+
+            // View selector between job and presence entries
+            this.ViewSelector = new StackLayout
+            {
+                Orientation = StackOrientation.Horizontal,
+                Spacing = 0,
+                Padding = new Thickness(0),
+            };
+            Grid.SetRow(this.ViewSelector, 1);
+            Grid.SetColumnSpan(this.ViewSelector, 3);
+
+            this.ButtonViewJobsWork = new SfButton
+            {
+                WidthRequest = 160,
+                HeightRequest = 40,
+                BackgroundColor = accentColor,
+                TextColor = Color.White,
+                CornerRadius = new Thickness(3),
+                FontSize = 14,
+                Text = "Auftragsleistungen",
+            };
+            this.ButtonViewJobsWork.Clicked += this.OnViewJobsWork;
+            this.ViewSelector.Children.Add(this.ButtonViewJobsWork);
+
+            this.ButtonViewJobsPresence = new SfButton
+            {
+                WidthRequest = 160,
+                HeightRequest = 40,
+                BackgroundColor = Color.FromHex("#DDDDDD"),
+                TextColor = Color.White,
+                CornerRadius = new Thickness(3),
+                Margin = new Thickness(0, 5, 0, 0),
+                FontSize = 14,
+                Text = "Anwesenheit",
+            };
+            this.ButtonViewJobsPresence.Clicked += this.OnViewJobsPresence;
+            this.ViewSelector.Children.Add(this.ButtonViewJobsPresence);
+
+            this.MainGrid.Children.Add(this.ViewSelector);
+
+            // Recorded entries panel
+            var activitiesView = new PancakeView
+            {
+                Margin = new Thickness(0, -10, 0, 15),
+                BackgroundColor = Color.FromHex("#FFFFFF"),
+                CornerRadius = 3,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Border = new Border { Color = Color.FromHex("#AAAAAA"), Thickness = 1 },
+                Shadow = new DropShadow { Color = Color.FromHex("#888888"), BlurRadius = 10f, Offset = new Point(0, 0) },
+            };
+            Grid.SetRow(activitiesView, 2);
+            Grid.SetColumnSpan(activitiesView, 3);
+
+            var activitiesLayout = new StackLayout
+            {
+                VerticalOptions = LayoutOptions.FillAndExpand,
+            };
+
+            this.TitleActivitiesLayout = new StackLayout
+            {
+                Spacing = 0,
+                BackgroundColor = titleBarColor,
+                Margin = new Thickness(0, 0, 0, -1),
+                Padding = new Thickness(0, 0, 0, 7),
+                HeightRequest = 25,
+            };
+
+            this.lblTitleActivities = new Label
+            {
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 16,
+                TextColor = Color.Black,
+                Margin = new Thickness(10, 5, 0, 0),
+                Text = "Erfasste Leistungen",
+            };
+            this.TitleActivitiesLayout.Children.Add(this.lblTitleActivities);
+            activitiesLayout.Children.Add(this.TitleActivitiesLayout);
+
+            this.LabelNoDispoTime = new Label
+            {
+                Margin = new Thickness(10, 10, 10, 10),
+                HorizontalOptions = LayoutOptions.Center,
+                Text = "Für diesen Tag ist keine Leistungserfassung vorhanden",
+                LineBreakMode = LineBreakMode.WordWrap,
+                FontSize = 14,
+                TextColor = Color.FromHex("#999999"),
+                BackgroundColor = Color.Transparent,
+                IsVisible = false,
+            };
+            activitiesLayout.Children.Add(this.LabelNoDispoTime);
+
+            this.GridDispoTime = new SfDataGrid
+            {
+                HeaderRowHeight = 35,
+                Margin = new Thickness(0, -11, 0, 0),
+                ShowColumnWhenGrouped = false,
+                ColumnSizer = ColumnSizer.Star,
+                AutoGenerateColumns = false,
+                SelectionUnit = SelectionUnit.Row,
+                AllowEditing = false,
+                SelectionMode = Syncfusion.SfDataGrid.XForms.SelectionMode.None,
+                HorizontalScrollBarVisibility = false,
+            };
+            this.GridDispoTime.GridTapped += this.OnGridTapped;
+            this.GridDispoTime.GridLongPressed += this.OnGridLongPressed;
+            this.GridDispoTime.Padding = Device.RuntimePlatform == Device.Android ? new Thickness(0, -8, 0, 0) : new Thickness(0, 0, 0, 0);
+
+            this.GridDispoTime.GroupColumnDescriptions.Add(new GroupColumnDescription { ColumnName = "staffname" });
+            this.GridDispoTime.SortColumnDescriptions.Add(new SortColumnDescription
+            {
+                ColumnName = "employee_begin",
+                SortDirection = Syncfusion.Data.ListSortDirection.Ascending,
+            });
+
+            this.GridDispoTime.Columns.Add(new GridTextColumn
+            {
+                IsHidden = true,
+                HeaderFontAttribute = FontAttributes.Bold,
+                HeaderText = "MA",
+                TextAlignment = TextAlignment.Start,
+                HeaderTextAlignment = TextAlignment.Start,
+                MappingName = "staffname",
+                Width = 100,
+            });
+
+            this.GridDispoTime.Columns.Add(new GridTextColumn
+            {
+                IsHidden = true,
+                HeaderFontAttribute = FontAttributes.Bold,
+                HeaderText = "StaffID",
+                TextAlignment = TextAlignment.Start,
+                HeaderTextAlignment = TextAlignment.Start,
+                MappingName = "staffid",
+                Width = 50,
+            });
+
+            this.GridDispoTime.Columns.Add(new GridTextColumn
+            {
+                IsHidden = true,
+                HeaderFontAttribute = FontAttributes.Bold,
+                HeaderText = "P?",
+                TextAlignment = TextAlignment.Start,
+                HeaderTextAlignment = TextAlignment.Start,
+                MappingName = "ispresence",
+                Width = 50,
+            });
+
+            var readableValueColumn = new GridTemplateColumn
+            {
+                HeaderFontAttribute = FontAttributes.Bold,
+                HeaderTextAlignment = TextAlignment.Start,
+                TextAlignment = TextAlignment.Start,
+                MappingName = "ReadableValue",
+                ColumnSizer = ColumnSizer.Star,
+                MinimumWidth = 150,
+                MaximumWidth = 300,
+            };
+
+            var readableValueHeaderLoader = new bw { root = this };
+            var readableValueHeaderTemplate = new DataTemplate(readableValueHeaderLoader.LoadDataTemplate);
+            readableValueHeaderLoader.parentValues = new object[] { readableValueHeaderTemplate, readableValueColumn, this.GridDispoTime, activitiesLayout, activitiesView, this.MainGrid, this };
+            readableValueColumn.HeaderTemplate = readableValueHeaderTemplate;
+
+            var readableValueCellLoader = new bx { root = this };
+            var readableValueCellTemplate = new DataTemplate(readableValueCellLoader.LoadDataTemplate);
+            readableValueCellLoader.parentValues = new object[] { readableValueCellTemplate, readableValueColumn, this.GridDispoTime, activitiesLayout, activitiesView, this.MainGrid, this };
+            readableValueColumn.CellTemplate = readableValueCellTemplate;
+
+            this.GridDispoTime.Columns.Add(readableValueColumn);
+
+            var clientColumn = new GridTemplateColumn
+            {
+                HeaderFontAttribute = FontAttributes.Bold,
+                HeaderTextAlignment = TextAlignment.Start,
+                TextAlignment = TextAlignment.Start,
+                MappingName = "ClientAndLocationNameLine",
+                ColumnSizer = ColumnSizer.Star,
+                MaximumWidth = 500,
+            };
+
+            var clientHeaderLoader = new bz { root = this };
+            var clientHeaderTemplate = new DataTemplate(clientHeaderLoader.LoadDataTemplate);
+            clientHeaderLoader.parentValues = new object[] { clientHeaderTemplate, clientColumn, this.GridDispoTime, activitiesLayout, activitiesView, this.MainGrid, this };
+            clientColumn.HeaderTemplate = clientHeaderTemplate;
+
+            var clientCellLoader = new ca { root = this };
+            var clientCellTemplate = new DataTemplate(clientCellLoader.LoadDataTemplate);
+            clientCellLoader.parentValues = new object[] { clientCellTemplate, clientColumn, this.GridDispoTime, activitiesLayout, activitiesView, this.MainGrid, this };
+            clientColumn.CellTemplate = clientCellTemplate;
+
+            this.GridDispoTime.Columns.Add(clientColumn);
+
+            this.GridDispoTime.Columns.Add(new GridTextColumn
+            {
+                IsHidden = true,
+                HeaderFontAttribute = FontAttributes.Bold,
+                HeaderText = "Tätigkeit",
+                TextAlignment = TextAlignment.Start,
+                HeaderTextAlignment = TextAlignment.Start,
+                MappingName = "persongroupname",
+                LineBreakMode = LineBreakMode.TailTruncation,
+            });
+
+            this.GridDispoTime.Columns.Add(new GridTextColumn
+            {
+                IsHidden = true,
+                HeaderFontAttribute = FontAttributes.Bold,
+                HeaderText = "Beschreibung",
+                TextAlignment = TextAlignment.Start,
+                HeaderTextAlignment = TextAlignment.Start,
+                MappingName = "description",
+                LineBreakMode = LineBreakMode.TailTruncation,
+            });
+
+            var itemColumn = new GridTemplateColumn
+            {
+                HeaderFontAttribute = FontAttributes.Bold,
+                HeaderTextAlignment = TextAlignment.Start,
+                TextAlignment = TextAlignment.Start,
+                MappingName = "persongroupccmitemname",
+                ColumnSizer = ColumnSizer.Star,
+            };
+
+            var itemHeaderLoader = new cb { root = this };
+            var itemHeaderTemplate = new DataTemplate(itemHeaderLoader.LoadDataTemplate);
+            itemHeaderLoader.parentValues = new object[] { itemHeaderTemplate, itemColumn, this.GridDispoTime, activitiesLayout, activitiesView, this.MainGrid, this };
+            itemColumn.HeaderTemplate = itemHeaderTemplate;
+
+            var itemCellLoader = new cc { root = this };
+            var itemCellTemplate = new DataTemplate(itemCellLoader.LoadDataTemplate);
+            itemCellLoader.parentValues = new object[] { itemCellTemplate, itemColumn, this.GridDispoTime, activitiesLayout, activitiesView, this.MainGrid, this };
+            itemColumn.CellTemplate = itemCellTemplate;
+
+            this.GridDispoTime.Columns.Add(itemColumn);
+
+            activitiesLayout.Children.Add(this.GridDispoTime);
+            activitiesView.Content = activitiesLayout;
+            this.MainGrid.Children.Add(activitiesView);
+
+            // Loading overlay
+            this.GridLoading = new Grid
+            {
+                Margin = new Thickness(-15),
+                BackgroundColor = new Color(1, 1, 1, 0.8),
+                IsVisible = false,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+            };
+            Grid.SetRow(this.GridLoading, 0);
+            Grid.SetColumn(this.GridLoading, 0);
+            Grid.SetColumnSpan(this.GridLoading, 3);
+            Grid.SetRowSpan(this.GridLoading, 4);
+            this.GridLoading.Children.Add(new CYDARA.Controls.BusyControl());
+            this.MainGrid.Children.Add(this.GridLoading);
+
+            this.Content = this.MainGrid;
+        }
+
+        private void Init()
+        {
+            // Connectivity is read once, when the page is built. The attendance controls are not
+            // updated if the network changes afterwards.
+            var current = Connectivity.NetworkAccess;
+
+            if (current == NetworkAccess.Internet)
+            {
+                // Connection to internet is available
+                this.GridControlJobsPresence.IsVisible = true;
+            }
+            else
+            {
+                this.GridControlJobsPresence.IsVisible = false;
+            }
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+        }
+
+        protected override bool OnBackButtonPressed()
+        {
+            // Clearing DataContext makes every handler's `is DispoTimeViewModel` check fail, so
+            // clicks that arrive during the back navigation do nothing.
+            this.DataContext = null;
+
+            // Drops the detail reference held by the navigation page so this page is not kept
+            // after leaving it.
+            if (Application.Current.MainPage is FlyoutAppMaster appMasterDetail)
+            {
+                ((HealthTipsNavigationPage)appMasterDetail.Detail).Detail = null;
+            }
+
+            // Returning false lets the platform's default back navigation go ahead after the
+            // cleanup.
+            return false;
+        }
+
+        private void OnGotoToday(object sender, EventArgs eventArgs)
+        {
+            if (this.DataContext is DispoTimeViewModel viewModel)
+            {
+                viewModel.ChangeDateToToday();
+            }
+        }
+
+        private void OnGotoPreviousDay(object sender, EventArgs eventArgs)
+        {
+            if (this.DataContext is DispoTimeViewModel viewModel)
+            {
+                viewModel.ChangeDateOffset(-1);
+            }
+        }
+
+        private void OnGotoNextDay(object sender, EventArgs eventArgs)
+        {
+            if (this.DataContext is DispoTimeViewModel viewModel)
+            {
+                viewModel.ChangeDateOffset(1);
+            }
+        }
+
+        private void OnOpenDatePicker(object sender, EventArgs eventArgs)
+        {
+            this.txtReportDate.IsOpen = true;
+        }
+
+        private void DateChanged(object sender, Syncfusion.XForms.Pickers.DateChangedEventArgs eventArgs)
+        {
+            if (eventArgs.NewValue == null)
+            {
+                // A cleared picker value is replaced by the previous date, so the picker never
+                // stays empty and the view model keeps its current day.
+                this.txtReportDate.SelectedDate = Convert.ToDateTime(eventArgs.OldValue);
+            }
+            else
+            {
+                // Reads SelectedDate rather than NewValue, and only passes it on when it has a
+                // value, so ChangeDate always gets a concrete date.
+                if (this.DataContext is DispoTimeViewModel viewModel && this.txtReportDate.SelectedDate.HasValue)
+                {
+                    viewModel.ChangeDate(this.txtReportDate.SelectedDate.Value);
+                }
+            }
+        }
+
+        private void OnGridTapped(object sender, GridTappedEventArgs args)
+        {
+            // Row 0 is the header row, and because rows are grouped by staffname, row 1 is the
+            // first group caption. Only indices above 1 are treated as records and cast to
+            // DispotimeView.
+            if (args.RowColumnIndex.RowIndex > 1 && this.DataContext is DispoTimeViewModel viewModel)
+            {
+                var dispotimeDetails = (DispotimeView)this.GridDispoTime.GetRecordAtRowIndex(args.RowColumnIndex.RowIndex);
+                viewModel.NavigateToEdit(dispotimeDetails.Id, this);
+            }
+        }
+
+        private void OnGridLongPressed(object sender, GridLongPressedEventArgs args)
+        {
+            // Uses the same row rule as a tap, so a long press opens the same edit page.
+            if (args.RowColumnIndex.RowIndex > 1 && this.DataContext is DispoTimeViewModel viewModel)
+            {
+                var dispotimeDetails = (DispotimeView)this.GridDispoTime.GetRecordAtRowIndex(args.RowColumnIndex.RowIndex);
+                viewModel.NavigateToEdit(dispotimeDetails.Id, this);
+            }
+        }
+
+        private async void OnPresenceStart(object sender, EventArgs eventArgs)
+        {
+            if (this.DataContext is DispoTimeViewModel viewModel)
+            {
+                // Start passes both flags as true, while the "+" handler below calls the same
+                // method with its defaults.
+                await viewModel.ExecuteNewPresenceAndJob(true, true);
+                // The refresh runs only after the awaited operation finishes, so the list shows
+                // its result. Because the handler is async void, exceptions from the await are not
+                // returned to the caller.
+                this.OnDataRefresh(sender, eventArgs);
+            }
+        }
+
+        private async void OnPresenceStop(object sender, EventArgs eventArgs)
+        {
+            if (this.DataContext is DispoTimeViewModel viewModel)
+            {
+                await viewModel.ExecuteEndPresenceAndJob();
+                this.OnDataRefresh(sender, eventArgs);
+            }
+        }
+
+        private async void OnPresenceInsert(object sender, EventArgs eventArgs)
+        {
+            if (this.DataContext is DispoTimeViewModel viewModel)
+            {
+                await viewModel.ExecuteNewPresenceAndJob();
+                this.OnDataRefresh(sender, eventArgs);
+            }
+        }
+
+        private async void OnPresenceInsertWizardWorktime(object sender, EventArgs eventArgs)
+        {
+            if (this.DataContext is DispoTimeViewModel viewModel)
+            {
+                await viewModel.ExecuteNewPresence();
+                this.OnDataRefresh(sender, eventArgs);
+            }
+        }
+
+        private async void OnStart(object sender, EventArgs eventArgs)
+        {
+            if (this.DataContext is DispoTimeViewModel viewModel)
+            {
+                await viewModel.ExecuteNewJob();
+                this.OnDataRefresh(sender, eventArgs);
+            }
+        }
+
+        private async void OnStop(object sender, EventArgs eventArgs)
+        {
+            if (this.DataContext is DispoTimeViewModel viewModel)
+            {
+                await viewModel.ExecuteEndJob();
+                this.OnDataRefresh(sender, eventArgs);
+            }
+        }
+
+        private async void OnInsert(object sender, EventArgs eventArgs)
+        {
+            if (this.DataContext is DispoTimeViewModel viewModel)
+            {
+                await viewModel.ExecuteNewJob();
+                this.OnDataRefresh(sender, eventArgs);
+            }
+        }
+
+        private async void OnInsertWizardWorktime(object sender, EventArgs eventArgs)
+        {
+            if (this.DataContext is DispoTimeViewModel viewModel)
+            {
+                await viewModel.ExecuteNewJobWizard();
+                this.OnDataRefresh(sender, eventArgs);
+            }
+        }
+
+        private async void OnViewJobsWork(object sender, EventArgs eventArgs)
+        {
+            try
+            {
+                if (this.DataContext is DispoTimeViewModel viewModel)
+                {
+                    // Acts only when the mode actually changes, so tapping the active tab does not
+                    // trigger a reload or recolour the buttons.
+                    if (viewModel.JobViewModeWork == false)
+                    {
+                        this.ButtonViewJobsWork.BackgroundColor = Color.FromHex("#B8CE6C");
+                        this.ButtonViewJobsPresence.BackgroundColor = Color.FromHex("#DDDDDD");
+                        // The mode flag is set before the refresh, so the reload uses the newly
+                        // selected list.
+                        viewModel.JobViewModeWork = true;
+                        this.OnDataRefresh(sender, eventArgs);
+                    }
+                }
+            }
+            catch (System.Exception)
+            {
+            }
+        }
+
+        private async void OnViewJobsPresence(object sender, EventArgs eventArgs)
+        {
+            try
+            {
+                if (this.DataContext is DispoTimeViewModel viewModel)
+                {
+                    // This mirrors OnViewJobsWork: the button colours and the flag are switched
+                    // together, so the highlighted button matches JobViewModeWork.
+                    if (viewModel.JobViewModeWork == true)
+                    {
+                        this.ButtonViewJobsWork.BackgroundColor = Color.FromHex("#DDDDDD");
+                        this.ButtonViewJobsPresence.BackgroundColor = Color.FromHex("#B8CE6C");
+                        viewModel.JobViewModeWork = false;
+                        this.OnDataRefresh(sender, eventArgs);
+                    }
+                }
+            }
+            catch (System.Exception)
+            {
+            }
+        }
+    }
+}
