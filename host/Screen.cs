@@ -1,0 +1,288 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Text.RegularExpressions;
+using Xamarin.Forms;
+
+namespace CYDARA.Host
+{
+    // One element on the screen as the user sees it.
+    sealed class Item
+    {
+        public object Target;
+        public string Name, Kind, Text, Hint;
+        public bool Enabled = true;
+    }
+
+    // Reads the current page (with its title view, toolbar, tabs and open popups) as text, and
+    // keeps the elements it saw for the input methods. Runs on the main thread only.
+    sealed class ScreenReader
+    {
+        const int MaxRows = 60, MaxOptions = 15;
+        static readonly ConditionalWeakTable<object, View> PopupContent = new ConditionalWeakTable<object, View>();
+
+        public readonly List<Item> Items = new List<Item>();
+        readonly StringBuilder _sb = new StringBuilder();
+        readonly HashSet<object> _seen = new HashSet<object>(ReferenceEqualityComparer.Instance);
+        Dictionary<object, string> _names = new Dictionary<object, string>(ReferenceEqualityComparer.Instance);
+
+        public override string ToString() => _sb.ToString();
+
+        public static ScreenReader Read(IList<Page> chain, IEnumerable<string> dialogs)
+        {
+            var r = new ScreenReader();
+            if (chain.Count == 0) { r._sb.AppendLine("(no page)"); return r; }
+            var page = chain[chain.Count - 1];
+            r._names = NamesOf(page);
+
+            // Popups opened by the page come first: they lie on top of it.
+            foreach (var popup in OpenPopups(page))
+            {
+                var view = Reflect.Get(popup, "PopupView");
+                r._sb.AppendLine("-- popup: " + (Reflect.Get(view, "HeaderTitle") ?? "") + " --");
+                var content = ContentOf(popup, view);
+                if (content != null) r.Walk(content, null);
+                r._sb.AppendLine("-- end of popup --");
+            }
+
+            var titleView = NavigationPage.GetTitleView(page);
+            string title = page.Title;
+            if (string.IsNullOrEmpty(title) && titleView != null)
+                title = string.Join(" ", Descend(titleView).OfType<Label>().Where(l => l.IsVisible).Select(l => Plain(l)));
+            var head = new StringBuilder("== " + title + " ==");
+            if (page.IsBusy) head.Append(" (busy)");
+            if (chain.OfType<NavigationPage>().Any(n => n.Navigation.NavigationStack.Count > 1) || (page.Navigation?.ModalStack.Count ?? 0) > 0)
+                head.Append("   [back]");
+            r._sb.AppendLine(head.ToString());
+
+            foreach (var tabs in chain.OfType<TabbedPage>())
+                r._sb.AppendLine("tabs: " + string.Join(" | ", tabs.Children.Select(c => c == tabs.CurrentPage ? "[" + c.Title + "]" : c.Title)));
+
+            var toolbar = chain.SelectMany(p => p.ToolbarItems).ToList();
+            if (toolbar.Count > 0)
+            {
+                r._sb.AppendLine("toolbar: " + string.Join(" ", toolbar.Select(t => "[" + t.Text + "]" + (t.IsEnabled ? "" : "(disabled)"))));
+                foreach (var t in toolbar) r.Items.Add(new Item { Target = t, Kind = "toolbar", Text = t.Text, Enabled = t.IsEnabled, Name = r.NameOf(t) });
+            }
+
+            if (titleView != null) r.Walk(titleView, null, silentLabels: true);
+            r._sb.AppendLine(new string('-', 40));
+            if (page is ContentPage cp) { if (cp.Content != null) r.Walk(cp.Content, null); }
+            else if (Reflect.Method(page, "SendScanResult") != null) r._sb.AppendLine("  (barcode scanner: type  scan TEXT)");
+            else r._sb.AppendLine("  (" + page.GetType().Name + ")");
+
+            foreach (var d in dialogs) r._sb.AppendLine(d);
+            return r;
+        }
+
+        // The page's named elements: its fields of Element types (XamlC and hand-written
+        // InitializeComponent both keep x:Name elements in fields).
+        static Dictionary<object, string> NamesOf(Page page)
+        {
+            var names = new Dictionary<object, string>(ReferenceEqualityComparer.Instance);
+            for (var t = page.GetType(); t != null && t != typeof(Page); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (typeof(Element).IsAssignableFrom(f.FieldType) && !f.Name.Contains('<') && f.GetValue(page) is Element e && !names.ContainsKey(e))
+                        names[e] = f.Name;
+            return names;
+        }
+
+        static bool IsPopup(object o) => Reflect.Has(o, "IsOpen") && Reflect.Has(o, "PopupView");
+
+        static IEnumerable<object> OpenPopups(Page page)
+        {
+            foreach (var e in NamesOf(page).Keys.Where(IsPopup))
+            {
+                if (Reflect.Get(e, "IsOpen") is true) yield return e;
+                else PopupContent.Remove(e);
+            }
+        }
+
+        // The content the popup shows: its own, or what its ContentTemplate makes (kept while open).
+        static View ContentOf(object popup, object popupView)
+        {
+            if (PopupContent.TryGetValue(popup, out var v)) return v;
+            v = Reflect.Get(popupView, "ContentView") as View ?? Reflect.Get(popupView, "Content") as View;
+            if (v == null && Reflect.Get(popupView, "ContentTemplate") is DataTemplate dt)
+            {
+                var c = dt is DataTemplateSelector sel ? sel.SelectTemplate(null, null).CreateContent() : dt.CreateContent();
+                v = c as View ?? (c as ViewCell)?.View;
+            }
+            if (v != null) PopupContent.AddOrUpdate(popup, v);
+            return v;
+        }
+
+        static IEnumerable<Element> Descend(Element e)
+        {
+            yield return e;
+            foreach (var c in ChildrenOf(e))
+                foreach (var d in Descend(c)) yield return d;
+        }
+
+        static IEnumerable<Element> ChildrenOf(object e)
+        {
+            var list = new List<Element>();
+            if (e is IElementController ec) list.AddRange(ec.LogicalChildren);
+            foreach (var p in new[] { "Content", "InputView", "View" })
+                if (!(e is Page) && Reflect.Get(e, p) is Element c && !list.Contains(c)) list.Add(c);
+            return list;
+        }
+
+        string NameOf(object e) => _names.TryGetValue(e, out var n) ? n : null;
+
+        void Add(object target, string kind, string text, string hint = null, bool enabled = true, string shown = null)
+        {
+            var name = NameOf(target);
+            Items.Add(new Item { Target = target, Name = name, Kind = kind, Text = text, Hint = hint, Enabled = enabled });
+            _sb.Append("  ").Append(kind);
+            if (name != null) _sb.Append(' ').Append(name);
+            if (!string.IsNullOrEmpty(hint)) _sb.Append(" (").Append(hint).Append(')');
+            _sb.Append(": ").Append(shown ?? text);
+            if (!enabled) _sb.Append(" (disabled)");
+            _sb.AppendLine();
+        }
+
+        void Walk(object o, string hint, bool silentLabels = false)
+        {
+            if (o == null || !_seen.Add(o)) return;
+            if (o is VisualElement ve && !ve.IsVisible) return;
+            bool enabled = !(o is VisualElement v2) || v2.IsEnabled;
+            var typeName = o.GetType().Name;
+            switch (o)
+            {
+                case Label l:
+                    var text = Plain(l);
+                    if (silentLabels) Items.Add(new Item { Target = l, Name = NameOf(l), Kind = "label", Text = text });
+                    else if (text != "" || NameOf(l) != null) Add(l, "label", text);
+                    return;
+                case Entry en:
+                    Add(en, "entry", en.Text ?? "", hint ?? en.Placeholder, enabled, Quote(en.IsPassword && !string.IsNullOrEmpty(en.Text) ? new string('*', en.Text.Length) : en.Text));
+                    return;
+                case Editor ed: Add(ed, "editor", ed.Text ?? "", hint ?? ed.Placeholder, enabled, Quote(ed.Text)); return;
+                case SearchBar sb: Add(sb, "search", sb.Text ?? "", hint ?? sb.Placeholder, enabled, Quote(sb.Text)); return;
+                case Button b: Add(b, "button", b.Text ?? "", null, enabled, "[" + b.Text + "]"); return;
+                case ImageButton ib: if (NameOf(ib) != null) Add(ib, "button", "", null, enabled, "[image]"); return;
+                case Switch sw: Add(sw, "switch", sw.IsToggled ? "on" : "off", hint, enabled); return;
+                case CheckBox cb: Add(cb, "check", cb.IsChecked ? "on" : "off", hint, enabled, cb.IsChecked ? "[x]" : "[ ]"); return;
+                case Picker pk:
+                    Add(pk, "picker", pk.SelectedItem == null ? "" : pk.ItemDisplayBinding == null ? pk.SelectedItem.ToString() : (pk.SelectedIndex >= 0 && pk.SelectedIndex < pk.Items.Count ? pk.Items[pk.SelectedIndex] : pk.SelectedItem.ToString()),
+                        hint ?? pk.Title, enabled, null);
+                    Options(pk.Items.Cast<object>().Select(x => x.ToString()));
+                    return;
+                case DatePicker dp: Add(dp, "date", dp.Date.ToString("yyyy-MM-dd"), hint, enabled); return;
+                case TimePicker tp: Add(tp, "time", tp.Time.ToString(@"hh\:mm"), hint, enabled); return;
+                case Stepper st: Add(st, "stepper", st.Value.ToString(CultureInfo.InvariantCulture), hint, enabled); return;
+                case Slider sl: Add(sl, "slider", sl.Value.ToString(CultureInfo.InvariantCulture), hint, enabled); return;
+                case ListView lv: Rows(lv, "list", lv.ItemsSource, null); return;
+                case ActivityIndicator ai: if (ai.IsRunning) _sb.AppendLine("  (busy)"); return;
+            }
+            switch (typeName)
+            {
+                case "SfButton": var t = Reflect.Get(o, "Text") as string; Add(o, "button", t ?? "", null, enabled, "[" + t + "]"); return;
+                case "SfCheckBox":
+                    var ch = Reflect.Get(o, "IsChecked") as bool?;
+                    Add(o, "check", ch == true ? "on" : "off", null, enabled, (ch == true ? "[x] " : ch == null ? "[-] " : "[ ] ") + Reflect.Get(o, "Text"));
+                    return;
+                case "SfComboBox":
+                    var items = (Reflect.Get(o, "DataSource") ?? Reflect.Get(o, "ComboBoxSource")) as IEnumerable;
+                    var path = Reflect.Get(o, "DisplayMemberPath") as string;
+                    var sel = Reflect.Get(o, "SelectedItem");
+                    var selText = sel != null ? Display(sel, path) : Reflect.Get(o, "Text") as string ?? "";
+                    Add(o, "combo", selText, hint ?? Reflect.Get(o, "Watermark") as string, enabled);
+                    if (items != null) Options(items.Cast<object>().Select(x => Display(x, path)));
+                    return;
+                case "SfDatePicker":
+                    Add(o, "date", Reflect.Get(o, "Date") is DateTime d ? d.ToString("yyyy-MM-dd") : "" + Reflect.Get(o, "Date"), hint, enabled);
+                    return;
+                case "SfTimePicker":
+                    Add(o, "time", Reflect.Get(o, "Time") is TimeSpan ts ? ts.ToString(@"hh\:mm") : "" + Reflect.Get(o, "Time"), hint, enabled);
+                    return;
+                case "SfDataGrid": Grid(o); return;
+                case "SfSchedule": Rows(o, "schedule", Reflect.Get(o, "DataSource") as IEnumerable, new[] { "StartTime", "EndTime", "Subject", "Location" }); return;
+                case "SignaturePadView": Add(o, "signature", "" + (Reflect.Get(o, "CaptionText") ?? Reflect.Get(o, "PromptText")), null, enabled, "(type  sign " + (NameOf(o) ?? "NAME") + " TEXT)"); return;
+                case "SfTextInputLayout":
+                    foreach (var c in ChildrenOf(o)) Walk(c, Reflect.Get(o, "Hint") as string);
+                    return;
+            }
+            if (IsPopup(o)) return;
+            var kids = ChildrenOf(o).ToList();
+            if (kids.Count == 0 && Reflect.Get(o, "Text") is string other && (other != "" || NameOf(o) != null))
+            {
+                Add(o, typeName, other, hint, enabled);
+                return;
+            }
+            foreach (var c in kids) Walk(c, null);
+        }
+
+        void Options(IEnumerable<string> options)
+        {
+            var list = options.ToList();
+            if (list.Count == 0) { _sb.AppendLine("      (no options)"); return; }
+            _sb.AppendLine("      options: " + string.Join(" | ", list.Take(MaxOptions)) + (list.Count > MaxOptions ? $" ... ({list.Count})" : ""));
+        }
+
+        void Grid(object grid)
+        {
+            var cols = new List<(string path, string header)>();
+            if (Reflect.Get(grid, "Columns") is IEnumerable columns)
+                foreach (var c in columns)
+                    if (!(Reflect.Get(c, "IsHidden") is true) && Reflect.Get(c, "MappingName") is string m)
+                        cols.Add((m, Reflect.Get(c, "HeaderText") as string is string h && h != "" ? h : m));
+            Rows(grid, "grid", Reflect.Get(grid, "ItemsSource") as IEnumerable, cols.Count > 0 ? cols.Select(c => c.path).ToArray() : null,
+                cols.Select(c => c.header).ToArray(), Reflect.Get(grid, "SelectedItem"));
+        }
+
+        void Rows(object view, string kind, IEnumerable source, string[] paths, string[] headers = null, object selected = null)
+        {
+            var rows = source?.Cast<object>().ToList() ?? new List<object>();
+            Add(view, kind, rows.Count + " rows");
+            if (headers != null && headers.Length > 0 && rows.Count > 0) _sb.AppendLine("      #: " + string.Join(" | ", headers));
+            int i = 0;
+            foreach (var row in rows.Take(MaxRows))
+            {
+                i++;
+                var cells = paths == null ? new[] { Describe(row) } : paths.Select(p => Format(Reflect.Path(row, p)));
+                _sb.Append(ReferenceEquals(row, selected) ? "    > " : "      ").Append(i).Append(": ").AppendLine(string.Join(" | ", cells));
+            }
+            if (rows.Count > MaxRows) _sb.AppendLine($"      ... {rows.Count - MaxRows} more");
+        }
+
+        static string Describe(object row)
+        {
+            if (row == null) return "";
+            var s = row.ToString();
+            if (s != row.GetType().ToString()) return s;
+            return string.Join(" | ", row.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
+                .Where(p => p.GetIndexParameters().Length == 0 && (p.PropertyType.IsPrimitive || p.PropertyType == typeof(string) || p.PropertyType == typeof(DateTime)))
+                .Take(6).Select(p => p.Name + "=" + Format(p.GetValue(row))));
+        }
+
+        public static string Display(object item, string path) =>
+            item == null ? "" : string.IsNullOrEmpty(path) ? Describe(item) : Format(Reflect.Path(item, path));
+
+        static string Format(object v) => v switch
+        {
+            null => "",
+            DateTime d => d.TimeOfDay == TimeSpan.Zero ? d.ToString("dd.MM.yyyy") : d.ToString("dd.MM.yyyy HH:mm"),
+            TimeSpan t => t.ToString(@"hh\:mm"),
+            double x => x.ToString("0.##"),
+            _ => v.ToString(),
+        };
+
+        static string Quote(string s) => "\"" + (s ?? "") + "\"";
+
+        public static string Plain(Label l)
+        {
+            var text = l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text ?? "";
+            if (l.TextType == TextType.Html)
+                text = WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(text, @"<br\s*/?>", " / ", RegexOptions.IgnoreCase), "<[^>]+>", ""));
+            return text.Replace("\r", "").Replace("\n", " / ");
+        }
+    }
+}
