@@ -50,7 +50,10 @@ namespace CYDARA.Host
                     case "check": _phone.Check(Name(), Value().ToLowerInvariant() is "on" or "yes" or "true" or "1" or "x"); break;
                     case "row": _phone.TapRow(Name(), int.Parse(Value())); break;
                     case "longrow": _phone.LongPressRow(Name(), int.Parse(Value())); break;
-                    case "back": _phone.Back(); break;
+                    case "back":
+                        _phone.Back();
+                        if (_phone.Asleep) { output.WriteLine("(app in the background: type resume)"); return true; }
+                        break;
                     case "tab": _phone.Tab(All()); break;
                     case "answer": _phone.Answer(All()); break;
                     case "scan": _phone.Scan(All()); break;

@@ -27,6 +27,8 @@ namespace CYDARA.Host
         public Application App { get; private set; }
         public string DataDir { get; private set; }
         public TimeSpan IdleTimeout { get; set; } = TimeSpan.FromSeconds(20);
+        // True after Sleep (or the back button at the root page) until Resume.
+        public bool Asleep => _sleeping;
 
         Phone() { }
 
@@ -53,7 +55,7 @@ namespace CYDARA.Host
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(phone, Page.ActionSheetSignalName, (p, a) => phone.Show(new Dialog(a)));
             MessagingCenter.Subscribe<Page, PromptArguments>(phone, Page.PromptSignalName, (p, a) => phone.Show(new Dialog(a)));
             phone._loop.AfterEach = phone.SyncPages;
-            phone._loop.Crashed = e => { phone._crash ??= e; Console.WriteLine("CRASH: " + e); };
+            phone._loop.Crashed = e => phone._crash ??= e;
             try
             {
                 phone._loop.Invoke(() =>
