@@ -25,7 +25,7 @@ namespace CYDARA
             _data = new DataManager();
             // Each colour falls back to its current value as a hex string when nothing is saved.
             _data.AccentColor = Color.FromHex((string)_data.GetAppProperty("accentcolor", true, _data.AccentColor.ToHex()));
-            _data.AppBarColor1 = Color.FromHex((string)_data.GetAppProperty("appbarcolor", true, _data.AppBarColor1.ToHex()));
+            _data.AppBarColor1 = Color.FromHex((string)_data.GetAppProperty("appbarcolor1", true, _data.AppBarColor1.ToHex()));
             _data.AppBarColor2 = Color.FromHex((string)_data.GetAppProperty("appbarcolor2", true, _data.AppBarColor2.ToHex()));
 
 

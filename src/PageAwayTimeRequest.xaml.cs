@@ -2,7 +2,6 @@ using CYDARA.Storage;
 using System;
 using CYDARA.Network.Requests;
 using CYDARA.Models;
-using CYDARA.CustomObjects;
 using CYDARA.Utils;
 
 using Xamarin.Forms;

@@ -1,11 +1,5 @@
-using CYDARA.Cache;
 using CYDARA.Models;
-using CYDARA.Models.Scanner;
 using CYDARA.Network.Requests;
-using CYDARA.ScannerHandState.Handler;
-using CYDARA.ScannerHandState.ModelGetter;
-using CYDARA.ScannerHandState.Services;
-using CYDARA.ScannerHandState.Utils;
 using CYDARA.Storage;
 using CYDARA.Utils;
 using System;

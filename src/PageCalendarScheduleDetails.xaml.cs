@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
-using CYDARA.Network.Abstractions;
 using CYDARA.Network.Requests;
 using CYDARA.Models;
 using CYDARA.Utils;

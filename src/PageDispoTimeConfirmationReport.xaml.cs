@@ -1,4 +1,3 @@
-using CYDARA.CrossCutting;
 using CYDARA.Models;
 using CYDARA.Network.Requests;
 using CYDARA.Storage;

@@ -64,7 +64,7 @@ namespace CYDARA.Anwendungs_Infrastruktur
                     // itself if the code is not a number.
                     if(resp.response_code != "200")
                     {
-                        throw new Utils.PriteZoAPIException(Convert.ToInt16(resp.response_code), resp.response_message);
+                        throw new CYDARA.Utils.PriteZoAPIException(Convert.ToInt16(resp.response_code), resp.response_message);
                     }
                     //this concludes our job
                     break;
@@ -92,7 +92,7 @@ namespace CYDARA.Anwendungs_Infrastruktur
                     Response resp = await req.SendRequest();
                     if (resp.response_code != "200")
                     {
-                        throw new Utils.PriteZoAPIException(Convert.ToInt16(resp.response_code), resp.response_message);
+                        throw new CYDARA.Utils.PriteZoAPIException(Convert.ToInt16(resp.response_code), resp.response_message);
                     }
                     break;
                 }

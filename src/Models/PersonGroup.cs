@@ -1,4 +1,3 @@
-using CYDARA.Anwendungs_Infrastruktur.Services;
 using System;
 using System.Collections.ObjectModel;
 using System.Xml.Serialization;

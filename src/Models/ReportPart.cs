@@ -1,4 +1,3 @@
-using CYDARA.Anwendungs_Infrastruktur.Services;
 using Plugin.DeviceInfo;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using CYDARA.Anwendungs_Infrastruktur.Services;
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;

@@ -78,8 +78,8 @@ namespace CYDARA.Models
         }
 
         /// <summary>
-        /// The numbers match the stored integers.
+        /// The numbers match the stored integers; ALLDAY (all shifts) is only asked for, never stored.
         /// </summary>
-        public enum Shifts { EARLY = 1, LATE = 2, NIGHT = 4}
+        public enum Shifts { EARLY = 1, LATE = 2, NIGHT = 4, ALLDAY = 7}
     }
 }

@@ -221,7 +221,7 @@ namespace CYDARA.Storage
 
         }
 
-        public void SetAppProperty(string key, object value, bool useGlobal = false)
+        public void SetAppProperty(string key, object value, bool useGlobal = false, bool persist = false)
         {
             string appKey = key;
             if (IsMultiUser && !useGlobal)
@@ -229,6 +229,8 @@ namespace CYDARA.Storage
                 appKey = MultiUserSessionID + "_" + key;
             }
             Application.Current.Properties[appKey] = value;
+            if (persist)
+                Application.Current.SavePropertiesAsync();
         }
 
 

@@ -24,11 +24,11 @@ namespace CYDARA.Network.Requests
             RequestType = RequestTypes.LOGIN;
             // A new Person is sent holding only the login fields, so the caller's object is never
             // changed.
-            m_user = new Person(u.Username,u.DispoCalcID);
+            m_user = new Person(u.Username,u.ValviVexID);
             m_user.ClientCode = u.ClientCode;
             // The stored password is decrypted before sending, so the caller must hold it in
             // encrypted form.
-            m_user.Password = Crypto.Decrypt(u.Password, "CRYPTO_KEY_PLACEHOLDER");
+            m_user.Password = Crypto.Decrypt(u.Password, "<crypto-key>");
             serializerRequest = new XmlSerializer(typeof(RequestLogin));
         }
 
