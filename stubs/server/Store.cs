@@ -139,11 +139,11 @@ public class Store
         {
             case "LOGIN": return Login(rq);
             case "PING": return Envelope(200, "OK");
+            case "LOGOUT": tokens.Remove(V(rq, "token")); return Envelope(200, "OK");
         }
         int user = UserOf(rq);
         XElement data = type switch
         {
-            "LOGOUT" => Logout(rq),
             "GET_CYDARA_CONFIGDATA" => X("data", X("configdatalist", seed.Elements("config").Select((c, i) =>
                 X("configdata", Fields(("id", i + 1), ("data_key", Attr(c, "key")), ("data_type", "string"), ("data_value", Attr(c, "value"))))))),
             "GET_CYDARA_JOBLIST" => JobList(rq, user),
@@ -192,12 +192,6 @@ public class Store
         tokens[token] = Int(u, "id");
         return Envelope(200, "OK", X("data", Fields(("userid", Int(u, "id")), ("usertype", Attr(u, "type")), ("defaultdatabasekey", "main"))),
             Attr(u, "id"), token, Attr(u, "fullname"));
-    }
-
-    XElement Logout(XElement rq)
-    {
-        tokens.Remove(V(rq, "token"));
-        return X("data");
     }
 
     // ---------------------------------------------------------------- jobs and schedules
@@ -443,14 +437,15 @@ public class Store
         var part = x.Element("reportpart") ?? throw new Refusal(400, "Kein Teil übermittelt.");
         var key = (VInt(x, "jobid"), Iso(VDate(x, "date")));
         if (!reportParts.TryGetValue(key, out var parts)) reportParts[key] = parts = new();
-        parts.RemoveAll(p => V(p, "guid") == V(part, "guid"));
+        int at = parts.FindIndex(p => V(p, "guid") == V(part, "guid"));
+        if (at >= 0) parts.RemoveAt(at); else at = parts.Count;
         if (!VBool(x, "isdeleted"))
         {
             var stored = new XElement(part);
             stored.Element("shift")?.Element("ShiftValue")?.Remove();
             if (stored.Element("checkinstructions") == null) stored.Add(X("checkinstructions"));
             if (stored.Element("errordetails") == null) stored.Add(X("errordetails"));
-            parts.Add(stored);
+            parts.Insert(at, stored);
         }
         return X("data");
     }
@@ -490,9 +485,9 @@ public class Store
         foreach (var a in aways.Where(a => a.User == user))
             for (var d = a.From > d1 ? a.From : d1; d <= a.To && d <= d2; d = d.AddDays(1))
             {
-                string name = Attr(seed.Elements("awaycategory").FirstOrDefault(c => Attr(c, "key") == a.Category), "name");
+                var category = seed.Elements("awaycategory").FirstOrDefault(c => Attr(c, "key") == a.Category);
+                string name = Attr(category, a.BaseType == "request" ? "requestname" : "name");
                 if (name == "") name = a.Category;
-                if (a.BaseType == "request") name += " (beantragt)";
                 if (!string.IsNullOrEmpty(a.Description)) name += ": " + a.Description;
                 list.Add(X("awaytime", Fields(("date", Iso(d)), ("category_description", name), ("basetype", a.BaseType))));
             }
