@@ -41,16 +41,6 @@ namespace CYDARA.Host
             var page = chain[chain.Count - 1];
             r._names = NamesOf(page);
 
-            // Popups opened by the page come first: they lie on top of it.
-            foreach (var popup in OpenPopups(page))
-            {
-                var view = Reflect.Get(popup, "PopupView");
-                r._sb.AppendLine("-- popup: " + (Reflect.Get(view, "HeaderTitle") ?? "") + " --");
-                var content = ContentOf(popup, view);
-                if (content != null) r.Walk(content, null);
-                r._sb.AppendLine("-- end of popup --");
-            }
-
             var titleView = NavigationPage.GetTitleView(page);
             string title = page.Title;
             if (string.IsNullOrEmpty(title) && titleView != null)
@@ -76,6 +66,20 @@ namespace CYDARA.Host
             if (page is ContentPage cp) { if (cp.Content != null) r.Walk(cp.Content, null); }
             else if (Reflect.Method(page, "SendScanResult") != null) r._sb.AppendLine("  (barcode scanner: type  scan TEXT)");
             else r._sb.AppendLine("  (" + page.GetType().Name + ")");
+
+            // Popups opened by the page lie on top of it: their elements are found first.
+            foreach (var popup in OpenPopups(page))
+            {
+                var view = Reflect.Get(popup, "PopupView");
+                r._sb.AppendLine("-- popup: " + (Reflect.Get(view, "HeaderTitle") ?? "") + " --");
+                int first = r.Items.Count;
+                var content = ContentOf(popup, view);
+                if (content != null) r.Walk(content, null);
+                var popupItems = r.Items.GetRange(first, r.Items.Count - first);
+                r.Items.RemoveRange(first, popupItems.Count);
+                r.Items.InsertRange(0, popupItems);
+                r._sb.AppendLine("-- end of popup --");
+            }
 
             foreach (var d in dialogs) r._sb.AppendLine(d);
             return r;
@@ -227,18 +231,58 @@ namespace CYDARA.Host
             _sb.AppendLine("      options: " + string.Join(" | ", list.Take(MaxOptions)) + (list.Count > MaxOptions ? $" ... ({list.Count})" : ""));
         }
 
+        // A grid: its visible columns (header text, else the header template's label, else the
+        // mapping name) and its rows in ItemsSource order, numbered from 1 as the grid counts them
+        // (0 = header). Template cells show their labels; their buttons can be tapped as GRID.ROW.TEXT.
         void Grid(object grid)
         {
-            var cols = new List<(string path, string header)>();
+            var cols = new List<object>();
             if (Reflect.Get(grid, "Columns") is IEnumerable columns)
                 foreach (var c in columns)
-                    if (!(Reflect.Get(c, "IsHidden") is true) && Reflect.Get(c, "MappingName") is string m)
-                        cols.Add((m, Reflect.Get(c, "HeaderText") as string is string h && h != "" ? h : m));
-            Rows(grid, "grid", Reflect.Get(grid, "ItemsSource") as IEnumerable, cols.Count > 0 ? cols.Select(c => c.path).ToArray() : null,
-                cols.Select(c => c.header).ToArray(), Reflect.Get(grid, "SelectedItem"));
+                    if (!(Reflect.Get(c, "IsHidden") is true)) cols.Add(c);
+            if (cols.Count == 0) { Rows(grid, "grid", Reflect.Get(grid, "ItemsSource") as IEnumerable, null, null, Reflect.Get(grid, "SelectedItem")); return; }
+            var headers = cols.Select(c => Reflect.Get(c, "HeaderText") is string h && h != "" ? h
+                : Reflect.Get(c, "HeaderTemplate") is DataTemplate ht && Make(ht, null, grid) is View hv ? string.Join(" ", Descend(hv).OfType<Label>().Select(Plain))
+                : "" + Reflect.Get(c, "MappingName")).ToArray();
+            string gridName = NameOf(grid) ?? "grid";
+            int row = 0;
+            Rows(grid, "grid", Reflect.Get(grid, "ItemsSource") as IEnumerable, null, headers, Reflect.Get(grid, "SelectedItem"), item =>
+            {
+                row++;
+                return string.Join(" | ", cols.Select(c =>
+                {
+                    if (Reflect.Get(c, "CellTemplate") is DataTemplate ct && Make(ct, item, grid) is View cell)
+                    {
+                        var parts = new List<string>();
+                        foreach (var e in Descend(cell))
+                        {
+                            if (e is VisualElement ve && !ve.IsVisible) continue;
+                            if (e is Label l && Plain(l) != "") parts.Add(Plain(l));
+                            var text = e is Button b ? b.Text : e.GetType().Name == "SfButton" ? Reflect.Get(e, "Text") as string : null;
+                            if (text != null)
+                            {
+                                parts.Add("[" + text + "]");
+                                Items.Add(new Item { Target = e, Kind = "button", Name = gridName + "." + row + "." + text, Enabled = !(e is VisualElement v) || v.IsEnabled });
+                            }
+                        }
+                        return string.Join(" ", parts);
+                    }
+                    var value = Reflect.Path(item, Reflect.Get(c, "MappingName") as string);
+                    return Reflect.Get(c, "Format") is string f && f != "" && value is IFormattable fv ? fv.ToString(f, CultureInfo.CurrentCulture) : Format(value);
+                }));
+            });
         }
 
-        void Rows(object view, string kind, IEnumerable source, string[] paths, string[] headers = null, object selected = null)
+        static object Make(DataTemplate t, object item, object container)
+        {
+            if (t is DataTemplateSelector sel) t = sel.SelectTemplate(item, container as BindableObject);
+            var c = t?.CreateContent();
+            var v = c as View ?? (c as ViewCell)?.View;
+            if (v != null && item != null) v.BindingContext = item;
+            return v;
+        }
+
+        void Rows(object view, string kind, IEnumerable source, string[] paths, string[] headers = null, object selected = null, Func<object, string> render = null)
         {
             var rows = source?.Cast<object>().ToList() ?? new List<object>();
             Add(view, kind, rows.Count + " rows");
@@ -247,8 +291,8 @@ namespace CYDARA.Host
             foreach (var row in rows.Take(MaxRows))
             {
                 i++;
-                var cells = paths == null ? new[] { Describe(row) } : paths.Select(p => Format(Reflect.Path(row, p)));
-                _sb.Append(ReferenceEquals(row, selected) ? "    > " : "      ").Append(i).Append(": ").AppendLine(string.Join(" | ", cells));
+                var line = render != null ? render(row) : paths == null ? Describe(row) : string.Join(" | ", paths.Select(p => Format(Reflect.Path(row, p))));
+                _sb.Append(ReferenceEquals(row, selected) ? "    > " : "      ").Append(i).Append(": ").AppendLine(line);
             }
             if (rows.Count > MaxRows) _sb.AppendLine($"      ... {rows.Count - MaxRows} more");
         }
