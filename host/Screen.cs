@@ -39,12 +39,17 @@ namespace CYDARA.Host
             var r = new ScreenReader();
             if (chain.Count == 0) { r._sb.AppendLine("(no page)"); return r; }
             var page = chain[chain.Count - 1];
-            r._names = NamesOf(page);
+            foreach (var p in chain)
+                foreach (var kv in NamesOf(p)) r._names.TryAdd(kv.Key, kv.Value);
 
-            var titleView = NavigationPage.GetTitleView(page);
-            string title = page.Title;
-            if (string.IsNullOrEmpty(title) && titleView != null)
-                title = string.Join(" ", Descend(titleView).OfType<Label>().Where(l => l.IsVisible).Select(l => Plain(l)));
+            // The title bar shows the page that the innermost navigation page holds (e.g. the
+            // tabbed page around the tab's page), else the page itself.
+            var bar = chain.LastOrDefault(p => p.Parent is NavigationPage) ?? page;
+            var titleView = NavigationPage.GetTitleView(bar);
+            string title = !string.IsNullOrEmpty(bar.Title) ? bar.Title : page.Title;
+            if (titleView != null && titleView.IsVisible && string.IsNullOrEmpty(bar.Title))
+                title = string.Join(" ", Descend(titleView).OfType<Label>().Where(l => l.IsVisible && Plain(l) != "").Select(l => Plain(l)));
+            if (string.IsNullOrEmpty(title)) title = page.Title;
             var head = new StringBuilder("== " + title + " ==");
             if (page.IsBusy) head.Append(" (busy)");
             if (chain.OfType<NavigationPage>().Any(n => n.Navigation.NavigationStack.Count > 1) || (page.Navigation?.ModalStack.Count ?? 0) > 0)
@@ -63,8 +68,8 @@ namespace CYDARA.Host
 
             if (titleView != null) r.Walk(titleView, null, silentLabels: true);
             r._sb.AppendLine(new string('-', 40));
+            if (Reflect.Method(page, "SendScanResult") != null) r._sb.AppendLine("  (barcode scanner: type  scan TEXT)");
             if (page is ContentPage cp) { if (cp.Content != null) r.Walk(cp.Content, null); }
-            else if (Reflect.Method(page, "SendScanResult") != null) r._sb.AppendLine("  (barcode scanner: type  scan TEXT)");
             else r._sb.AppendLine("  (" + page.GetType().Name + ")");
 
             // Popups opened by the page lie on top of it: their elements are found first.
