@@ -101,8 +101,8 @@ namespace CYDARA.Host
                 case Switch sw: sw.IsToggled = !sw.IsToggled; return;
                 case CheckBox cb: cb.IsChecked = !cb.IsChecked; return;
             }
+            if (Reflect.Has(t, "IsChecked")) { Reflect.Set(t, "IsChecked", !(Reflect.Get(t, "IsChecked") is true)); return; }
             if (Reflect.Method(t, "SendClicked") != null) { Reflect.Call(t, "SendClicked"); return; }
-            if (Reflect.Get(t, "IsChecked") is bool c) { Reflect.Set(t, "IsChecked", !c); return; }
             for (var e = t as Element; e != null && !(e is Page); e = e.Parent)
                 if (e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
                 {
@@ -141,16 +141,29 @@ namespace CYDARA.Host
             Reflect.Set(t, "SelectedItem", source[IndexOf(source.Select(x => ScreenReader.Display(x, path)).ToList(), value, name)]);
         });
 
+        // Sets a date picker (a picker dialog closes as with its OK button), or swipes a schedule to the date.
         public void SetDate(string name, DateTime d) => Input(() =>
         {
             var t = Enabled(Find(name));
-            if (t is DatePicker dp) dp.Date = d; else Reflect.Set(t, "Date", d);
+            if (t is DatePicker dp) dp.Date = d;
+            else if (Reflect.Method(t, "SendVisibleDatesChanged") != null) Reflect.Call(t, "SendVisibleDatesChanged", d);
+            else
+            {
+                Reflect.Set(t, "Date", d);
+                if (Reflect.Get(t, "IsOpen") is true) Reflect.Set(t, "IsOpen", false);
+            }
         });
 
         public void SetTime(string name, TimeSpan time) => Input(() =>
         {
             var t = Enabled(Find(name));
-            if (t is TimePicker tp) tp.Time = time; else Reflect.Set(t, "Time", time);
+            if (t is TimePicker tp) tp.Time = time;
+            else if (Reflect.Get(t, "IsOpen") is true && Reflect.Method(t, "SendTimeSelected") != null) Reflect.Call(t, "SendTimeSelected", time);
+            else
+            {
+                Reflect.Set(t, "Time", time);
+                if (Reflect.Get(t, "IsOpen") is true) Reflect.Set(t, "IsOpen", false);
+            }
         });
 
         public void Check(string name, bool value) => Input(() =>
@@ -343,7 +356,7 @@ namespace CYDARA.Host
             }
             if (Reflect.Method(t, "SendCellTapped") is MethodInfo m && !longPress)
             {
-                var appt = (Reflect.Get(t, "DataSource") as System.Collections.IEnumerable)?.Cast<object>().ElementAtOrDefault(row - 1);
+                var appt = ScreenReader.ScheduleRows(t).ElementAtOrDefault(row - 1);
                 var args = m.GetParameters().Select(p =>
                     p.ParameterType == typeof(DateTime) ? Reflect.Get(appt, "StartTime") ?? DateTime.Today
                     : p.ParameterType == typeof(int) ? row : (object)appt).ToArray();

@@ -104,21 +104,29 @@ namespace CYDARA.Host
 
         static bool IsPopup(object o) => Reflect.Has(o, "IsOpen") && Reflect.Has(o, "PopupView");
 
+        static PropertyInfo _currentPopup;
+
+        // The page's popups that are open (its fields), and the one the popup type reports as open.
         static IEnumerable<object> OpenPopups(Page page)
         {
+            var list = new List<object>();
             foreach (var e in NamesOf(page).Keys.Where(IsPopup))
             {
-                if (Reflect.Get(e, "IsOpen") is true) yield return e;
+                if (Reflect.Get(e, "IsOpen") is true) list.Add(e);
                 else PopupContent.Remove(e);
             }
+            _currentPopup ??= AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("Syncfusion.XForms.PopupLayout.SfPopupLayout", false))
+                .FirstOrDefault(t => t != null)?.GetProperty("Current", BindingFlags.Public | BindingFlags.Static);
+            if (_currentPopup?.GetValue(null) is object current && Reflect.Get(current, "IsOpen") is true && !list.Contains(current)) list.Add(current);
+            return list;
         }
 
         // The content the popup shows: its own, or what its ContentTemplate makes (kept while open).
         static View ContentOf(object popup, object popupView)
         {
+            if (Reflect.Get(popupView, "Content") is View live) return live;
             if (PopupContent.TryGetValue(popup, out var v)) return v;
-            v = Reflect.Get(popupView, "ContentView") as View ?? Reflect.Get(popupView, "Content") as View;
-            if (v == null && Reflect.Get(popupView, "ContentTemplate") is DataTemplate dt)
+            if (Reflect.Get(popupView, "ContentTemplate") is DataTemplate dt)
             {
                 var c = dt is DataTemplateSelector sel ? sel.SelectTemplate(null, null).CreateContent() : dt.CreateContent();
                 v = c as View ?? (c as ViewCell)?.View;
@@ -203,17 +211,28 @@ namespace CYDARA.Host
                     var path = Reflect.Get(o, "DisplayMemberPath") as string;
                     var sel = Reflect.Get(o, "SelectedItem");
                     var selText = sel != null ? Display(sel, path) : Reflect.Get(o, "Text") as string ?? "";
-                    Add(o, "combo", selText, hint ?? Reflect.Get(o, "Watermark") as string, enabled);
+                    Add(o, "combo", selText, hint ?? Reflect.Get(o, "WatermarkText") as string, enabled);
                     if (items != null) Options(items.Cast<object>().Select(x => Display(x, path)));
                     return;
                 case "SfDatePicker":
-                    Add(o, "date", Reflect.Get(o, "Date") is DateTime d ? d.ToString("yyyy-MM-dd") : "" + Reflect.Get(o, "Date"), hint, enabled);
-                    return;
                 case "SfTimePicker":
-                    Add(o, "time", Reflect.Get(o, "Time") is TimeSpan ts ? ts.ToString(@"hh\:mm") : "" + Reflect.Get(o, "Time"), hint, enabled);
+                    // A picker in dialog mode shows nothing until it is opened; then its value and footer.
+                    bool dialog = "" + Reflect.Get(o, "PickerMode") == "Dialog";
+                    if (dialog && !(Reflect.Get(o, "IsOpen") is true)) return;
+                    if (dialog) _sb.AppendLine("  -- picker: " + Reflect.Get(o, "HeaderText") + " --");
+                    if (typeName == "SfDatePicker")
+                        Add(o, "date", Reflect.Get(o, "Date") is DateTime d ? d.ToString("yyyy-MM-dd") : "" + Reflect.Get(o, "Date"), hint, enabled);
+                    else
+                        Add(o, "time", Reflect.Get(o, "Time") is TimeSpan ts ? ts.ToString(@"hh\:mm") : "" + Reflect.Get(o, "Time"), hint, enabled);
+                    if (dialog && Reflect.Get(o, "ShowFooter") is true && Reflect.Get(o, "FooterView") is View footer) Walk(footer, null);
+                    if (dialog) _sb.AppendLine("  -- end of picker --");
                     return;
                 case "SfDataGrid": Grid(o); return;
-                case "SfSchedule": Rows(o, "schedule", Reflect.Get(o, "DataSource") as IEnumerable, new[] { "StartTime", "EndTime", "Subject", "Location" }); return;
+                case "SfSchedule":
+                    var dates = Reflect.Get(o, "VisibleDates") as IList<DateTime>;
+                    if (dates != null && dates.Count > 0) hint = Reflect.Get(o, "ScheduleView") + " " + dates[0].ToString("dd.MM.yyyy") + " - " + dates[dates.Count - 1].ToString("dd.MM.yyyy");
+                    Rows(o, "schedule", ScheduleRows(o), new[] { "StartTime", "EndTime", "Subject", "Location" }, hint: hint);
+                    return;
                 case "SignaturePadView": Add(o, "signature", "" + (Reflect.Get(o, "CaptionText") ?? Reflect.Get(o, "PromptText")), null, enabled, "(type  sign " + (NameOf(o) ?? "NAME") + " TEXT)"); return;
                 case "SfTextInputLayout":
                     foreach (var c in ChildrenOf(o)) Walk(c, Reflect.Get(o, "Hint") as string);
@@ -245,13 +264,13 @@ namespace CYDARA.Host
             if (Reflect.Get(grid, "Columns") is IEnumerable columns)
                 foreach (var c in columns)
                     if (!(Reflect.Get(c, "IsHidden") is true)) cols.Add(c);
-            if (cols.Count == 0) { Rows(grid, "grid", Reflect.Get(grid, "ItemsSource") as IEnumerable, null, null, Reflect.Get(grid, "SelectedItem")); return; }
+            if (cols.Count == 0) { Rows(grid, "grid", GridRows(grid), null, null, Reflect.Get(grid, "SelectedItem")); return; }
             var headers = cols.Select(c => Reflect.Get(c, "HeaderText") is string h && h != "" ? h
                 : Reflect.Get(c, "HeaderTemplate") is DataTemplate ht && Make(ht, null, grid) is View hv ? string.Join(" ", Descend(hv).OfType<Label>().Select(Plain))
                 : "" + Reflect.Get(c, "MappingName")).ToArray();
             string gridName = NameOf(grid) ?? "grid";
             int row = 0;
-            Rows(grid, "grid", Reflect.Get(grid, "ItemsSource") as IEnumerable, null, headers, Reflect.Get(grid, "SelectedItem"), item =>
+            Rows(grid, "grid", GridRows(grid), null, headers, Reflect.Get(grid, "SelectedItem"), item =>
             {
                 row++;
                 return string.Join(" | ", cols.Select(c =>
@@ -278,6 +297,25 @@ namespace CYDARA.Host
             });
         }
 
+        // The grid's rows in the order it shows them (its GetRecordAtRowIndex, rows from 1), else ItemsSource.
+        public static IEnumerable GridRows(object grid)
+        {
+            if (Reflect.Method(grid, "GetRecordAtRowIndex") == null) return Reflect.Get(grid, "ItemsSource") as IEnumerable;
+            var rows = new List<object>();
+            for (int i = 1; Reflect.Call(grid, "GetRecordAtRowIndex", i) is object r; i++) rows.Add(r);
+            return rows;
+        }
+
+        // The appointments a schedule shows: those in its visible dates (all of DataSource if it has none).
+        public static List<object> ScheduleRows(object schedule)
+        {
+            var all = (Reflect.Get(schedule, "DataSource") as IEnumerable)?.Cast<object>().ToList() ?? new List<object>();
+            if (!(Reflect.Get(schedule, "VisibleDates") is IList<DateTime> dates) || dates.Count == 0) return all;
+            DateTime start = dates[0], end = dates[dates.Count - 1].AddDays(1);
+            return all.Where(a => !(Reflect.Get(a, "StartTime") is DateTime st && Reflect.Get(a, "EndTime") is DateTime en) || (st < end && en >= start))
+                .OrderBy(a => Reflect.Get(a, "StartTime")).ToList();
+        }
+
         static object Make(DataTemplate t, object item, object container)
         {
             if (t is DataTemplateSelector sel) t = sel.SelectTemplate(item, container as BindableObject);
@@ -287,10 +325,10 @@ namespace CYDARA.Host
             return v;
         }
 
-        void Rows(object view, string kind, IEnumerable source, string[] paths, string[] headers = null, object selected = null, Func<object, string> render = null)
+        void Rows(object view, string kind, IEnumerable source, string[] paths, string[] headers = null, object selected = null, Func<object, string> render = null, string hint = null)
         {
             var rows = source?.Cast<object>().ToList() ?? new List<object>();
-            Add(view, kind, rows.Count + " rows");
+            Add(view, kind, rows.Count + " rows", hint);
             if (headers != null && headers.Length > 0 && rows.Count > 0) _sb.AppendLine("      #: " + string.Join(" | ", headers));
             int i = 0;
             foreach (var row in rows.Take(MaxRows))
