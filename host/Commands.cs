@@ -69,6 +69,7 @@ namespace CYDARA.Host
             }
             catch (Exception e) when (!(e is ObjectDisposedException))
             {
+                if (verb == "quit" || verb == "exit") { output.WriteLine("error: " + e.Message); return false; }
                 output.WriteLine("error: " + (e is AppCrashedException ? e.ToString() : e.Message));
                 if (e is TimeoutException) return true;
             }

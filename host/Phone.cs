@@ -247,7 +247,7 @@ namespace CYDARA.Host
             try
             {
                 OnMain(() => { if (!_sleeping) { _sleeping = true; App.SendSleep(); } return 0; });
-                WaitIdle();
+                try { WaitIdle(); } catch (TimeoutException) { }
                 OnMain(() => App.SavePropertiesAsync()).Wait(IdleTimeout);
             }
             finally { Dispose(); }

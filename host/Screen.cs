@@ -245,7 +245,7 @@ namespace CYDARA.Host
                 Add(o, typeName, other, hint, enabled);
                 return;
             }
-            foreach (var c in kids) Walk(c, null);
+            foreach (var c in kids) Walk(c, null, silentLabels);
         }
 
         void Options(IEnumerable<string> options)
@@ -359,7 +359,7 @@ namespace CYDARA.Host
             DateTime d => d.TimeOfDay == TimeSpan.Zero ? d.ToString("dd.MM.yyyy") : d.ToString("dd.MM.yyyy HH:mm"),
             TimeSpan t => t.ToString(@"hh\:mm"),
             double x => x.ToString("0.##"),
-            _ => v.ToString(),
+            _ => v.ToString().Replace("\r", "").Replace("\n", " / "),
         };
 
         static string Quote(string s) => "\"" + (s ?? "") + "\"";
