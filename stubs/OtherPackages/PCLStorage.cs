@@ -70,9 +70,8 @@ namespace PCLStorage
         public Task<IFile> GetFileAsync(string name)
         {
             string path = System.IO.Path.Combine(Path, name);
-            if (!File.Exists(path))
-                throw new Exceptions.FileNotFoundException("File does not exist: " + path);
-            return Task.FromResult<IFile>(new LocalFile(path));
+            return File.Exists(path) ? Task.FromResult<IFile>(new LocalFile(path))
+                : Task.FromException<IFile>(new Exceptions.FileNotFoundException("File does not exist: " + path));
         }
     }
 
