@@ -1,4 +1,4 @@
-// Stand-in for Syncfusion's SfDatePicker, SfTimePicker and SfPicker (Syncfusion.SfPicker.XForms): keep the chosen value and raise the change events.
+// Stand-in for Syncfusion's SfDatePicker and SfTimePicker (Syncfusion.SfPicker.XForms): keep the chosen value and raise the change events.
 using System;
 using Xamarin.Forms;
 
@@ -32,14 +32,6 @@ namespace Syncfusion.XForms.Pickers
         public Color BorderColor { get; set; }
         public FontAttributes HeaderFontAttribute { get; set; }
         public FontAttributes ColumnHeaderFontAttribute { get; set; }
-        public TextBoxViewStyle TextBoxViewStyle { get; set; }
-    }
-
-    public class TextBoxViewStyle
-    {
-        public Color BorderColor { get; set; }
-        public Color FocusedBorderColor { get; set; }
-        public Color DefaultFontColor { get; set; }
     }
 
     public class SfDatePicker : SfPicker
