@@ -85,7 +85,14 @@ namespace CYDARA.Host
         public string Alert { get { lock (_dialogs) return _dialogs.FirstOrDefault()?.Text; } }
 
         // A named element of the current page (or of its open popup), e.g. to read a value in a test.
-        public T Get<T>(string name) where T : class => OnMain(() => Find(name).Target as T);
+        // (Any named element of the pages on screen, shown or hidden.)
+        public T Get<T>(string name) where T : class => OnMain(() =>
+        {
+            foreach (var page in Enumerable.Reverse(Chain()))
+                foreach (var kv in ScreenReader.NamesOf(page))
+                    if (kv.Value == name) return kv.Key as T;
+            return Find(name).Target as T;
+        });
 
         // ---- input
 

@@ -92,7 +92,7 @@ namespace CYDARA.Host
 
         // The page's named elements: its fields of Element types (XamlC and hand-written
         // InitializeComponent both keep x:Name elements in fields).
-        static Dictionary<object, string> NamesOf(Page page)
+        public static Dictionary<object, string> NamesOf(Page page)
         {
             var names = new Dictionary<object, string>(ReferenceEqualityComparer.Instance);
             for (var t = page.GetType(); t != null && t != typeof(Page); t = t.BaseType)
@@ -185,6 +185,9 @@ namespace CYDARA.Host
                 case SearchBar sb: Add(sb, "search", sb.Text ?? "", hint ?? sb.Placeholder, enabled, Quote(sb.Text)); return;
                 case Button b: Add(b, "button", b.Text ?? "", null, enabled, "[" + b.Text + "]"); return;
                 case ImageButton ib: if (NameOf(ib) != null) Add(ib, "button", "", null, enabled, "[image]"); return;
+                case Image img:
+                    if (NameOf(img) != null || img.GestureRecognizers.Count > 0) Add(img, "image", (img.Source as FileImageSource)?.File ?? "", null, enabled);
+                    return;
                 case Switch sw: Add(sw, "switch", sw.IsToggled ? "on" : "off", hint, enabled); return;
                 case CheckBox cb: Add(cb, "check", cb.IsChecked ? "on" : "off", hint, enabled, cb.IsChecked ? "[x]" : "[ ]"); return;
                 case Picker pk:
@@ -239,6 +242,8 @@ namespace CYDARA.Host
                     return;
             }
             if (IsPopup(o)) return;
+            if (NameOf(o) != null || (o is View tv && tv.GestureRecognizers.Count > 0))
+                Items.Add(new Item { Target = o, Name = NameOf(o), Kind = "view", Enabled = enabled });
             var kids = ChildrenOf(o).ToList();
             if (kids.Count == 0 && Reflect.Get(o, "Text") is string other && (other != "" || NameOf(o) != null))
             {
