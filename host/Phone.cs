@@ -306,6 +306,7 @@ namespace CYDARA.Host
             MessagingCenter.Unsubscribe<Page, PromptArguments>(this, Page.PromptSignalName);
             typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static)?.Invoke(null, null);
             Application.ClearCurrent();
+            ScreenReader.CloseStalePopup();
             if (_networkSet) Environment.SetEnvironmentVariable("CYDARA_NETWORK", null);
             if (_current == this) _current = null;
         }

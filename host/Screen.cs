@@ -106,6 +106,12 @@ namespace CYDARA.Host
 
         static PropertyInfo _currentPopup;
 
+        // A popup the popup type still reports as open belongs to the app that is gone.
+        public static void CloseStalePopup()
+        {
+            if (_currentPopup?.GetValue(null) is object p && Reflect.Get(p, "IsOpen") is true) Reflect.Set(p, "IsOpen", false);
+        }
+
         // The page's popups that are open (its fields), and the one the popup type reports as open.
         static IEnumerable<object> OpenPopups(Page page)
         {
