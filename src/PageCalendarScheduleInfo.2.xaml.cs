@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace CYDARA
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PageCalendarScheduleInfo : PageBase
     {
         /// <summary>

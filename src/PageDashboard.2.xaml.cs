@@ -36,7 +36,7 @@ namespace CYDARA
         {
             // On success the result replaces _activities; on failure _activities keeps its
             // previous list and the exception propagates.
-            var request = new RequestGetActivities(delDetailsBeforeSave: true);
+            var request = new RequestGetActivities(isWithBirthdayGreeting: true);
             Response resp = await request.SendRequest();
             if (resp.response_code == "200")
             {

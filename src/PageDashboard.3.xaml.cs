@@ -2,6 +2,14 @@ using System.Collections.Generic;
 
 namespace CYDARA {
     public partial class PageDashboard : PageBase {
+        private global::Xamarin.Forms.Grid GridMain, GridControlJobsPresence, GridControlJobsWork, GridLoading;
+        private global::Xamarin.Forms.PancakeView.PancakeView GridLayoutSchedule, GridLayoutDispoTime, GridLayoutActivities;
+        private global::Xamarin.Forms.StackLayout TitleScheduleLayout, LayoutTitleDispoTime, LayoutInfoDispoTime, TitleActivitiesLayout;
+        private global::Xamarin.Forms.Label lblTitleSchedule, lblSearchSchedule, lblNotSchedule, LabelTitleDispoTime, LabelInfoDispoTime, LabelPresenceInfo, LabelWorkInfo, lblTitleActivities, lblNoActivities;
+        private global::Syncfusion.SfDataGrid.XForms.SfDataGrid GridSchedule, GridActivities;
+        private global::Syncfusion.XForms.Buttons.SfButton ButtonPresenceStart, ButtonPresenceStop, ButtonPresenceInsertWizardWorktime, ButtonPresenceInsert, ButtonStart, ButtonStop, ButtonInsertWizardWorktime, ButtonInsert;
+        private global::Xamarin.Forms.BoxView Line1;
+
         /// <summary>
         /// Builds the page tree; later children of gridMain, like gridLoading, draw on top.
         /// </summary>
@@ -633,5 +641,20 @@ namespace CYDARA {
             scrollView0.Content = gridMain;
             page0.SetValue(global::Xamarin.Forms.ContentPage.ContentProperty, scrollView0);
         }
+
+        // Column template loaders used above: each one builds its view from the factory in .4 to .7.
+        private class TemplateLoader { public object[] parentValues; public object root; }
+        private class ScheduleDateHeaderTemplate : TemplateLoader { public object LoadDataTemplate() => CreateTimeHeaderTemplate().CreateContent(); }
+        private class ScheduleDateCellTemplate : TemplateLoader { public object LoadDataTemplate() => CreateTimeCellTemplate().CreateContent(); }
+        private class ScheduleJobNumberHeaderTemplate : TemplateLoader { public object LoadDataTemplate() => CreateJobHeaderTemplate().CreateContent(); }
+        private class ScheduleJobNumberCellTemplate : TemplateLoader { public object LoadDataTemplate() => CreateJobTemplate().CreateContent(); }
+        private class ScheduleGroupHeaderTemplate : TemplateLoader { public object LoadDataTemplate() => CreateServiceHeaderTemplate().CreateContent(); }
+        private class ScheduleGroupCellTemplate : TemplateLoader { public object LoadDataTemplate() => CreatePersonGroupTemplate().CreateContent(); }
+        private class ScheduleAppointmentHeaderTemplate : TemplateLoader { public object LoadDataTemplate() => CreateAdditionalInfoHeaderTemplate().CreateContent(); }
+        private class ScheduleAppointmentCellTemplate : TemplateLoader { public object LoadDataTemplate() => CreateAdditionalInfoCellTemplate().CreateContent(); }
+        private class ActivityDateHeaderTemplate : TemplateLoader { public object LoadDataTemplate() => CreateDateTypeHeaderTemplate().CreateContent(); }
+        private class ActivityDateCellTemplate : TemplateLoader { public object LoadDataTemplate() => CreateDateActivityTemplate().CreateContent(); }
+        private class ActivitySubjectHeaderTemplate : TemplateLoader { public object LoadDataTemplate() => CreateSubjectHeaderTemplate().CreateContent(); }
+        private class ActivitySubjectCellTemplate : TemplateLoader { public object LoadDataTemplate() => CreateSubjectTextTemplate().CreateContent(); }
     }
 }

@@ -2,9 +2,7 @@ using Syncfusion.SfDataGrid.XForms;
 using SyncDataGrid = Syncfusion.SfDataGrid.XForms.SfDataGrid;
 using Xamarin.Forms;
 
-using CYDARA.Methods;
 using CYDARA.Models;
-using CYDARA.Models.MenuModels;
 using Syncfusion.Buttons.XForms;
 using Syncfusion.XForms.PopupLayout;
 using Xamarin.Essentials;

@@ -13,7 +13,6 @@ using Syncfusion.SfBusyIndicator.XForms;
 
 namespace CYDARA
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PageDashboard : PageBase
     {
         /// <summary>

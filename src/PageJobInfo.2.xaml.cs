@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace CYDARA
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PageJobInfo : PageBase
     {
         public PageJobInfo()

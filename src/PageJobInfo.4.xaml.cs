@@ -1,4 +1,3 @@
-using CYDARA.Core;
 using Syncfusion.SfDataGrid.XForms;
 using System;
 using System.Collections.Generic;
@@ -8,40 +7,8 @@ using Xamarin.Forms.Xaml;
 
 namespace CYDARA
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class PageJobInfo : PageBase
 	{
-		public PageJobInfo ()
-		{
-			InitializeComponent ();
-
-            if (Data != null)
-            {
-                string s = (Data[_dfnStrings] as string);
-                List<string> l = s.Deserialize<List<string>>();
-                // Field initializers run before the constructor body, so this assignment replaces
-                // the empty collection created by the field initializer.
-                s_jobinfos = new ObservableCollection<string>(l);
-            }
-        }
-
-        ObservableCollection<string> s_jobinfos = new ObservableCollection<string>();
-
-
-        void ButtonPartsDocuments_Clicked(object sender, EventArgs e)
-        {
-            // The unboxing cast needs CommandParameter to hold a Guid. It is set by the "guid"
-            // binding on the button, so an item without a Guid value makes this cast throw.
-            Guid guid = (Guid)((Syncfusion.XForms.Buttons.SfButton)sender).CommandParameter;
-
-            // Navigation is pushed on the main thread, because page navigation must run on the UI
-            // thread.
-            Device.BeginInvokeOnMainThread(async () =>
-            {
-                await Navigation.PushAsync(new PageJobPartDocumentManager(guid));
-            });
-        }
-
         // Item view for a job info entry: shows its description.
         View CreateDescriptionItemView()
         {
@@ -103,8 +70,7 @@ namespace CYDARA
             // Each generated item view gets its own button with this handler attached. The handler
             // gets the part from the button's bound parameter, not from the row position.
             buttonPartsDocuments.Clicked += ButtonPartsDocuments_Clicked;
-            // This is the Guid that the click handler unboxes and passes to the document manager
-            // page.
+            // This is the guid that the click handler looks up among the job's parts.
             buttonPartsDocuments.SetBinding(Syncfusion.XForms.Buttons.SfButton.CommandParameterProperty, new Binding("guid"));
 
             layout.Children.Add(buttonPartsDocuments);
