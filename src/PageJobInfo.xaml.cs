@@ -29,6 +29,14 @@ namespace CYDARA
 
             GridCheckinstructions.GridStyle = new DataGridStyle1();
             GridParts.GridStyle = new DataGridStyle1();
+            ColumnCheckinstructionNumberType.HeaderTemplate = CreateNumberTypeHeaderTemplate();
+            ColumnCheckinstructionNumberType.CellTemplate = CreateNumberTypeCellTemplate();
+            ColumnCheckinstructionDescription.HeaderTemplate = CreateDescriptionHeaderTemplate();
+            ColumnCheckinstructionDescription.CellTemplate = CreateDescriptionCellTemplate();
+            ColumnPartDescription.HeaderTemplate = CreateDescriptionHeaderTemplate();
+            ColumnPartDescription.CellTemplate = new DataTemplate(CreateDescriptionItemView);
+            ColumnPartDocuments.HeaderTemplate = new DataTemplate(CreatePartsHeaderView);
+            ColumnPartDocuments.CellTemplate = new DataTemplate(CreatePartDocumentsItemView);
 
             ButtonClient.BackgroundColor = _data.AccentColor;
             ButtonLocation.BackgroundColor = _data.AccentColor;
