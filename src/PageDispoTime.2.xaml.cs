@@ -237,9 +237,9 @@ namespace CYDARA
 
 			try
 			{
-				// Details are always requested for CurrentDate, whatever day is selected. On a
+				// Details are requested for the selected day. On a
 				// non-200 reply or an exception, an empty list is returned.
-				RequestGetDispotimeReportPersonDetails request = new RequestGetDispotimeReportPersonDetails(_data.CurrentDate);
+				RequestGetDispotimeReportPersonDetails request = new RequestGetDispotimeReportPersonDetails(_data.SelectedDate);
 				Response resp = await request.SendRequest();
 				if (resp.response_code == "200")
 				{
@@ -350,7 +350,7 @@ namespace CYDARA
 			contextMenu.IsOpen = false;
 		}
 
-		private void OnGridLongPressed(object sender, GridLongPressedEventsArgs e)
+		private void OnGridLongPressed(object sender, GridLongPressedEventArgs e)
 		{
 			// The item is kept for the later context-menu actions. Non-data rows leave it null and
 			// show no menu.

@@ -1,7 +1,6 @@
 namespace CYDARA
 {
     using System;
-    using CYDARA.DAL.DataModel;
     using PCLStorage;
     using Syncfusion.SfDataGrid.XForms;
     using Syncfusion.XForms.Buttons;
@@ -11,37 +10,17 @@ namespace CYDARA
     using Xamarin.Forms.PancakeView;
     using Xamarin.Forms.Xaml;
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PageDispoTime : PageBase
     {
-        private readonly PageProperties pageProperties = new PageProperties();
-
-        public PageDispoTime()
-        {
-            this.InitializeComponent();
-
-            // The page uses its own footer instead of the standard one and hides the group line.
-            this.pageProperties.ShowFooter = true;
-            this.pageProperties.UseStandardFooter = false;
-            this.pageProperties.ShowGroupLine = false;
-
-            this.DataContext = new DispoTimeViewModel(this);
-
-            // Falls back to an empty title when the application resources have no PageSubTitle
-            // entry.
-            if (Application.Current.Resources.ContainsKey("PageSubTitle") == true)
-            {
-                this.Title = (string)Application.Current.Resources["PageSubTitle"];
-            }
-            else
-            {
-                this.Title = string.Empty;
-            }
-
-            // Runs after InitializeComponent because it reads GridControlJobsPresence, which is
-            // created there.
-            this.Init();
-        }
+        private Grid MainGrid, GridControlJobsPresence, GridControlJobsWork, GridLoading;
+        private SfDatePicker txtReportDate;
+        private SfButton ButtonToday, cmdPreviousDay, btnDate, cmdNextDay, ButtonPresenceStart, ButtonPresenceStop, ButtonPresenceInsertWizardWorktime, ButtonPresenceInsert,
+            ButtonStart, ButtonStop, ButtonInsertWizardWorktime, ButtonInsert, ButtonViewJobsWork, ButtonViewJobsPresence;
+        private PancakeView GridLayoutSchedule;
+        private StackLayout TitleScheduleLayout, ViewSelector, TitleActivitiesLayout;
+        private Label lblTitleSchedule, LabelPresenceInfo, LabelWorkInfo, lblTitleActivities, LabelNoDispoTime;
+        private BoxView Line1;
+        private SfDataGrid GridDispoTime;
 
         private void InitializeComponent()
         {
@@ -730,6 +709,141 @@ namespace CYDARA
             this.Content = this.MainGrid;
         }
 
+        #region Templates
+
+        private static DataTemplate CreatePerformanceDataHeaderTemplate()
+        {
+            return new DataTemplate(() => new Label
+            {
+                FontSize = 12,
+                FontAttributes = FontAttributes.Bold,
+                TextColor = Color.Black,
+                Padding = new Thickness(10, 10, 0, 0),
+                Text = "Leistungsdaten",
+                LineBreakMode = LineBreakMode.TailTruncation
+            });
+        }
+
+        private static DataTemplate CreateDispoTimeCellTemplate()
+        {
+            return new DataTemplate(() =>
+            {
+                StackLayout layout = new StackLayout
+                {
+                    Orientation = StackOrientation.Horizontal
+                };
+
+                Image image = new Image
+                {
+                    Margin = new Thickness(10, 0, 0, 0),
+                    VerticalOptions = LayoutOptions.Center,
+                    HorizontalOptions = LayoutOptions.Start,
+                    WidthRequest = 22
+                };
+                Grid.SetColumn(image, 0);
+                image.SetBinding(Image.SourceProperty, "StatusIcon");
+                layout.Children.Add(image);
+
+                StackLayout textLayout = new StackLayout
+                {
+                    Padding = new Thickness(5, 0, 5, 0)
+                };
+
+                Label labelType = new Label
+                {
+                    HeightRequest = 18,
+                    Margin = new Thickness(2, 7, 10, 0),
+                    FontAttributes = FontAttributes.Bold,
+                    FontSize = 12,
+                    LineBreakMode = LineBreakMode.TailTruncation,
+                    TextColor = Color.Black
+                };
+                labelType.SetBinding(Label.TextProperty, "DetailTypeAndShiftDisplay");
+                textLayout.Children.Add(labelType);
+
+                Label labelValue = new Label
+                {
+                    HeightRequest = 20,
+                    Margin = new Thickness(2, -5, 10, 0),
+                    FontSize = 12,
+                    LineBreakMode = LineBreakMode.TailTruncation,
+                    TextColor = Color.Black
+                };
+                labelValue.SetBinding(Label.TextProperty, "ReadableValue");
+                textLayout.Children.Add(labelValue);
+
+                layout.Children.Add(textLayout);
+                return layout;
+            });
+        }
+
+        private static DataTemplate CreateCustomerJobHeaderTemplate()
+        {
+            return new DataTemplate(() => new Label
+            {
+                FontSize = 12,
+                FontAttributes = FontAttributes.Bold,
+                TextColor = Color.Black,
+                Padding = new Thickness(6, 10, 0, 0),
+                Text = "Kunde / Auftrag",
+                LineBreakMode = LineBreakMode.TailTruncation
+            });
+        }
+
+        private static DataTemplate CreateClientCellTemplate()
+        {
+            return new DataTemplate(() =>
+            {
+                Label label = new Label
+                {
+                    Margin = new Thickness(6, 7, 10, 0),
+                    FontSize = 12,
+                    LineBreakMode = LineBreakMode.TailTruncation,
+                    TextColor = Color.Black
+                };
+                label.SetBinding(Label.TextProperty, "ClientAndLocationNameLine");
+                return label;
+            });
+        }
+
+        private static DataTemplate CreateItemHeaderTemplate()
+        {
+            return new DataTemplate(() => new Label
+            {
+                FontSize = 12,
+                FontAttributes = FontAttributes.Bold,
+                TextColor = Color.Black,
+                Padding = new Thickness(6, 10, 0, 0),
+                Text = "Tätigkeit",
+                LineBreakMode = LineBreakMode.TailTruncation
+            });
+        }
+
+        private static DataTemplate CreateItemCellTemplate()
+        {
+            return new DataTemplate(() =>
+            {
+                Label label = new Label
+                {
+                    Margin = new Thickness(6, 7, 10, 0),
+                    FontSize = 12,
+                    LineBreakMode = LineBreakMode.TailTruncation,
+                    TextColor = Color.Black
+                };
+                label.SetBinding(Label.TextProperty, "PersonGroupCCMItemNameDisplay");
+                return label;
+            });
+        }
+        #endregion
+
+        // Loaders of the grid columns' templates in InitializeComponent
+        private class bw { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreatePerformanceDataHeaderTemplate().CreateContent(); }
+        private class bx { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreateDispoTimeCellTemplate().CreateContent(); }
+        private class bz { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreateCustomerJobHeaderTemplate().CreateContent(); }
+        private class ca { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreateClientCellTemplate().CreateContent(); }
+        private class cb { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreateItemHeaderTemplate().CreateContent(); }
+        private class cc { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreateItemCellTemplate().CreateContent(); }
+
         private void Init()
         {
             // Connectivity is read once, when the page is built. The attendance controls are not
@@ -755,217 +869,6 @@ namespace CYDARA
         protected override void OnAppearing()
         {
             base.OnAppearing();
-        }
-
-        protected override bool OnBackButtonPressed()
-        {
-            // Clearing DataContext makes every handler's `is DispoTimeViewModel` check fail, so
-            // clicks that arrive during the back navigation do nothing.
-            this.DataContext = null;
-
-            // Drops the detail reference held by the navigation page so this page is not kept
-            // after leaving it.
-            if (Application.Current.MainPage is FlyoutAppMaster appMasterDetail)
-            {
-                ((HealthTipsNavigationPage)appMasterDetail.Detail).Detail = null;
-            }
-
-            // Returning false lets the platform's default back navigation go ahead after the
-            // cleanup.
-            return false;
-        }
-
-        private void OnGotoToday(object sender, EventArgs eventArgs)
-        {
-            if (this.DataContext is DispoTimeViewModel viewModel)
-            {
-                viewModel.ChangeDateToToday();
-            }
-        }
-
-        private void OnGotoPreviousDay(object sender, EventArgs eventArgs)
-        {
-            if (this.DataContext is DispoTimeViewModel viewModel)
-            {
-                viewModel.ChangeDateOffset(-1);
-            }
-        }
-
-        private void OnGotoNextDay(object sender, EventArgs eventArgs)
-        {
-            if (this.DataContext is DispoTimeViewModel viewModel)
-            {
-                viewModel.ChangeDateOffset(1);
-            }
-        }
-
-        private void OnOpenDatePicker(object sender, EventArgs eventArgs)
-        {
-            this.txtReportDate.IsOpen = true;
-        }
-
-        private void DateChanged(object sender, Syncfusion.XForms.Pickers.DateChangedEventArgs eventArgs)
-        {
-            if (eventArgs.NewValue == null)
-            {
-                // A cleared picker value is replaced by the previous date, so the picker never
-                // stays empty and the view model keeps its current day.
-                this.txtReportDate.SelectedDate = Convert.ToDateTime(eventArgs.OldValue);
-            }
-            else
-            {
-                // Reads SelectedDate rather than NewValue, and only passes it on when it has a
-                // value, so ChangeDate always gets a concrete date.
-                if (this.DataContext is DispoTimeViewModel viewModel && this.txtReportDate.SelectedDate.HasValue)
-                {
-                    viewModel.ChangeDate(this.txtReportDate.SelectedDate.Value);
-                }
-            }
-        }
-
-        private void OnGridTapped(object sender, GridTappedEventArgs args)
-        {
-            // Row 0 is the header row, and because rows are grouped by staffname, row 1 is the
-            // first group caption. Only indices above 1 are treated as records and cast to
-            // DispotimeView.
-            if (args.RowColumnIndex.RowIndex > 1 && this.DataContext is DispoTimeViewModel viewModel)
-            {
-                var dispotimeDetails = (DispotimeView)this.GridDispoTime.GetRecordAtRowIndex(args.RowColumnIndex.RowIndex);
-                viewModel.NavigateToEdit(dispotimeDetails.Id, this);
-            }
-        }
-
-        private void OnGridLongPressed(object sender, GridLongPressedEventArgs args)
-        {
-            // Uses the same row rule as a tap, so a long press opens the same edit page.
-            if (args.RowColumnIndex.RowIndex > 1 && this.DataContext is DispoTimeViewModel viewModel)
-            {
-                var dispotimeDetails = (DispotimeView)this.GridDispoTime.GetRecordAtRowIndex(args.RowColumnIndex.RowIndex);
-                viewModel.NavigateToEdit(dispotimeDetails.Id, this);
-            }
-        }
-
-        private async void OnPresenceStart(object sender, EventArgs eventArgs)
-        {
-            if (this.DataContext is DispoTimeViewModel viewModel)
-            {
-                // Start passes both flags as true, while the "+" handler below calls the same
-                // method with its defaults.
-                await viewModel.ExecuteNewPresenceAndJob(true, true);
-                // The refresh runs only after the awaited operation finishes, so the list shows
-                // its result. Because the handler is async void, exceptions from the await are not
-                // returned to the caller.
-                this.OnDataRefresh(sender, eventArgs);
-            }
-        }
-
-        private async void OnPresenceStop(object sender, EventArgs eventArgs)
-        {
-            if (this.DataContext is DispoTimeViewModel viewModel)
-            {
-                await viewModel.ExecuteEndPresenceAndJob();
-                this.OnDataRefresh(sender, eventArgs);
-            }
-        }
-
-        private async void OnPresenceInsert(object sender, EventArgs eventArgs)
-        {
-            if (this.DataContext is DispoTimeViewModel viewModel)
-            {
-                await viewModel.ExecuteNewPresenceAndJob();
-                this.OnDataRefresh(sender, eventArgs);
-            }
-        }
-
-        private async void OnPresenceInsertWizardWorktime(object sender, EventArgs eventArgs)
-        {
-            if (this.DataContext is DispoTimeViewModel viewModel)
-            {
-                await viewModel.ExecuteNewPresence();
-                this.OnDataRefresh(sender, eventArgs);
-            }
-        }
-
-        private async void OnStart(object sender, EventArgs eventArgs)
-        {
-            if (this.DataContext is DispoTimeViewModel viewModel)
-            {
-                await viewModel.ExecuteNewJob();
-                this.OnDataRefresh(sender, eventArgs);
-            }
-        }
-
-        private async void OnStop(object sender, EventArgs eventArgs)
-        {
-            if (this.DataContext is DispoTimeViewModel viewModel)
-            {
-                await viewModel.ExecuteEndJob();
-                this.OnDataRefresh(sender, eventArgs);
-            }
-        }
-
-        private async void OnInsert(object sender, EventArgs eventArgs)
-        {
-            if (this.DataContext is DispoTimeViewModel viewModel)
-            {
-                await viewModel.ExecuteNewJob();
-                this.OnDataRefresh(sender, eventArgs);
-            }
-        }
-
-        private async void OnInsertWizardWorktime(object sender, EventArgs eventArgs)
-        {
-            if (this.DataContext is DispoTimeViewModel viewModel)
-            {
-                await viewModel.ExecuteNewJobWizard();
-                this.OnDataRefresh(sender, eventArgs);
-            }
-        }
-
-        private async void OnViewJobsWork(object sender, EventArgs eventArgs)
-        {
-            try
-            {
-                if (this.DataContext is DispoTimeViewModel viewModel)
-                {
-                    // Acts only when the mode actually changes, so tapping the active tab does not
-                    // trigger a reload or recolour the buttons.
-                    if (viewModel.JobViewModeWork == false)
-                    {
-                        this.ButtonViewJobsWork.BackgroundColor = Color.FromHex("#B8CE6C");
-                        this.ButtonViewJobsPresence.BackgroundColor = Color.FromHex("#DDDDDD");
-                        // The mode flag is set before the refresh, so the reload uses the newly
-                        // selected list.
-                        viewModel.JobViewModeWork = true;
-                        this.OnDataRefresh(sender, eventArgs);
-                    }
-                }
-            }
-            catch (System.Exception)
-            {
-            }
-        }
-
-        private async void OnViewJobsPresence(object sender, EventArgs eventArgs)
-        {
-            try
-            {
-                if (this.DataContext is DispoTimeViewModel viewModel)
-                {
-                    // This mirrors OnViewJobsWork: the button colours and the flag are switched
-                    // together, so the highlighted button matches JobViewModeWork.
-                    if (viewModel.JobViewModeWork == true)
-                    {
-                        this.ButtonViewJobsWork.BackgroundColor = Color.FromHex("#DDDDDD");
-                        this.ButtonViewJobsPresence.BackgroundColor = Color.FromHex("#B8CE6C");
-                        viewModel.JobViewModeWork = false;
-                        this.OnDataRefresh(sender, eventArgs);
-                    }
-                }
-            }
-            catch (System.Exception)
-            {
-            }
         }
     }
 }

@@ -1,3 +1,4 @@
+// Another app's page under the same class name: kept for reference, left out of the build (see src/CYDARA.csproj).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -917,88 +918,6 @@ namespace CYDARA
                 ButtonViewJobsPresence.TextColor = Color.Black;
                 ButtonViewJobsPresence.FontSize = FontSize.FromSettings();
             }
-        }
-        #endregion
-
-        #region Templates
-
-        private static DataTemplate CreatePerformanceDataHeaderTemplate()
-        {
-            return new DataTemplate(() => new Label
-            {
-                FontSize = 12,
-                FontAttributes = FontAttributes.Bold,
-                TextColor = Color.Black,
-                Padding = new Thickness(10, 10, 0, 0),
-                Text = "Leistungsdaten",
-                LineBreakMode = LineBreakMode.TailTruncation
-            });
-        }
-
-        private static DataTemplate CreateDispoTimeCellTemplate()
-        {
-            return new DataTemplate(() =>
-            {
-                StackLayout layout = new StackLayout
-                {
-                    Orientation = StackOrientation.Horizontal
-                };
-
-                Image image = new Image
-                {
-                    Margin = new Thickness(10, 0, 0, 0),
-                    VerticalOptions = LayoutOptions.Center,
-                    HorizontalOptions = LayoutOptions.Start,
-                    WidthRequest = 22
-                };
-                Grid.SetColumn(image, 0);
-                image.SetBinding(Image.SourceProperty, "StatusIcon");
-                layout.Children.Add(image);
-
-                StackLayout textLayout = new StackLayout
-                {
-                    Padding = new Thickness(5, 0, 5, 0)
-                };
-
-                Label labelType = new Label
-                {
-                    HeightRequest = 18,
-                    Margin = new Thickness(2, 7, 10, 0),
-                    FontAttributes = FontAttributes.Bold,
-                    FontSize = 12,
-                    LineBreakMode = LineBreakMode.TailTruncation,
-                    TextColor = Color.Black
-                };
-                labelType.SetBinding(Label.TextProperty, "DetailTypeAndShiftDisplay");
-                textLayout.Children.Add(labelType);
-
-                Label labelValue = new Label
-                {
-                    HeightRequest = 20,
-                    Margin = new Thickness(2, -5, 10, 0),
-                    FontSize = 12,
-                    LineBreakMode = LineBreakMode.TailTruncation,
-                    TextColor = Color.Black
-                };
-                labelValue.SetBinding(Label.TextProperty, "ReadableValue");
-                textLayout.Children.Add(labelValue);
-
-                layout.Children.Add(textLayout);
-                return layout;
-            });
-        }
-
-        private static DataTemplate CreateCustomerJobHeaderTemplate()
-        {
-            return new DataTemplate(() => new Label
-            {
-                FontSize = 12,
-                FontAttributes = FontAttributes.Bold,
-                TextColor = Color.Black,
-                Padding = new Thickness(6, 10, 0, 0),
-                Text = "Kunde / Auftrag",
-                LineBreakMode = LineBreakMode.TailTruncation
-            });
         }
         #endregion
 

@@ -14,7 +14,6 @@ using Xamarin.Forms.Xaml;
 
 namespace CYDARA
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PageDispoTime : PageBase
     {
         /// <summary>

@@ -1,7 +1,6 @@
 using CYDARA.Anwendungs_Infrastruktur;
 using CYDARA.Models;
 using CYDARA.Storage;
-using CYDARA.WebApi;
 using Syncfusion.SfDataGrid.XForms;
 using Syncfusion.XForms.PopupLayout;
 using System;

@@ -1,8 +1,5 @@
 using CYDARA.Anwendungs_Infrastruktur;
-using CYDARA.GUI_Helper;
-using CYDARA.GUI_Klassen;
 using CYDARA.Models;
-using CYDARA.Models.GUI;
 using CYDARA.Network.Requests;
 using CYDARA.Utils;
 using System;
@@ -11,8 +8,6 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using Syncfusion.XForms.TextInputLayout;
 using System.Linq;
-using CYDARA.Models.GUI_General;
-using CYDARA.Models.GUI_Utils;
 using Xamarin.Forms.PancakeView;
 using Syncfusion.XForms.Buttons;
 
@@ -27,13 +22,6 @@ namespace CYDARA
     /// </summary>
     public partial class PageDispoTimeEdit : PageBase
     {   
-        /// <summary>
-        /// Picker modes (used to setup the different timers for which start and end time is concidered)
-        /// </summary>
-        private enum PickerModes
-        {
-            TIMEFROM, TIMETO
-        }
 
         
         /// <summary>

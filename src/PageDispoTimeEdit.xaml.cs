@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using CYDARA.Models;
 using CYDARA.Storage;
-using CYDARA.Util;
 using Syncfusion.XForms.Buttons;
 using Syncfusion.XForms.ComboBox;
 using Syncfusion.XForms.Pickers;
@@ -15,7 +14,7 @@ namespace CYDARA
     [XamlCompilation (XamlCompilationOptions.Compile)]
     public partial class PageDispoTimeEdit : PageBase
     {
-        public enum PageModes { INSERT, START, START4STOP, START4STOPALL, STOP, STOP4START, STOPALL }
+        public enum PageModes { INSERT, START, START4STOP, START4STOPALL, STOP, STOP4START, STOPALL, EDIT }
         readonly bool _isPresenceMode = false;
         PickerModes _pickerMode;
         string _employeeFrom, _employeeTo;
@@ -33,7 +32,7 @@ namespace CYDARA
         List<PersonGroupPerson> _personGroupPersons;
         PersonGroupPerson _personGroupPerson;
 
-        public PageDispoTimeEdit (DataManager data, PageModes pageMode, JobList jobList, ReportPersonsDetailList rpdc, bool isPresenceMode)
+        public PageDispoTimeEdit (DataManager data, PageModes pageMode, JobList jobList, ReportPersonsDetailList rpdc, bool isPresenceMode = false)
         {
             _data = data;
             _pageMode = pageMode;
@@ -139,7 +138,7 @@ namespace CYDARA
             UpdateJob ();
         }
 
-        public PageDispoTimeEdit (DataManager data, ReportPersonDetail rp, PageModes pageMode, JobList jobList, bool isPresenceMode)
+        public PageDispoTimeEdit (DataManager data, ReportPersonDetail rp, PageModes pageMode, JobList jobList, bool isPresenceMode = false)
         {
             _rpd = rp;
             _data = data;
@@ -191,7 +190,7 @@ namespace CYDARA
                 txtKmType.Text = "Fahrer Privatfahrzeug";
                 break;
             case "kma":
-                txtKmType.Text = "Fahrer Beifahrer";
+                txtKmType.Text = "Beifahrer";
                 break;
             }
 

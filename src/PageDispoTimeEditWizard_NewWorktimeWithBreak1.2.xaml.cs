@@ -8,7 +8,6 @@ using Syncfusion.XForms.ComboBox;
 using Syncfusion.XForms.Pickers;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 
 namespace CYDARA

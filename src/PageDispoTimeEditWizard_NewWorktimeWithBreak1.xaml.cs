@@ -17,8 +17,6 @@ using Plugin.DeviceInfo;
 using CYDARA;
 using CYDARA.Storage; 
 using CYDARA.Models;
-using CYDARA.Pages;
-using CYDARA.Services;
 
 namespace CYDARA
 {
@@ -60,7 +58,7 @@ namespace CYDARA
             if (_data.DispoTimeCurrentPersongroupGuid != "") _rpd.persongroupguid = _data.DispoTimeCurrentPersongroupGuid;
             // Falls back to the logged-in user when no staff id was preset; the cast assumes the
             // app property holds an int, since a null default cannot be unboxed to int.
-            if (_rpd.staffid == 0) _rpd.staffid = (int)_data.GetAppProperty("currentuserid", included: false, defaultValue: null);
+            if (_rpd.staffid == 0) _rpd.staffid = (int)_data.GetAppProperty("currentuserid", useGlobal: false, defaultValue: null);
             if (_data.DispoTimeCurrentShift != null) _rpd.shift = _data.DispoTimeCurrentShift;
 
 			// Done after the _rpd defaults are set, so selection handlers fired by the XAML
@@ -258,7 +256,7 @@ namespace CYDARA
                         int staffid = _rpd.staffid;
                         // Prefers the staff id already in the record, else the current user; if
                         // neither is in the list, the first person is selected.
-                        if (staffid == 0) staffid = (int)_data.GetAppProperty("currentuserid", included: false, defaultValue: null);
+                        if (staffid == 0) staffid = (int)_data.GetAppProperty("currentuserid", useGlobal: false, defaultValue: null);
 
                         foreach (var pgp in _personGroupPersons)
                         {
@@ -381,7 +379,7 @@ namespace CYDARA
         {
             List<PersonGroup> personGroups = new List<PersonGroup>();
             // Defaults to the current user; a person chosen in the staff combo takes precedence.
-            int staffid = (int)_data.GetAppProperty("currentuserid", included: false, defaultValue: null);
+            int staffid = (int)_data.GetAppProperty("currentuserid", useGlobal: false, defaultValue: null);
             if (_personGroupPerson != null) staffid = _personGroupPerson.id;
 
             foreach (var pg in _job.PersonGroupList)
