@@ -237,8 +237,8 @@ namespace CYDARA
 
 			try
 			{
-				// Details are requested for the selected day. On a
-				// non-200 reply or an exception, an empty list is returned.
+				// Details are requested for the selected day. On a non-200 reply or an
+				// exception, an empty list is returned.
 				RequestGetDispotimeReportPersonDetails request = new RequestGetDispotimeReportPersonDetails(_data.SelectedDate);
 				Response resp = await request.SendRequest();
 				if (resp.response_code == "200")
