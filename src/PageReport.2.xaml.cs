@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace CYDARA
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PageReport : PageBase
     {
         private Grid MainGrid;
@@ -263,7 +262,7 @@ namespace CYDARA
                 SelectionMode = Syncfusion.SfDataGrid.XForms.SelectionMode.None,
                 HorizontalScrollBarVisibility = true
             };
-            GridParts.SetValue(Layout.PaddingProperty, new Thickness(0));
+            GridParts.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0));
             GridParts.GridTapped += OnGridTapped;
             GridParts.GridLongPressed += OnGridLongPressed;
 
@@ -273,6 +272,8 @@ namespace CYDARA
                 HeaderTextAlignment = TextAlignment.Start,
                 TextAlignment = TextAlignment.Start,
                 MappingName = "partnumber1",
+                HeaderTemplate = CreatePartHeaderTemplate(),
+                CellTemplate = CreatePartCellTemplate(),
                 ColumnSizer = ColumnSizer.Star,
                 MinimumWidth = 100
             });
@@ -282,6 +283,8 @@ namespace CYDARA
                 HeaderTextAlignment = TextAlignment.Start,
                 TextAlignment = TextAlignment.Start,
                 MappingName = "part_containernumber",
+                HeaderTemplate = CreateSerialHeaderTemplate(),
+                CellTemplate = CreateContainerSerialTemplate(),
                 ColumnSizer = ColumnSizer.Star,
                 MinimumWidth = 80
             });
@@ -291,6 +294,8 @@ namespace CYDARA
                 HeaderTextAlignment = TextAlignment.Start,
                 TextAlignment = TextAlignment.Start,
                 MappingName = "part_chargenr",
+                HeaderTemplate = CreateChargeHeaderTemplate(),
+                CellTemplate = CreateChargeDeliveryTemplate(),
                 ColumnSizer = ColumnSizer.Auto,
                 MaximumWidth = 150,
                 MinimumWidth = 80
@@ -301,6 +306,8 @@ namespace CYDARA
                 HeaderTextAlignment = TextAlignment.End,
                 TextAlignment = TextAlignment.End,
                 MappingName = "count_checked",
+                HeaderTemplate = CreateCheckedHeaderTemplate(),
+                CellTemplate = CreateCheckedCellTemplate(),
                 Width = 90
             });
             GridParts.Columns.Add(new GridTemplateColumn
@@ -309,6 +316,8 @@ namespace CYDARA
                 HeaderTextAlignment = TextAlignment.End,
                 TextAlignment = TextAlignment.End,
                 MappingName = "count_ok",
+                HeaderTemplate = CreateOkHeaderTemplate(),
+                CellTemplate = CreateOkCellTemplate(),
                 Width = 90
             });
             GridParts.Columns.Add(new GridTemplateColumn
@@ -317,6 +326,8 @@ namespace CYDARA
                 HeaderTextAlignment = TextAlignment.End,
                 TextAlignment = TextAlignment.End,
                 MappingName = "count_notok",
+                HeaderTemplate = CreateNotOkHeaderTemplate(),
+                CellTemplate = NotOkCellTemplate,
                 Width = 90
             });
             GridParts.Columns.Add(new GridTemplateColumn
@@ -325,6 +336,8 @@ namespace CYDARA
                 HeaderTextAlignment = TextAlignment.End,
                 TextAlignment = TextAlignment.End,
                 MappingName = "count_reworked",
+                HeaderTemplate = ReworkedHeaderTemplate,
+                CellTemplate = ReworkedCellTemplate,
                 Width = 90
             });
             GridParts.Columns.Add(new GridTemplateColumn
@@ -333,6 +346,8 @@ namespace CYDARA
                 HeaderTextAlignment = TextAlignment.End,
                 TextAlignment = TextAlignment.End,
                 MappingName = "count_reworked_ok",
+                HeaderTemplate = ReworkedOkHeaderTemplate,
+                CellTemplate = ReworkedOkCellTemplate,
                 Width = 90
             });
             GridParts.Columns.Add(new GridTemplateColumn
@@ -341,6 +356,8 @@ namespace CYDARA
                 HeaderTextAlignment = TextAlignment.Start,
                 TextAlignment = TextAlignment.End,
                 MappingName = "count_failed",
+                HeaderTemplate = CreateLockedHeaderTemplate(),
+                CellTemplate = CreateFailedCountCellTemplate(),
                 Width = 90
             });
 

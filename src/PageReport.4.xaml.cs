@@ -16,7 +16,6 @@ namespace CYDARA
     /// 
     /// </summary>
     // ==================================================================================
-    [XamlCompilation(XamlCompilationOptions.Compile)]
      public partial class PageReport : PageBase
     {
         // ==================================================================================

@@ -10,7 +10,6 @@ using Xamarin.Essentials;
 
 namespace CYDARA
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PageReport : PageBase
     {
         /// <summary>

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace CYDARA
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PageReport : PageBase
     {
         private DataTemplate CreateLockedHeaderTemplate()
