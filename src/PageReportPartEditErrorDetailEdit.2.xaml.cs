@@ -9,72 +9,8 @@ using Syncfusion.XForms.TextInputLayout;
 
 namespace CYDARA
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PageReportPartEditErrorDetailEdit : PageBase
     {
-        #region Überschreibung geerbter Methoden / Properties / Events
-
-        public override string GetTitleText() { return AppSettings.GetText(TextType.T030_CatalogueNumber); }
-        public override string GetSubTitleText() { return $"{AppSettings.UserName}"; }
-        public override bool AddLogoToTitle { get { return true; } }
-
-        protected override void OnAppearing()
-        {
-            base.OnAppearing();
-            // The article-error cache search starts without being awaited, so the page appears
-            // before the search completes and any failure in it is not seen here.
-            Task.Run(async () => { await AppSettings.DBArticleErrors.SearchCache(""); });
-        }
-
-        #endregion
-
-        public override bool DoCancel()
-        {
-            ReportPartErrorDetail rpd = (ReportPartErrorDetail)Document;
-            // The error record is trashed before the base cancel runs and deleted only when that
-            // cancel succeeds; if the base cancel returns false, the record stays trashed.
-            rpd.CB_Error.Trash();
-            var result = base.DoCancel();
-            if (result) rpd.CB_Error.DoDelete();
-            return result;
-        }
-
-        public override bool DoSave()
-        {
-            // The error record is saved only after the base save succeeds; it is then marked as no
-            // longer new and switched to XML-cache persistence before its own save.
-            var result = base.DoSave();
-            if (result)
-            {
-                ReportPartErrorDetail rpd = (ReportPartErrorDetail)Document;
-                rpd.CB_Error.IsNew = false;
-                rpd.CB_Error.DataObjectMode = PersistenceMode.eXMLCache;
-                rpd.CB_Error.DoSave();
-            }
-
-            return result;
-        }
-
-        public PageReportPartEditErrorDetailEdit() : base()
-        {
-            InitializeComponent();
-            ShowDataObject = false;
-            ShowIgnoriereAenderungen = false;
-            ShowEinblenden = false;
-
-        }
-
-        /// <summary>
-        /// Raising a change for "Gesamt" makes bindings on the total recompute before the widgets
-        /// are refreshed.
-        /// </summary>
-        public void RefreshGesamt()
-        {
-            ReportPartErrorDetail rpd = (ReportPartErrorDetail)Document;
-            rpd.OnPropertyChanged("Gesamt");
-            RefreshWidgets();
-        }
-
         #region Layout
 
         private static readonly Color ButtonColor = Color.FromHex("#F7AE40");
@@ -392,43 +328,6 @@ namespace CYDARA
 
         #endregion
 
-        #region Methoden für Formularmanagement
-
-        public bool CheckAnzahlen()
-        {
-            bool result = true;
-            return result;
-        }
-
-        /// <summary>
-        /// Builds a catalogue entry under the "E" identifier with a new version ID for that
-        /// catalogue and stores it in the cache before returning it.
-        /// </summary>
-        public async Task<Catalogue> CreateMyCatalogEntry()
-        {
-            Catalogue result = AppSettings.DBCatalogue.Create();
-            result.Kennung = "E";
-            result.Katalog_ID = AppSettings.DBCatalogue.GetKatalogIDfromKennung("E");
-            result.VersionsID = AppSettings.DBCatalogue.CreateNewVersionsID(result.Katalog_ID);
-            await AppSettings.DBCatalogue.SaveToCache(result);
-            return result;
-        }
-
-        /// <summary>
-        /// Same as above for an error catalogue entry; its Katalog_ID and version also come from
-        /// the "E" catalogue.
-        /// </summary>
-        public async Task<CatalogueErrors> CreateMyErrorCatalogEntry()
-        {
-            CatalogueErrors result = AppSettings.DBArticleErrors.Create();
-            result.Katalog_ID = AppSettings.DBCatalogue.GetKatalogIDfromKennung("E");
-            result.VersionsID = AppSettings.DBCatalogue.CreateNewVersionsID(result.Katalog_ID);
-            await AppSettings.DBArticleErrors.SaveToCache(result);
-            return result;
-        }
-
-        #endregion
-
         /// <summary>
         /// Returns 0 for null, empty, non-numeric or out-of-range text, because int.TryParse fails
         /// on all of them.
@@ -437,98 +336,6 @@ namespace CYDARA
         {
             int value;
             return int.TryParse(text, out value) ? value : 0;
-        }
-
-        /// <summary>
-        /// All four count entries share this handler, so a change in any one of them copies all
-        /// four values into the document.
-        /// </summary>
-        async void OnValueChanged(object sender, EventArgs e)
-        {
-            ReportPartErrorDetail rpd = (ReportPartErrorDetail)Document;
-            // The cast above yields null when there is no document, so the counts are copied only
-            // when a document exists; RefreshGesamt below still runs either way.
-            if (Document != null)
-            {
-                // Empty or non-numeric text counts as 0 through ParseCount, so clearing a field
-                // sets that count to zero and does not fail.
-                rpd.Akt_isc = ParseCount(txtNotOK.Text);
-                rpd.Akt_zus = ParseCount(txtReworked.Text);
-                rpd.Akt_nzus = ParseCount(txtReworkedOK.Text);
-                rpd.Akt_gesp = ParseCount(txtFailed.Text);
-            }
-
-            RefreshGesamt();
-            // The entry status is updated 100 ms after the totals refresh, not at the same moment.
-            await Task.Delay(100);
-            OnEntryStatusChanged();
-        }
-
-        async void ButtonCatalogueSelector_Clicked(object sender, EventArgs e)
-        {
-            ReportPartErrorDetail rpd = (ReportPartErrorDetail)Document;
-            Keyboard.HideKeyboard();
-            ArticleCatalogueSelector form = new ArticleCatalogueSelector();
-            await form.ShowCatalogSelect();
-            // Nothing changes when the selector was left without a change or without a selected
-            // catalogue error.
-            if (form.IsChanged)
-            {
-                if (form.SelectedCatalogueErrors != null)
-                {
-                    // Kennung, Fehler_ID, Katalognummer, supplier unit price and description are
-                    // copied from the chosen catalogue error into the document, so the save checks
-                    // see the new catalogue number.
-                    rpd.CB_Error.CB_CatalogueErrors = form.SelectedCatalogueErrors;
-                    rpd.Kennung = rpd.CB_Error.CB_CatalogueErrors.Kennung;
-                    rpd.Fehler_ID = rpd.CB_Error.CB_CatalogueErrors.Fehler_ID;
-                    rpd.Katalognummer = rpd.CB_Error.CB_CatalogueErrors.Katalognummer;
-                    rpd.EinzelpreisLieferant = rpd.CB_Error.CB_CatalogueErrors.EinzelpreisLieferant;
-                    rpd.Beschreibung = rpd.CB_Error.CB_CatalogueErrors.Beschreibung;
-                    RefreshWidgets();
-                    await Task.Delay(100);
-                    OnEntryStatusChanged();
-                }
-            }
-        }
-
-        async void ButtonOK_Clicked(object sender, EventArgs e)
-        {
-            // The checks and the save run on a worker thread, so anything they touch, including
-            // the messages they show, runs off the UI thread.
-            await Task.Run(() =>
-            {
-                bool haserror = false;
-                ReportPartErrorDetail rpd = (ReportPartErrorDetail)Document;
-                // Both checks run only when the not-OK count is above zero; an entry with zero
-                // not-OK items is saved without any catalogue number or error selected.
-                if (rpd.Akt_isc > 0)
-                {
-                    // A catalogue number is accepted only at exactly 20 characters; null, shorter
-                    // or longer values show the article message and block the save.
-                    if (rpd.Katalognummer == null || rpd.Katalognummer.Length != 20)
-                    {
-                        AppSettings.ShowMessage(AppSettings.GetText(TextType.T040_pleaseSelectExactlyOneArticle));
-                        haserror = true;
-                    }
-                    // This check and the one above are independent, so a missing article and a
-                    // missing error can each show their own message in the same attempt.
-                    if (rpd.CB_Error.CB_CatalogueErrors.Fehler_ID <= 0)
-                    {
-                        AppSettings.ShowMessage(AppSettings.GetText(TextType.T040_pleaseSelectExactlyOneError));
-                        haserror = true;
-                    }
-                }
-                if (!haserror)
-                {
-                    DoSave();
-                }
-            });
-        }
-
-        async void ButtonCancel_Clicked(object sender, EventArgs e)
-        {
-            DoCancel();
         }
     }
 }

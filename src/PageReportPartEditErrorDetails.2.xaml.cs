@@ -12,6 +12,25 @@ namespace CYDARA
 {
     public partial class PageReportPartEditErrorDetails : PageBase
     {
+        private Grid MainGrid;
+        private Label LabelPart;
+        private Label LabelCountNotOk;
+        private Label LabelCountNotOkUsed;
+        private Label LabelCountNotOkOpen;
+        private Label LabelCountReworked;
+        private Label LabelCountReworkedUsed;
+        private Label LabelCountReworkedOpen;
+        private Label LabelCountReworkedOK;
+        private Label LabelCountReworkedOKUsed;
+        private Label LabelCountReworkedOKOpen;
+        private Label LabelCountFailed;
+        private Label LabelCountFailedUsed;
+        private Label LabelCountFailedOpen;
+        private SfButton ButtonInsert;
+        private Label LabelNoErrorDetails;
+        private SfDataGrid GridErrorDetails;
+        private SfButton ButtonBack;
+
         /// <summary>
         /// Builds the whole page in code. Padding is 15 on Android and iOS, 25 on UWP, and zero on
         /// any other platform. The counts grid uses row 0 for the part number, row 1 for the column
@@ -327,5 +346,30 @@ namespace CYDARA
             ((IDataTemplate)template).LoadTemplate = createLoader(template);
             return template;
         }
+
+        /// <summary>
+        /// Loaders named by the column templates above; each hands out the view of its template
+        /// from .3, .4 or .5 (root is this page).
+        /// </summary>
+        private class TemplateLoader
+        {
+            public object[] parentValues;
+            public PageReportPartEditErrorDetails root;
+            private readonly Func<PageReportPartEditErrorDetails, DataTemplate> _template;
+            protected TemplateLoader(Func<PageReportPartEditErrorDetails, DataTemplate> template) { _template = template; }
+            public object LoadDataTemplate() => _template(root).CreateContent();
+        }
+        private class CatalogueNumberHeaderTemplate : TemplateLoader { public CatalogueNumberHeaderTemplate() : base(p => NumberHeaderTemplate) { } }
+        private class CatalogueNumberCellTemplate : TemplateLoader { public CatalogueNumberCellTemplate() : base(p => NumberCellTemplate) { } }
+        private class ErrorDescriptionHeaderTemplate : TemplateLoader { public ErrorDescriptionHeaderTemplate() : base(p => DescriptionHeaderTemplate) { } }
+        private class ErrorDescriptionCellTemplate : TemplateLoader { public ErrorDescriptionCellTemplate() : base(p => DescriptionCellTemplate) { } }
+        private class CountNotOkHeaderTemplate : TemplateLoader { public CountNotOkHeaderTemplate() : base(p => NotOkHeaderTemplate) { } }
+        private class CountNotOkCellTemplate : TemplateLoader { public CountNotOkCellTemplate() : base(p => NotOkCellTemplate) { } }
+        private class CountReworkedHeaderTemplate : TemplateLoader { public CountReworkedHeaderTemplate() : base(p => ReworkedHeaderTemplate) { } }
+        private class CountReworkedCellTemplate : TemplateLoader { public CountReworkedCellTemplate() : base(p => ReworkedCellTemplate) { } }
+        private class CountReworkedOkHeaderTemplate : TemplateLoader { public CountReworkedOkHeaderTemplate() : base(p => OkAfterReworkHeaderTemplate) { } }
+        private class CountReworkedOkCellTemplate : TemplateLoader { public CountReworkedOkCellTemplate() : base(p => p.CreateReworkedOkCountTemplate()) { } }
+        private class CountFailedHeaderTemplate : TemplateLoader { public CountFailedHeaderTemplate() : base(p => p.CreateLockedTemplate()) { } }
+        private class CountFailedCellTemplate : TemplateLoader { public CountFailedCellTemplate() : base(p => p.CreateFailedCountTemplate()) { } }
     }
 }

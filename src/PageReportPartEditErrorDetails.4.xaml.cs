@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace CYDARA
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PageReportPartEditErrorDetails : PageBase
     {
         /// <summary>
