@@ -370,8 +370,10 @@ namespace CYDARA.Host
             DateTime d => d.TimeOfDay == TimeSpan.Zero ? d.ToString("dd.MM.yyyy") : d.ToString("dd.MM.yyyy HH:mm"),
             TimeSpan t => t.ToString(@"hh\:mm"),
             double x => x.ToString("0.##"),
-            _ => v.ToString().Replace("\r", "").Replace("\n", " / "),
+            _ => OneLine(v.ToString()),
         };
+
+        static string OneLine(string s) => s.Replace("\r\n", "\n").Replace('\r', '\n').Replace("\n", " / ");
 
         static string Quote(string s) => "\"" + (s ?? "") + "\"";
 
@@ -380,7 +382,7 @@ namespace CYDARA.Host
             var text = l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text ?? "";
             if (l.TextType == TextType.Html)
                 text = WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(text, @"<br\s*/?>", " / ", RegexOptions.IgnoreCase), "<[^>]+>", ""));
-            return text.Replace("\r", "").Replace("\n", " / ");
+            return OneLine(text);
         }
     }
 }
