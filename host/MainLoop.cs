@@ -53,8 +53,9 @@ namespace CYDARA.Host
         public override void OperationCompleted() => Interlocked.Decrement(ref _outstanding);
 
         // Runs f on the main thread and waits for it; exceptions come back to the caller.
-        public T Invoke<T>(Func<T> f)
+        public T Invoke<T>(Func<T> f, TimeSpan? wait = null)
         {
+            var deadline = DateTime.UtcNow + (wait ?? TimeSpan.Zero);
             if (IsMainThread) return f();
             T result = default;
             ExceptionDispatchInfo error = null;
@@ -67,7 +68,10 @@ namespace CYDARA.Host
                     finally { done.Set(); }
                 }, null);
                 while (!done.Wait(100))
+                {
                     lock (_lock) if (_stopped) throw new InvalidOperationException("The phone is off.");
+                    if (wait != null && DateTime.UtcNow > deadline) throw new TimeoutException("The main thread is busy.");
+                }
             }
             error?.Throw();
             return result;

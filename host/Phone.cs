@@ -286,7 +286,7 @@ namespace CYDARA.Host
                 if (DateTime.UtcNow > deadline)
                 {
                     string screen;
-                    try { screen = _loop.Quiet(out _) ? Screen() : "(main thread busy)"; } catch (Exception e) { screen = e.Message; }
+                    try { screen = _loop.Invoke(() => Read().ToString(), TimeSpan.FromSeconds(2)); } catch (Exception e) { screen = e.Message; }
                     throw new TimeoutException($"The app did not become idle within {IdleTimeout.TotalSeconds} s "
                         + $"({_loop.Outstanding} async handler(s) outstanding).{Environment.NewLine}{screen}");
                 }
