@@ -84,8 +84,8 @@ namespace CYDARA.Host
         // Text of the pending alert / action sheet / prompt (the first one if several), null if none.
         public string Alert { get { lock (_dialogs) return _dialogs.FirstOrDefault()?.Text; } }
 
-        // A named element of the current page (or of its open popup), e.g. to read a value in a test.
-        // (Any named element of the pages on screen, shown or hidden.)
+        // A named element of the pages on screen (shown or hidden), else one found as Tap finds it;
+        // e.g. to read a value in a test.
         public T Get<T>(string name) where T : class => OnMain(() =>
         {
             foreach (var page in Enumerable.Reverse(Chain()))
@@ -189,12 +189,14 @@ namespace CYDARA.Host
 
         public void LongPressRow(string grid, int row) => Input(() => Row(grid, row, true));
 
-        // The back button: cancels an open alert, else goes to the page (which may handle it), else
-        // pops the modal page; at the root the app goes to the background.
+        // The back button: cancels an open alert, closes an open popup or picker dialog, else goes to
+        // the page (which may handle it), else pops the modal page; at the root the app goes to the background.
         public void Back() => Input(() =>
         {
             var d = FirstDialog();
             if (d != null) { Close(d, d.CancelResult); return; }
+            var open = ScreenReader.OpenPopups(CurrentPage).FirstOrDefault() ?? Read().Items.Select(i => i.Target).FirstOrDefault(t => Reflect.Get(t, "IsOpen") is true);
+            if (open != null) { Reflect.Set(open, "IsOpen", false); return; }
             var app = App;
             var modals = app.MainPage.Navigation.ModalStack;
             var top = modals.Count > 0 ? modals[modals.Count - 1] : app.MainPage;

@@ -113,7 +113,7 @@ namespace CYDARA.Host
         }
 
         // The page's popups that are open (its fields), and the one the popup type reports as open.
-        static IEnumerable<object> OpenPopups(Page page)
+        public static IEnumerable<object> OpenPopups(Page page)
         {
             var list = new List<object>();
             foreach (var e in NamesOf(page).Keys.Where(IsPopup))
