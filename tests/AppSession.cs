@@ -1,0 +1,87 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Runtime.InteropServices;
+using CYDARA.Host;
+using CYDARA.StubServer;
+using Microsoft.AspNetCore.Builder;
+
+namespace CYDARA.Tests
+{
+    // One job run: the web service stand-in (with the portal lookup on https 127.0.0.1:443) and the
+    // app started through the host with a fresh data folder, logged in unless asked otherwise.
+    public sealed class AppSession : IDisposable
+    {
+        public static readonly string Root = FindRoot();
+        static bool _portalReady;
+
+        public WebApplication Server { get; private set; }
+        public Phone Phone { get; private set; }
+        public string DataDir { get; } = Path.Combine(Path.GetTempPath(), "cydara-tests", Guid.NewGuid().ToString("N"));
+
+        public static AppSession Start(bool login = true, string user = "max", string password = "geheim", string seed = null)
+        {
+            PreparePortal();
+            var s = new AppSession();
+            s.Server = StubServerHost.StartAsync(0, Path.Combine(Root, "stubs/server/.cert"), seed).GetAwaiter().GetResult();
+            try
+            {
+                s.Phone = Phone.Start(s.DataDir, () => new App());
+                if (login) s.Login(user, password);
+            }
+            catch
+            {
+                s.Dispose();
+                throw;
+            }
+            return s;
+        }
+
+        // Starts the app again on the same data folder (a new run of the app on the same phone).
+        public void Restart()
+        {
+            Phone.Quit();
+            Phone.Dispose();
+            Phone = Phone.Start(DataDir, () => new App());
+        }
+
+        public void Login(string user = "max", string password = "geheim", string client = "DEMO")
+        {
+            Phone.Type("txtClient", client);
+            Phone.Type("txtUsername", user);
+            Phone.Type("txtPassword", password);
+            Phone.Tap("Anmelden");
+        }
+
+        public void Dispose()
+        {
+            Phone?.Dispose();
+            Server?.StopAsync().GetAwaiter().GetResult();
+            (Server as IAsyncDisposable)?.DisposeAsync().AsTask().GetAwaiter().GetResult();
+        }
+
+        static string FindRoot()
+        {
+            var dir = AppContext.BaseDirectory;
+            while (dir != null && !File.Exists(Path.Combine(dir, "CYDARA.sln"))) dir = Path.GetDirectoryName(dir);
+            return dir;
+        }
+
+        [DllImport("libc")]
+        static extern int setenv(string name, string value, int overwrite);
+
+        // The app names the portal host in code: stubs/portal-setup points it at this machine and
+        // makes the certificate, which this process then trusts (as stubs/start does for the host).
+        static void PreparePortal()
+        {
+            if (_portalReady) return;
+            var setup = Process.Start(new ProcessStartInfo("bash", Path.Combine(Root, "stubs/portal-setup")) { RedirectStandardOutput = true });
+            setup.StandardOutput.ReadToEnd();
+            setup.WaitForExit();
+            var cert = Path.Combine(Root, "stubs/server/.cert/cert.pem");
+            Environment.SetEnvironmentVariable("SSL_CERT_FILE", cert);
+            setenv("SSL_CERT_FILE", cert, 1);
+            _portalReady = true;
+        }
+    }
+}
