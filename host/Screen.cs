@@ -281,9 +281,13 @@ namespace CYDARA.Host
                 : "" + Reflect.Get(c, "MappingName")).ToArray();
             string gridName = NameOf(grid) ?? "grid";
             int row = 0;
+            // A grouped grid shows a caption line above each group (its key).
+            var group = (Reflect.Get(grid, "GroupColumnDescriptions") as IEnumerable)?.Cast<object>().Select(g => Reflect.Get(g, "ColumnName") as string).FirstOrDefault();
+            string key = null;
             Rows(grid, "grid", GridRows(grid), null, headers, Reflect.Get(grid, "SelectedItem"), item =>
             {
                 row++;
+                if (group != null && Format(Reflect.Path(item, group)) is string k && k != key) _sb.AppendLine("      -- " + (key = k) + " --");
                 return string.Join(" | ", cols.Select(c =>
                 {
                     if (Reflect.Get(c, "CellTemplate") is DataTemplate ct && Make(ct, item, grid) is View cell)

@@ -54,6 +54,18 @@ public class Store
             User = Int(a, "user"), From = today.AddDays(Int(a, "from")), To = today.AddDays(Int(a, "to")),
             Category = Attr(a, "category"), Description = Attr(a, "description"), BaseType = Attr(a, "basetype"),
         }));
+        // recorded time entries (an empty "to" = still running; "signed" = the guid of a seeded confirmation report)
+        foreach (var t in seed.Elements("timeentry"))
+            entries[Attr(t, "guid")] = new Entry
+            {
+                Guid = Attr(t, "guid"), StaffId = Int(t, "user"), CreatedBy = Int(t, t.Attribute("by") != null ? "by" : "user"), JobId = Int(t, "job"), GroupGuid = t.Attribute("persongroup")?.Value,
+                Shift = 1, Date = Day(t), Begin = Time(Attr(t, "from")), End = Attr(t, "to") == "" ? null : Time(Attr(t, "to")), Key = Attr(t, "key"),
+                Description = Attr(t, "description"), Value = decimal.TryParse(Attr(t, "value"), NumberStyles.Number, Inv, out var v) ? v : 0,
+                Km = "", Plate = "", ResultKey = "ok", PartGuid = "", SignatureGuid = Attr(t, "signed"),
+            };
+        foreach (var c in seed.Elements("confirmationreport"))
+            confirmations[Attr(c, "guid")] = new Confirmation { Guid = Attr(c, "guid"), Name = Attr(c, "name"), SpecialInfo = "",
+                Signature = Attr(c, "signature"), SignatureStaff = Attr(c, "signaturestaff"), Date = Day(c) + Time(Attr(c, "time")) };
     }
 
     // ---------------------------------------------------------------- seed helpers
