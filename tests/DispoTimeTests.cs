@@ -206,6 +206,26 @@ namespace CYDARA.Tests
             Assert.Contains("zzgl. separat erfasste Leistung 1,00 h", Grid(s));
         }
 
+        // Rule: without the technician's signature nothing is sent (the customer's alone is not enough).
+        [Fact]
+        public void SignOffNeedsTheTechniciansSignature()
+        {
+            using var s = OnDay(-1);
+            var p = s.Phone;
+            p.LongPressRow("GridDispoTime", 2);
+            p.Tap("Tätigkeitsbestätigung");
+            p.Sign("signaturePad", "Jonas Weber");
+            p.Tap("Bestätigen");
+            Assert.Contains("Unterschrift fehlt", p.Alert);
+            p.Answer("OK");
+            Assert.IsType<PageDispoTimeConfirmationReport>(p.CurrentPage);
+
+            p.Tap("Abbrechen");
+            p.TapRow("GridDispoTime", 2);
+            Assert.Null(p.Alert);
+            Assert.Contains("== Leistungsdaten bearbeiten ==", p.Screen());
+        }
+
         static bool IsPng(Image image)
         {
             var stream = ((StreamImageSource)image.Source).Stream(CancellationToken.None).Result;
