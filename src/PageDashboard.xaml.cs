@@ -77,8 +77,7 @@ namespace CYDARA
         /// </summary>
         public override void ResetView(bool isManual = false)
         {
-            // isManual is not passed on, so the base always receives its default.
-            base.ResetView();
+            base.ResetView(isManual);
 
             GridSchedule.IsVisible = false;
             lblSearchSchedule.IsVisible = true;

@@ -67,6 +67,8 @@ public class Store
     XElement User(int id) => seed.Elements("user").FirstOrDefault(u => Int(u, "id") == id);
     XElement Ccm(string guid) => seed.Elements("ccmitem").FirstOrDefault(c => Attr(c, "guid") == guid && guid != "");
     public bool IsClient(string code) => string.Equals((code ?? "").Trim(), Attr(seed, "client"), StringComparison.OrdinalIgnoreCase);
+    /// <summary>The sessions (tokens) the server knows now.</summary>
+    public int Sessions { get { lock (gate) return tokens.Count; } }
 
     static string Iso(DateTime d) => d.ToString("yyyy-MM-dd", Inv);
     static string IsoTime(DateTime d) => d.ToString("yyyy-MM-dd'T'HH:mm:ss", Inv);
