@@ -471,7 +471,7 @@ public class Store
     XElement Activities(XElement rq, int user)
     {
         var list = seed.Elements("activity").Where(a => Int(a, "user") == user)
-            .Select(a => (id: (long)Int(a, "id"), subject: Attr(a, "subject"), text: a.Value.Trim(), date: Day(a) + Time(Attr(a, "time")), type: Int(a, "type"))).ToList();
+            .Select(a => (id: (long)Int(a, "id"), subject: Attr(a, "subject"), text: string.Concat(a.Nodes()).Trim(), date: Day(a) + Time(Attr(a, "time")), type: Int(a, "type"))).ToList();
         if (VInt(rq, "iswithbirthdaygreeting") == 1)
             foreach (var u in seed.Elements("user").Where(u => u.Attribute("birthday") != null && today.AddDays(Int(u, "birthday")) == today))
                 list.Add((100000 + Int(u, "id"), "Geburtstag", Int(u, "id") == user ? "Alles Gute zum Geburtstag, " + Attr(u, "fullname") + "!"
