@@ -12,6 +12,7 @@ namespace CYDARA.Host
   tap NAME|TEXT          tap a named element, a button/label by its text, a toolbar item or popup button
   type NAME some text    type into an entry/editor (replaces its text)
   pick NAME value        pick a picker/combo box value by its text (or 0-based index)
+  pick NAME              clear a combo box (its clear button)
   date NAME 2026-12-14   set a date          time NAME 08:30   set a time
   check NAME on|off      check/uncheck a check box or switch
   row GRID 2             tap grid row 2 (data rows from 1)     longrow GRID 2   long-press it
@@ -42,7 +43,7 @@ namespace CYDARA.Host
                 {
                     case "tap": _phone.Tap(All()); break;
                     case "type": _phone.Type(Name(), args.Length > 1 ? args[1] : ""); break;
-                    case "pick": _phone.Pick(Name(), Value()); break;
+                    case "pick": _phone.Pick(Name(), args.Length > 1 ? args[1].Trim() : ""); break;
                     case "date":
                         _phone.SetDate(Name(), DateTime.ParseExact(Value(), new[] { "yyyy-MM-dd", "dd.MM.yyyy", "yyyy-MM-dd HH:mm" }, CultureInfo.InvariantCulture, DateTimeStyles.None));
                         break;

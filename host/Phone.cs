@@ -133,13 +133,19 @@ namespace CYDARA.Host
             if (ve != null) SetFocused(ve, false);
         });
 
-        // Picks a value by its text (or, failing that, by its 0-based index) in a picker or combo box.
+        // Picks a value by its text (or, failing that, by its 0-based index) in a picker or combo box;
+        // an empty value clears a combo box as its clear button does.
         public void Pick(string name, string value) => Input(() =>
         {
             var t = Enabled(Find(name));
             if (t is Picker p)
             {
                 p.SelectedIndex = IndexOf(p.Items.ToList(), value, name);
+                return;
+            }
+            if (value == "" && Reflect.Get(t, "ShowClearButton") is true)
+            {
+                Reflect.Set(t, "SelectedItem", null);
                 return;
             }
             var source = ((Reflect.Get(t, "DataSource") ?? Reflect.Get(t, "ItemsSource") ?? Reflect.Get(t, "ComboBoxSource")) as System.Collections.IEnumerable)?.Cast<object>().ToList()

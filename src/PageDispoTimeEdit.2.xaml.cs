@@ -532,7 +532,7 @@ namespace CYDARA
             switch (this._pickerMode)
             {
                 case PickerModes.TIMEFROM: cmdTimeFrom.Text = "Von: " + t; _employeeFrom = t; break;
-                case PickerModes.TIMETO: cmdTimeTo.Text = "Bis: " + t; _employeeTo = t; break;
+                case PickerModes.TIMETO: cmdTimeTo.Text = "Bis: " + t; _employeeTo = t; _employeeToNotSet = false; break;
             }
         }
 

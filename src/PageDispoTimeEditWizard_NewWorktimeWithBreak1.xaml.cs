@@ -321,12 +321,14 @@ namespace CYDARA
                 if (!found) cmbIntervalType.SelectedIndex = 0;
             }
                 
-            // Runs for a null job too, in which case _job.Parts would be dereferenced on null.
             UpdatePart();
         }
 
         private void UpdatePart()
         {
+            // Parts hang off the job, so nothing is bound until a job is chosen.
+            if (_job == null) return;
+
             cmbPart.DataSource = _job.Parts;
             cmbPart.DisplayMemberPath = "displayname";
 
