@@ -6,6 +6,7 @@ using System.Xml.Linq;
 using CYDARA.StubServer;
 using Microsoft.Extensions.DependencyInjection;
 using Syncfusion.XForms.Buttons;
+using Syncfusion.XForms.ComboBox;
 using Xunit;
 
 namespace CYDARA.Tests
@@ -26,16 +27,26 @@ namespace CYDARA.Tests
             s.Phone.SetTime("TimePicker", TimeSpan.Parse(hhmm));
         }
 
+        // On the open insert page: the times, then OK.
+        static void Insert(AppSession s, string from, string to)
+        {
+            Time(s, "cmdTimeFrom", from);
+            Time(s, "cmdTimeTo", to);
+            s.Phone.Tap("ButtonOK");
+        }
+
         // The entries of today as the server holds them, read as another device of the same user would.
         static XElement[] Entries(AppSession s) => Call(s, "GET_CYDARA_DISPOTIME_REPORTPERSONSDETAILS", new XElement("date", DateTime.Today.ToString("yyyy-MM-dd")))
             .Descendants("reportpersondetail").ToArray();
 
-        static XElement Call(AppSession s, string type, params object[] content)
+        static XElement Call(AppSession s, string type, params object[] content) => CallAs(s, "max", "geheim", type, content);
+
+        static XElement CallAs(AppSession s, string user, string password, string type, params object[] content)
         {
             var store = s.Server.Services.GetRequiredService<Store>();
             XElement call(XElement rq) => XElement.Parse(Encoding.UTF8.GetString(store.Handle(rq.ToString()).body));
             var token = call(new XElement("request", new XElement("request_type", "LOGIN"), new XElement("request_customer_name", "DEMO"),
-                new XElement("data", new XElement("username", "max"), new XElement("password", "geheim")))).Element("response_data2").Value;
+                new XElement("data", new XElement("username", user), new XElement("password", password)))).Element("response_data2").Value;
             return call(new XElement("request", new XElement("request_type", type), new XElement("token", token), content));
         }
 
@@ -50,7 +61,7 @@ namespace CYDARA.Tests
             s.Phone.Tap("ButtonStart");
             Assert.Equal("Leistungserfassung starten", Text(s, "LabelTitle"));
             s.Phone.Pick("cmbJob", "A-1002 - Stadtwerke Beispielstadt");
-            Assert.Equal("Inspektion (Pumpstation P-3)", s.Phone.Get<Syncfusion.XForms.ComboBox.SfComboBox>("cmbPersonGroup").Text);
+            Assert.Equal("Inspektion (Pumpstation P-3)", s.Phone.Get<SfComboBox>("cmbPersonGroup").Text);
             s.Phone.Tap("Starten");
 
             Assert.IsType<PageDashboard>(s.Phone.CurrentPage);
@@ -115,7 +126,7 @@ namespace CYDARA.Tests
             s.Phone.Tap("ButtonPresenceStart");
 
             Assert.Equal(Running + "Anwesenheit.", Text(s, "LabelInfoDispoTime"));
-            Assert.Null(s.Phone.Get<SfButton>("ButtonPresenceStart").IsVisible ? "Start still shown" : null);
+            Assert.False(s.Phone.Get<SfButton>("ButtonPresenceStart").IsVisible);
             Assert.True(s.Phone.Get<SfButton>("ButtonPresenceStop").IsVisible);
             s.Phone.Tab("DispoTime");
             s.Phone.Tap("Anwesenheit");
@@ -144,22 +155,16 @@ namespace CYDARA.Tests
             s.Phone.Tap("ButtonInsert");
             Assert.Equal("Leistungsdaten erfassen", Text(s, "LabelTitle"));
             s.Phone.Pick("cmbJob", "A-1002 - Stadtwerke Beispielstadt");
-            Time(s, "cmdTimeFrom", "08:00");
-            Time(s, "cmdTimeTo", "11:30");
-            s.Phone.Type("txtDescription", "Sichtprüfung");
-            s.Phone.Tap("ButtonOK");
+            Insert(s, "08:00", "11:30");
             Assert.Equal("1: Arbeitszeit 08:00 - 11:30 (03:30 h) | Stadtwerke Beispielstadt | Inspektion - Pumpstation P-3\n", Grid(s));
             Assert.Equal("03:30 h", Text(s, "LabelWorkInfo"));
 
             s.Phone.Tap("ButtonPresenceInsert");
-            Assert.Equal("ANW - Anwesenheit", s.Phone.Get<Syncfusion.XForms.ComboBox.SfComboBox>("cmbJob").Text);
-            Time(s, "cmdTimeFrom", "07:30");
-            Time(s, "cmdTimeTo", "11:00");
-            s.Phone.Tap("ButtonOK");
-            // presence 07:30-11:00 plus the work outside it (11:00-11:30)
-            Assert.Equal("04:00 h", Text(s, "LabelPresenceInfo"));
-            s.Phone.Tab("Start");
-            Assert.Equal(("03:30 h", "04:00 h"), (Text(s, "LabelWorkInfo"), Text(s, "LabelPresenceInfo")));
+            Assert.Equal("ANW - Anwesenheit", s.Phone.Get<SfComboBox>("cmbJob").Text);
+            Insert(s, "07:30", "12:00");
+            s.Phone.Tap("Anwesenheit");
+            Assert.Equal("1: Arbeitszeit 07:30 - 12:00 (04:30 h) | Keine Tätigkeitsangabe angegeben\n", Grid(s));
+            Assert.Equal("04:30 h", Text(s, "LabelPresenceInfo"));
         }
 
         [Fact]
@@ -207,17 +212,25 @@ namespace CYDARA.Tests
 
             using (var s = AppSession.Start())
             {
+                CallAs(s, "erika", "sommer", "SET_CYDARA_DISPOTIME_REPORTPERSONSDETAILS", new XElement("request_xml", new XElement("reportpersondetail",
+                    new XElement("jobid", 4711), new XElement("persongroupguid", "pg-1"), new XElement("date", DateTime.Today.ToString("yyyy-MM-dd")),
+                    new XElement("employee_begin", "07:00"), new XElement("employee_end", "09:00"), new XElement("detailtype", "work_time"), new XElement("staffid", 0))));
                 // a second tap while the first is busy opens no second page
                 var start = s.Phone.Get<SfButton>("ButtonStart");
                 s.Phone.OnMain(() => { start.SendClicked(); start.SendClicked(); });
                 s.Phone.WaitIdle();
                 Assert.Equal(2, s.Phone.OnMain(() => s.Phone.App.MainPage.Navigation.NavigationStack.Count));
+                // a colleague booked this job and activity today already
+                Assert.Equal("Wartungsteam (Förderanlage FA-200)", s.Phone.Get<SfComboBox>("cmbPersonGroup").Text);
+                Assert.Contains("bereits Leistungen erfasst", s.Phone.Screen());
+                s.Phone.Pick("cmbPersonGroup", "Elektrik (Schaltschrank S-12)");
+                Assert.DoesNotContain("bereits Leistungen erfasst", s.Phone.Screen());
 
                 s.Phone.Pick("cmbJob", "");
                 s.Phone.Tap("Starten");
                 Assert.StartsWith("Auftrag nicht angegeben", s.Phone.Alert);
                 s.Phone.Answer("OK");
-                Assert.Empty(Entries(s));
+                Assert.Empty(Entries(s).Where(e => e.Element("staffid").Value == "42"));
             }
         }
 
@@ -244,6 +257,7 @@ namespace CYDARA.Tests
         public void StopChecks()
         {
             using var s = AppSession.Start();
+            s.Phone.Tab("DispoTime");
             s.Phone.Tap("ButtonStart");
             s.Phone.Tap("Starten");
 
@@ -254,8 +268,37 @@ namespace CYDARA.Tests
             s.Phone.Answer("OK");
             s.Phone.Back();
             s.Phone.Answer("Ja");
+            Assert.Single(Entries(s), e => e.Element("ispresence").Value == "0" && e.Element("isrunning").Value == "1");
 
-            Assert.IsType<PageDashboard>(s.Phone.CurrentPage);
+            // the entry is stopped on another device; switching the view reloads the list, not the buttons
+            var e = Entries(s).Single(x => x.Element("ispresence").Value == "0");
+            Call(s, "SET_CYDARA_DISPOTIME_REPORTPERSONSDETAILS", new XElement("request_xml", new XElement("reportpersondetail",
+                new XElement("guid", e.Element("guid").Value), new XElement("jobid", e.Element("jobid").Value),
+                new XElement("persongroupguid", e.Element("persongroupguid").Value), new XElement("date", DateTime.Today.ToString("yyyy-MM-dd")),
+                new XElement("employee_begin", e.Element("employee_begin_readable").Value), new XElement("employee_end", DateTime.Now.ToString("HH:mm:ss")),
+                new XElement("detailtype", "work_time"), new XElement("staffid", 0))));
+            s.Phone.Tap("Auftragsleistungen");
+            s.Phone.Tap("ButtonStop");
+            Assert.Contains("Aktuell gibt es keine laufende Zeiterfassung", s.Phone.Alert);
+            s.Phone.Answer("OK");
+            Assert.IsType<PageDispoTime>(s.Phone.CurrentPage);
+        }
+
+        [Fact]
+        public void TotalsCountOverlappingTimeOnce()
+        {
+            using var s = AppSession.Start();
+            s.Phone.Tap("ButtonInsert");
+            Insert(s, "08:00", "11:00");
+            s.Phone.Tap("ButtonInsert");
+            Insert(s, "10:00", "12:00");
+            s.Phone.Tap("ButtonPresenceInsert");
+            Insert(s, "07:00", "11:30");
+            s.Phone.Tap("ButtonPresenceInsert");
+            Insert(s, "09:00", "10:00");
+
+            // work 08:00-12:00; presence 07:00-11:30 plus the work after it (11:30-12:00)
+            Assert.Equal(("04:00 h", "05:00 h"), (Text(s, "LabelWorkInfo"), Text(s, "LabelPresenceInfo")));
         }
 
         [Fact]
