@@ -194,7 +194,7 @@ namespace CYDARA.Tests
         [Fact]
         public void StartChecks()
         {
-            var seed = Path.Combine(Path.GetTempPath(), "cydara-tests", "seed-nojobs.xml");
+            var seed = Path.Combine(Path.GetTempPath(), "cydara-tests", Guid.NewGuid().ToString("N") + "-nojobs.xml");
             var x = XElement.Load(Path.Combine(AppSession.Root, "stubs/server/seed.xml"));
             x.Elements().Where(e => e.Name == "job" || e.Name == "schedule" || e.Name == "duedate").Remove();
             Directory.CreateDirectory(Path.GetDirectoryName(seed));
@@ -230,7 +230,7 @@ namespace CYDARA.Tests
                 s.Phone.Tap("Starten");
                 Assert.StartsWith("Auftrag nicht angegeben", s.Phone.Alert);
                 s.Phone.Answer("OK");
-                Assert.Empty(Entries(s).Where(e => e.Element("staffid").Value == "42"));
+                Assert.DoesNotContain(Entries(s), e => e.Element("staffid").Value == "42");
             }
         }
 
@@ -327,7 +327,6 @@ namespace CYDARA.Tests
         public void WizardChecks()
         {
             using var s = AppSession.Start();
-
             s.Phone.Tap("ButtonPresenceInsertWizardWorktime");
             string Ok() { s.Phone.Tap("ButtonOK"); var a = s.Phone.Alert; s.Phone.Answer("OK"); return a.Split('\n')[0].Trim(); }
 
