@@ -113,6 +113,7 @@ namespace CYDARA.Host
         void Run()
         {
             SetSynchronizationContext(this);
+            Background.MarkMainThread();
             while (true)
             {
                 (SendOrPostCallback cb, object state) item;

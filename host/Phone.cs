@@ -331,7 +331,7 @@ namespace CYDARA.Host
         {
             int open;
             lock (_dialogs) open = _dialogs.Count;
-            return _loop.Quiet(out executed) && _loop.Outstanding <= open;
+            return _loop.Quiet(out executed) && _loop.Outstanding <= open && Background.Quiet;
         }
 
         void SleepNow()
