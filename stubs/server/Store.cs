@@ -15,6 +15,8 @@ public class Store
     readonly XElement seed;
     readonly List<Sched> schedules;
     public string ReceiverUrl = "";
+    /// <summary>The master data as loaded (a test may change it, as the office would meanwhile).</summary>
+    public XElement Seed => seed;
 
     // state written by the app
     readonly Dictionary<string, int> tokens = new();
@@ -54,6 +56,22 @@ public class Store
             User = Int(a, "user"), From = today.AddDays(Int(a, "from")), To = today.AddDays(Int(a, "to")),
             Category = Attr(a, "category"), Description = Attr(a, "description"), BaseType = Attr(a, "basetype"),
         }));
+        foreach (var r in seed.Elements("reportpart"))
+        {
+            var part = Job(Int(r, "job")).Elements("part").First(p => Attr(p, "guid") == Attr(r, "part"));
+            var key = (Int(r, "job"), Iso(Day(r)));
+            if (!reportParts.TryGetValue(key, out var parts)) reportParts[key] = parts = new();
+            parts.Add(X("part", Fields(("guid", Attr(r, "guid")), ("partguid", Attr(part, "guid")), ("partnumber1", Attr(part, "number1")),
+                ("partnumber2", Attr(part, "number2")), ("description", Attr(part, "description"))), X("shift", X("shiftvalue", Attr(r, "shift"))),
+                Fields(("datestart", ""), ("dateend", ""), ("count_checked", Int(r, "checked")), ("count_ok", Int(r, "ok")), ("count_notok", Int(r, "notok")),
+                    ("count_reworked", Int(r, "reworked")), ("count_reworked_ok", Int(r, "reworkedok")), ("count_failed", Int(r, "failed"))),
+                X("errordetails", r.Elements("errordetail").Select(e => X("errordetail", Fields(("cataloguenumber", Attr(e, "catalogue")),
+                    ("errordescription", Attr(part.Elements("error").FirstOrDefault(x => Attr(x, "catalogue") == Attr(e, "catalogue")), "description")),
+                    ("note", ""), ("ischecked", false), ("countnotok", Int(e, "notok")), ("countreworked", Int(e, "reworked")),
+                    ("countreworkedok", Int(e, "reworkedok")), ("countfailed", Int(e, "failed")))))),
+                X("checkinstructions"), Fields(("id", 0), ("part_containernumber", Attr(r, "container")), ("part_serialnumber", Attr(r, "serial")),
+                    ("part_chargenumber", Attr(r, "charge")), ("part_deliverynumber", Attr(r, "delivery")), ("part_notes", ""))));
+        }
     }
 
     // ---------------------------------------------------------------- seed helpers
