@@ -13,14 +13,16 @@ namespace Syncfusion.SfSchedule.XForms
 
     public class SfSchedule : View
     {
-        public static readonly BindableProperty ScheduleViewProperty = Bp.Of<SfSchedule, ScheduleView>(nameof(ScheduleView), ScheduleView.WeekView);
+        public static readonly BindableProperty ScheduleViewProperty = Bp.Of<SfSchedule, ScheduleView>(nameof(ScheduleView), ScheduleView.WeekView, (s, o, n) => { if (s._visibleDates != null) s.ShowDates(s._date); });
         public static readonly BindableProperty DataSourceProperty = Bp.Of<SfSchedule, IEnumerable>(nameof(DataSource));
         public static readonly BindableProperty AppointmentTemplateProperty = Bp.Of<SfSchedule, DataTemplate>(nameof(AppointmentTemplate));
         public static readonly BindableProperty HeaderStyleProperty = Bp.Of<SfSchedule, HeaderStyle>(nameof(HeaderStyle));
         public static readonly BindableProperty HeaderHeightProperty = Bp.Of<SfSchedule, double>(nameof(HeaderHeight), 50);
         public static readonly BindableProperty CurrentTimeIndicatorColorProperty = Bp.Of<SfSchedule, Color>(nameof(CurrentTimeIndicatorColor), Color.Default);
 
+        // null until the schedule has shown dates (its first move); _date is the date it was last moved to
         private List<DateTime> _visibleDates;
+        private DateTime _date = DateTime.Today;
 
         public ScheduleView ScheduleView { get => (ScheduleView)GetValue(ScheduleViewProperty); set => SetValue(ScheduleViewProperty, value); }
         /// <summary>The appointments (ScheduleAppointment); the getter gives back the instance that was set.</summary>
@@ -42,16 +44,16 @@ namespace Syncfusion.SfSchedule.XForms
         public DayViewSettings DayViewSettings { get; } = new DayViewSettings();
 
         /// <summary>The dates the current view shows.</summary>
-        public List<DateTime> VisibleDates => _visibleDates ??= DatesAround(DateTime.Today);
+        public List<DateTime> VisibleDates => _visibleDates ?? DatesAround(_date);
 
-        /// <summary>Moves the view to the given date; this always raises VisibleDatesChangedEvent.</summary>
-        public DateTime MoveToDate { set => ShowDates(DatesAround(value), true); }
+        /// <summary>Moves the view to the given date, raising VisibleDatesChangedEvent if the range changes (or is shown first).</summary>
+        public DateTime MoveToDate { set => ShowDates(value); }
 
         public event EventHandler<CellTappedEventArgs> CellTapped;
         public event EventHandler<VisibleDatesChangedEventArgs> VisibleDatesChangedEvent;
 
         /// <summary>Shows the range around the date, raising VisibleDatesChangedEvent if the range changes.</summary>
-        public void NavigateTo(DateTime date) => ShowDates(DatesAround(date), false);
+        public void NavigateTo(DateTime date) => ShowDates(date);
 
         public void SuspendAppointmentUpdate() { }
         public void ResumeAppointmentUpdate() { }
@@ -64,11 +66,14 @@ namespace Syncfusion.SfSchedule.XForms
         public void SendCellTapped(ScheduleAppointment appointment) => CellTapped?.Invoke(this, new CellTappedEventArgs(appointment));
 
         /// <summary>The user swipes to the range of the current view around the given date.</summary>
-        public void SendVisibleDatesChanged(DateTime date) => ShowDates(DatesAround(date), false);
+        public void SendVisibleDatesChanged(DateTime date) => ShowDates(date);
 
-        private void ShowDates(List<DateTime> dates, bool always)
+        /// <summary>Shows the range of the current view around the date; a change of ScheduleView shows it anew.</summary>
+        private void ShowDates(DateTime date)
         {
-            if (!always && dates.SequenceEqual(VisibleDates)) return;
+            _date = date;
+            var dates = DatesAround(date);
+            if (_visibleDates != null && dates.SequenceEqual(_visibleDates)) return;
             _visibleDates = dates;
             VisibleDatesChangedEvent?.Invoke(this, new VisibleDatesChangedEventArgs(dates));
         }
