@@ -133,13 +133,19 @@ namespace CYDARA.Host
             if (ve != null) SetFocused(ve, false);
         });
 
-        // Picks a value by its text (or, failing that, by its 0-based index) in a picker or combo box.
+        // Picks a value by its text (or, failing that, by its 0-based index) in a picker or combo box;
+        // an empty value clears a combo box as its clear button does.
         public void Pick(string name, string value) => Input(() =>
         {
             var t = Enabled(Find(name));
             if (t is Picker p)
             {
                 p.SelectedIndex = IndexOf(p.Items.ToList(), value, name);
+                return;
+            }
+            if (value == "" && Reflect.Get(t, "ShowClearButton") is true)
+            {
+                Reflect.Set(t, "SelectedItem", null);
                 return;
             }
             var source = ((Reflect.Get(t, "DataSource") ?? Reflect.Get(t, "ItemsSource") ?? Reflect.Get(t, "ComboBoxSource")) as System.Collections.IEnumerable)?.Cast<object>().ToList()
@@ -272,11 +278,15 @@ namespace CYDARA.Host
 
         // Waits until the app is idle: main queue empty, nothing running, and no async void handler
         // outstanding except those waiting for the user on an alert (one per open alert). Idle must
-        // hold twice, 30 ms apart, with nothing run in between. Throws with the screen on timeout,
+        // hold twice, 30 ms apart, with nothing run in between. An alert shown through
+        // Device.InvokeOnMainThreadAsync keeps two handlers waiting, so with an alert open a main
+        // thread quiet for 300 ms counts as idle too. Throws with the screen on timeout,
         // and rethrows an exception that crashed the app meanwhile.
         public void WaitIdle()
         {
             var deadline = DateTime.UtcNow + IdleTimeout;
+            long quietAt = -1;
+            var quietSince = DateTime.UtcNow;
             while (true)
             {
                 if (IsIdle(out var before))
@@ -284,6 +294,11 @@ namespace CYDARA.Host
                     Thread.Sleep(30);
                     if (IsIdle(out var after) && before == after) break;
                     continue;
+                }
+                if (FirstDialog() != null && _loop.Quiet(out var done))
+                {
+                    if (done != quietAt) { quietAt = done; quietSince = DateTime.UtcNow; }
+                    else if (DateTime.UtcNow - quietSince > TimeSpan.FromMilliseconds(300)) break;
                 }
                 if (DateTime.UtcNow > deadline)
                 {
