@@ -272,11 +272,15 @@ namespace CYDARA.Host
 
         // Waits until the app is idle: main queue empty, nothing running, and no async void handler
         // outstanding except those waiting for the user on an alert (one per open alert). Idle must
-        // hold twice, 30 ms apart, with nothing run in between. Throws with the screen on timeout,
+        // hold twice, 30 ms apart, with nothing run in between. An alert shown through
+        // Device.InvokeOnMainThreadAsync keeps two handlers waiting, so with an alert open a main
+        // thread quiet for 300 ms counts as idle too. Throws with the screen on timeout,
         // and rethrows an exception that crashed the app meanwhile.
         public void WaitIdle()
         {
             var deadline = DateTime.UtcNow + IdleTimeout;
+            long quietAt = -1;
+            var quietSince = DateTime.UtcNow;
             while (true)
             {
                 if (IsIdle(out var before))
@@ -284,6 +288,11 @@ namespace CYDARA.Host
                     Thread.Sleep(30);
                     if (IsIdle(out var after) && before == after) break;
                     continue;
+                }
+                if (FirstDialog() != null && _loop.Quiet(out var done))
+                {
+                    if (done != quietAt) { quietAt = done; quietSince = DateTime.UtcNow; }
+                    else if (DateTime.UtcNow - quietSince > TimeSpan.FromMilliseconds(300)) break;
                 }
                 if (DateTime.UtcNow > deadline)
                 {

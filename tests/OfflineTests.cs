@@ -1,0 +1,144 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
+using System.Xml.Linq;
+using CYDARA.StubServer;
+using Xunit;
+
+namespace CYDARA.Tests
+{
+    // Jobs 31-32: go offline, record time from the cache, go online and sync (PageMain's status button).
+    public class OfflineTests
+    {
+        // Offline mode logs in again with the saved login data, so the user saves it at login.
+        static AppSession StartSaved(string seed = null)
+        {
+            var s = AppSession.Start(login: false, seed: seed);
+            s.Phone.Check("chkSaveLoginData", true);
+            s.Login();
+            return s;
+        }
+
+        static string RpdCache(AppSession s) =>
+            Path.Combine(s.DataDir, "OfflineCache", "RequestGetDispotimeReportPersonDetails_" + DateTime.Today.ToString("yyyy-MM-dd") + ".xml");
+
+        static string StatusButton(AppSession s) => s.Phone.Get<Syncfusion.XForms.Buttons.SfButton>("ButtonOffline").Text;
+
+        // Today's time entries of max as the server holds them, asked through the service's own requests.
+        static XElement[] ServerEntries(AppSession s)
+        {
+            var store = (Store)s.Server.Services.GetService(typeof(Store));
+            XElement ask(string rq) => XElement.Parse(WebUtility.HtmlDecode(Encoding.UTF8.GetString(store.Handle("<request>" + rq + "</request>").body)));
+            var token = ask("<request_type>LOGIN</request_type><request_customer_name>DEMO</request_customer_name><data><username>max</username><password>geheim</password></data>")
+                .Element("response_data2").Value;
+            return ask($"<request_type>GET_CYDARA_DISPOTIME_REPORTPERSONSDETAILS</request_type><token>{token}</token><date>{DateTime.Today:yyyy-MM-dd}</date>")
+                .Descendants("reportpersondetail").ToArray();
+        }
+
+        static void GoOfflineAndStartPresence(AppSession s)
+        {
+            s.Phone.Tap("ButtonOffline");
+            Assert.Null(s.Phone.Alert);
+            Assert.Equal("Offline-Modus", StatusButton(s));
+            s.Phone.Tap("ButtonPresenceStart");
+            Assert.Null(s.Phone.Alert);
+            Assert.Equal("Erfassung läuft auf Anwesenheit.", s.Phone.Get<Xamarin.Forms.Label>("LabelInfoDispoTime").Text);
+        }
+
+        // Job 31: the server's data is cached, and time recorded offline goes into the cache only.
+        [Fact]
+        public void GoOfflineRecordsTimeInTheCache()
+        {
+            using var s = StartSaved();
+            GoOfflineAndStartPresence(s);
+
+            foreach (var f in new[] { "Login.xml", "RequestGetConfigData.xml", "RequestGetActivities_1.xml" })
+                Assert.True(File.Exists(Path.Combine(s.DataDir, "OfflineCache", f)), f);
+            var cached = XElement.Load(RpdCache(s)).Descendants("reportpersondetail").Single();
+            Assert.Equal("ANW", cached.Element("jobnumber").Value);
+            Assert.Equal("1", cached.Element("cache_isnew").Value);
+            Assert.Equal("1", cached.Element("cache_isdirty").Value);
+            Assert.Empty(ServerEntries(s));
+        }
+
+        // Job 32: going online sends the entry recorded offline; the server then holds it.
+        [Fact]
+        public void GoOnlineSendsTheOfflineRecording()
+        {
+            using var s = StartSaved();
+            GoOfflineAndStartPresence(s);
+            var begin = XElement.Load(RpdCache(s)).Descendants("employee_begin_readable").Single().Value;
+
+            s.Phone.Tap("ButtonOffline");
+
+            Assert.Null(s.Phone.Alert);
+            Assert.Equal("Online", StatusButton(s));
+            var entry = ServerEntries(s).Single();
+            Assert.Equal("ANW", entry.Element("jobnumber").Value);
+            Assert.Equal(begin.Substring(0, 5), entry.Element("employee_begin_readable").Value);
+            Assert.Equal("1", entry.Element("isrunning").Value);
+        }
+
+        // Offline mode needs a network while it is switched on, and the config's permission.
+        [Fact]
+        public void GoOfflineNeedsNetworkAndPermission()
+        {
+            using (var s = StartSaved())
+            {
+                s.Phone.Network(false);
+                // the page's 3-second timer shows the lost network on the button
+                for (int i = 0; i < 50 && StatusButton(s) != "Offline (kein Netz)"; i++) Thread.Sleep(100);
+                Assert.Equal("Offline (kein Netz)", StatusButton(s));
+                s.Phone.Tap("ButtonOffline");
+                Assert.StartsWith("Der Offline-Modus kann nicht aktiviert werden", s.Phone.Alert);
+            }
+
+            var seed = Path.Combine(Path.GetTempPath(), "cydara-tests", "seed-nooffline.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(seed));
+            File.WriteAllText(seed, File.ReadAllText(Path.Combine(AppSession.Root, "stubs/server/seed.xml"))
+                .Replace("key=\"cydara.allowoffline\" value=\"1\"", "key=\"cydara.allowoffline\" value=\"0\""));
+            using (var s = StartSaved(seed))
+            {
+                s.Phone.Tap("ButtonOffline");
+                Assert.StartsWith("Fehler beim Aktivieren des Offline-Modus", s.Phone.Alert);
+                Assert.Contains("nicht die Erlaubnis", s.Phone.Alert);
+                s.Phone.Answer("OK");
+                Assert.Equal("Online", StatusButton(s));
+            }
+        }
+
+        // A missing cache file answers 901; going online then warns that data may be incomplete and goes online.
+        [Fact]
+        public void GoOnlineWithAMissingCacheWarnsAndGoesOnline()
+        {
+            using var s = StartSaved();
+            GoOfflineAndStartPresence(s);
+            File.Delete(RpdCache(s));
+
+            s.Phone.Tap("ButtonOffline");
+
+            Assert.StartsWith("Fehler während des Aktivierens des Online-Modus", s.Phone.Alert);
+            Assert.Contains("möglicherweise unvollständig", s.Phone.Alert);
+            Assert.Contains("Fehler bei Datenabruf im Offline-Modus", s.Phone.Alert);
+            s.Phone.Answer("OK");
+            Assert.Equal("Online", StatusButton(s));
+            Assert.Empty(ServerEntries(s));
+        }
+
+        // Requests without a cache say so offline.
+        [Fact]
+        public void OfflineARequestWithoutCacheSaysSo()
+        {
+            using var s = StartSaved();
+            s.Phone.Tap("ButtonOffline");
+
+            s.Phone.Tab("Kontakte");
+
+            Assert.Contains("RequestGetContactList", s.Phone.Alert);
+            Assert.Contains("Diese Anfrage kann im Offline-Modus nicht ausgeführt werden.", s.Phone.Alert);
+        }
+    }
+}
