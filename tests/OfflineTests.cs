@@ -27,16 +27,18 @@ namespace CYDARA.Tests
 
         static string StatusButton(AppSession s) => s.Phone.Get<Syncfusion.XForms.Buttons.SfButton>("ButtonOffline").Text;
 
-        // Today's time entries of max as the server holds them, asked through the service's own requests.
-        static XElement[] ServerEntries(AppSession s)
+        // The server's answer to a request of max, asked through the service's own requests.
+        static XElement AskServer(AppSession s, string request)
         {
             var store = (Store)s.Server.Services.GetService(typeof(Store));
             XElement ask(string rq) => XElement.Parse(WebUtility.HtmlDecode(Encoding.UTF8.GetString(store.Handle("<request>" + rq + "</request>").body)));
             var token = ask("<request_type>LOGIN</request_type><request_customer_name>DEMO</request_customer_name><data><username>max</username><password>geheim</password></data>")
                 .Element("response_data2").Value;
-            return ask($"<request_type>GET_CYDARA_DISPOTIME_REPORTPERSONSDETAILS</request_type><token>{token}</token><date>{DateTime.Today:yyyy-MM-dd}</date>")
-                .Descendants("reportpersondetail").ToArray();
+            return ask(request.Replace("<token/>", $"<token>{token}</token>"));
         }
+
+        static XElement[] ServerEntries(AppSession s) => AskServer(s,
+            $"<request_type>GET_CYDARA_DISPOTIME_REPORTPERSONSDETAILS</request_type><token/><date>{DateTime.Today:yyyy-MM-dd}</date>").Descendants("reportpersondetail").ToArray();
 
         static void GoOfflineAndStartPresence(AppSession s)
         {
@@ -64,22 +66,36 @@ namespace CYDARA.Tests
             Assert.Empty(ServerEntries(s));
         }
 
-        // Job 32: going online sends the entry recorded offline; the server then holds it.
+        // Job 32: going online sends the entry recorded and signed offline; the server then holds both.
         [Fact]
-        public void GoOnlineSendsTheOfflineRecording()
+        public void GoOnlineSendsTheOfflineRecordingAndSignature()
         {
             using var s = StartSaved();
+            var p = s.Phone;
             GoOfflineAndStartPresence(s);
+            p.Tap("ButtonPresenceStop");
+            p.Tab("DispoTime");
+            p.Tap("ButtonViewJobsPresence");
+            p.LongPressRow("GridDispoTime", 1);
+            p.Tap("Tätigkeitsbestätigung");
+            p.Type("txtName", "MEIER");
+            p.Sign("signaturePadStaff", "10,10 20,20");
+            p.Tap("Bestätigen");
+            Assert.Null(p.Alert);
             var begin = XElement.Load(RpdCache(s)).Descendants("employee_begin_readable").Single().Value;
+            Assert.Empty(ServerEntries(s));
 
-            s.Phone.Tap("ButtonOffline");
+            p.Tap("ButtonOffline");
 
-            Assert.Null(s.Phone.Alert);
+            Assert.Null(p.Alert);
             Assert.Equal("Online", StatusButton(s));
             var entry = ServerEntries(s).Single();
             Assert.Equal("ANW", entry.Element("jobnumber").Value);
             Assert.Equal(begin.Substring(0, 5), entry.Element("employee_begin_readable").Value);
-            Assert.Equal("1", entry.Element("isrunning").Value);
+            Assert.Equal("1", entry.Element("isconfirmed").Value);
+            var report = AskServer(s, "<request_type>GET_CYDARA_DISPOTIME_CONFIRMATIONREPORT</request_type><token/><signatureid>"
+                + entry.Element("signatureguid").Value + "</signatureid>");
+            Assert.Equal("MEIER", report.Descendants("signaturename").Single().Value);
         }
 
         // Offline mode needs a network while it is switched on, and the config's permission.
@@ -140,5 +156,6 @@ namespace CYDARA.Tests
             Assert.Contains("RequestGetContactList", s.Phone.Alert);
             Assert.Contains("Diese Anfrage kann im Offline-Modus nicht ausgeführt werden.", s.Phone.Alert);
         }
+
     }
 }
