@@ -177,6 +177,7 @@ namespace CYDARA
         /// </summary>
         public override void ContentUpdate()
         {
+            ResetView();
             OnAppearing();
         }
 

@@ -89,6 +89,7 @@ namespace CYDARA.Tests
 
             Assert.Null(p.Alert);
             Assert.Equal("Online", StatusButton(s));
+            Assert.True(p.Get<Xamarin.Forms.VisualElement>("btnDate").IsEnabled);
             var entry = ServerEntries(s).Single();
             Assert.Equal("ANW", entry.Element("jobnumber").Value);
             Assert.Equal(begin.Substring(0, 5), entry.Element("employee_begin_readable").Value);
