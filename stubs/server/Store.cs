@@ -54,6 +54,18 @@ public class Store
             User = Int(a, "user"), From = today.AddDays(Int(a, "from")), To = today.AddDays(Int(a, "to")),
             Category = Attr(a, "category"), Description = Attr(a, "description"), BaseType = Attr(a, "basetype"),
         }));
+        // recorded time entries (an empty "to" = still running; "signed" = the guid of a seeded confirmation report)
+        foreach (var t in seed.Elements("timeentry"))
+            entries[Attr(t, "guid")] = new Entry
+            {
+                Guid = Attr(t, "guid"), StaffId = Int(t, "user"), CreatedBy = Int(t, t.Attribute("by") != null ? "by" : "user"), JobId = Int(t, "job"), GroupGuid = t.Attribute("persongroup")?.Value,
+                Shift = 1, Date = Day(t), Begin = Time(Attr(t, "from")), End = Attr(t, "to") == "" ? null : Time(Attr(t, "to")), Key = Attr(t, "key"),
+                Description = Attr(t, "description"), Value = decimal.TryParse(Attr(t, "value"), NumberStyles.Number, Inv, out var v) ? v : 0,
+                Km = "", Plate = "", ResultKey = "ok", PartGuid = "", SignatureGuid = Attr(t, "signed"),
+            };
+        foreach (var c in seed.Elements("confirmationreport"))
+            confirmations[Attr(c, "guid")] = new Confirmation { Guid = Attr(c, "guid"), Name = Attr(c, "name"), SpecialInfo = "",
+                Signature = Attr(c, "signature"), SignatureStaff = Attr(c, "signaturestaff"), Date = Day(c) + Time(Attr(c, "time")) };
     }
 
     // ---------------------------------------------------------------- seed helpers
@@ -67,6 +79,8 @@ public class Store
     XElement User(int id) => seed.Elements("user").FirstOrDefault(u => Int(u, "id") == id);
     XElement Ccm(string guid) => seed.Elements("ccmitem").FirstOrDefault(c => Attr(c, "guid") == guid && guid != "");
     public bool IsClient(string code) => string.Equals((code ?? "").Trim(), Attr(seed, "client"), StringComparison.OrdinalIgnoreCase);
+    /// <summary>The sessions (tokens) the server knows now.</summary>
+    public int Sessions { get { lock (gate) return tokens.Count; } }
 
     static string Iso(DateTime d) => d.ToString("yyyy-MM-dd", Inv);
     static string IsoTime(DateTime d) => d.ToString("yyyy-MM-dd'T'HH:mm:ss", Inv);
@@ -469,7 +483,7 @@ public class Store
     XElement Activities(XElement rq, int user)
     {
         var list = seed.Elements("activity").Where(a => Int(a, "user") == user)
-            .Select(a => (id: (long)Int(a, "id"), subject: Attr(a, "subject"), text: a.Value.Trim(), date: Day(a) + Time(Attr(a, "time")), type: Int(a, "type"))).ToList();
+            .Select(a => (id: (long)Int(a, "id"), subject: Attr(a, "subject"), text: string.Concat(a.Nodes()).Trim(), date: Day(a) + Time(Attr(a, "time")), type: Int(a, "type"))).ToList();
         if (VInt(rq, "iswithbirthdaygreeting") == 1)
             foreach (var u in seed.Elements("user").Where(u => u.Attribute("birthday") != null && today.AddDays(Int(u, "birthday")) == today))
                 list.Add((100000 + Int(u, "id"), "Geburtstag", Int(u, "id") == user ? "Alles Gute zum Geburtstag, " + Attr(u, "fullname") + "!"
