@@ -113,7 +113,7 @@ namespace CYDARA.Tests
                 Assert.StartsWith("Der Offline-Modus kann nicht aktiviert werden", s.Phone.Alert);
             }
 
-            var seed = Path.Combine(Path.GetTempPath(), "cydara-tests", "seed-nooffline.xml");
+            var seed = Path.Combine(Path.GetTempPath(), "cydara-tests", "seed-nooffline-" + Guid.NewGuid().ToString("N") + ".xml");
             Directory.CreateDirectory(Path.GetDirectoryName(seed));
             File.WriteAllText(seed, File.ReadAllText(Path.Combine(AppSession.Root, "stubs/server/seed.xml"))
                 .Replace("key=\"cydara.allowoffline\" value=\"1\"", "key=\"cydara.allowoffline\" value=\"0\""));
@@ -145,7 +145,7 @@ namespace CYDARA.Tests
             Assert.Empty(ServerEntries(s));
         }
 
-        // Requests without a cache say so offline.
+        // Offline, a request the cache cannot answer says so (the contacts tab).
         [Fact]
         public void OfflineARequestWithoutCacheSaysSo()
         {
@@ -157,6 +157,5 @@ namespace CYDARA.Tests
             Assert.Contains("RequestGetContactList", s.Phone.Alert);
             Assert.Contains("Diese Anfrage kann im Offline-Modus nicht ausgeführt werden.", s.Phone.Alert);
         }
-
     }
 }
