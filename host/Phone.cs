@@ -23,6 +23,8 @@ namespace CYDARA.Host
         List<Page> _shown = new List<Page>();
         Exception _crash;
         bool _sleeping, _disposed, _networkSet;
+        int _poolBase = int.MaxValue;
+        DateTime? _poolBusySince;
 
         public Application App { get; private set; }
         public string DataDir { get; private set; }
@@ -331,7 +333,20 @@ namespace CYDARA.Host
         {
             int open;
             lock (_dialogs) open = _dialogs.Count;
-            return _loop.Quiet(out executed) && _loop.Outstanding <= open;
+            return _loop.Quiet(out executed) && _loop.Outstanding <= open && !PoolBusy();
+        }
+
+        // Work the app left running on the thread pool (Task.Run not awaited): more pool threads busy
+        // than the fewest seen, or work queued. Heeded for 2 s at most, so that a thread that never
+        // returns does not keep the app busy.
+        bool PoolBusy()
+        {
+            ThreadPool.GetMaxThreads(out var max, out _);
+            ThreadPool.GetAvailableThreads(out var free, out _);
+            _poolBase = Math.Min(_poolBase, max - free);
+            if (max - free <= _poolBase && ThreadPool.PendingWorkItemCount == 0) { _poolBusySince = null; return false; }
+            _poolBusySince ??= DateTime.UtcNow;
+            return DateTime.UtcNow - _poolBusySince < TimeSpan.FromSeconds(2);
         }
 
         void SleepNow()
