@@ -15,6 +15,8 @@ public class Store
     readonly XElement seed;
     readonly List<Sched> schedules;
     public string ReceiverUrl = "";
+    /// <summary>The master data as loaded from the seed; a test may change it while the app is idle.</summary>
+    public XElement Seed => seed;
 
     // state written by the app
     readonly Dictionary<string, int> tokens = new();
