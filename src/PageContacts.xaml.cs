@@ -23,6 +23,7 @@ namespace CYDARA
             GridContactList.AllowPullToRefresh = true;
             GridContactList.PullToRefreshCommand = new Command(async () =>
            {
+               _isLoaded = false;
                ResetView(false);
                await UpdateView();
            });
