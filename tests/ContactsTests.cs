@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using CYDARA.StubServer;
@@ -15,16 +14,6 @@ namespace CYDARA.Tests
     public class ContactsTests
     {
         static XElement Seed(AppSession s) => s.Server.Services.GetRequiredService<Store>().Seed;
-
-        // Captures what the app hands to the Launcher/Browser stand-ins ("open: ...") during an action.
-        static string Opened(Action action)
-        {
-            var old = Console.Out;
-            var sw = new StringWriter();
-            Console.SetOut(sw);
-            try { action(); } finally { Console.SetOut(old); }
-            return sw.ToString().Trim();
-        }
 
         static void NewContact(AppSession s, int id, string name) =>
             Seed(s).Add(new XElement("contact", new XAttribute("id", id), new XAttribute("type", "person"), new XAttribute("name", name)));
@@ -77,8 +66,8 @@ namespace CYDARA.Tests
             Assert.Contains("lblAddress: Industriestraße 12 / 70565 Stuttgart / Deutschland", screen);
             Assert.Contains("lblPhoneBusiness2: Keine Angabe", screen);
 
-            Assert.Equal("open: tel:0170 1234567", Opened(() => p.Tap("lblPhoneBusinessMobile")));
-            Assert.Equal("open: mailto:a.becker@muster-maschinenbau.example", Opened(() => p.Tap("lblEMail1")));
+            Assert.Equal("open: tel:0170 1234567", JobsTests.Opened(() => p.Tap("lblPhoneBusinessMobile")));
+            Assert.Equal("open: mailto:a.becker@muster-maschinenbau.example", JobsTests.Opened(() => p.Tap("lblEMail1")));
             Assert.Throws<InvalidOperationException>(() => p.Tap("lblPhoneBusiness2"));
         }
 
@@ -93,7 +82,7 @@ namespace CYDARA.Tests
 
             Assert.IsType<PageContactMap>(p.CurrentPage);
             Assert.Equal((48.8283, 9.1735), Marker(p));
-            Assert.Equal("open: https://www.google.de/maps/search/Werk Nord,Nordring 5,70469 Stuttgart,Deutschland", Opened(() => p.Tap("Karte im Browser öffnen")));
+            Assert.Equal("open: https://www.google.de/maps/search/Werk Nord,Nordring 5,70469 Stuttgart,Deutschland", JobsTests.Opened(() => p.Tap("Karte im Browser öffnen")));
         }
 
         // The marker's position as the page set it (strings in the app's culture).

@@ -18,8 +18,8 @@ namespace CYDARA.Tests
 
         static XElement Job(AppSession s, string id) => s.Server.Services.GetRequiredService<Store>().Seed.Elements("job").First(j => (string)j.Attribute("id") == id);
 
-        // Captures what the app hands to the Launcher stand-in ("open: ...") during an action.
-        static string Opened(Action action)
+        // Captures what the app hands to the Launcher/Browser stand-ins ("open: ...") during an action.
+        internal static string Opened(Action action)
         {
             var old = Console.Out;
             var sw = new StringWriter();
