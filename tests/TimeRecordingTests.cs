@@ -196,7 +196,7 @@ namespace CYDARA.Tests
         {
             var seed = Path.Combine(Path.GetTempPath(), "cydara-tests", Guid.NewGuid().ToString("N") + "-nojobs.xml");
             var x = XElement.Load(Path.Combine(AppSession.Root, "stubs/server/seed.xml"));
-            x.Elements().Where(e => e.Name == "job" || e.Name == "schedule" || e.Name == "duedate").Remove();
+            x.Elements().Where(e => e.Name == "job" || e.Name == "schedule" || e.Name == "duedate" || e.Name == "reportpart").Remove();
             Directory.CreateDirectory(Path.GetDirectoryName(seed));
             x.Save(seed);
             using (var s = AppSession.Start(seed: seed))
