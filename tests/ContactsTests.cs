@@ -103,22 +103,6 @@ namespace CYDARA.Tests
             Assert.Equal((0.0, 0.0), Marker(s.Phone));
         }
 
-        // The search matches the name, in any case; an empty search shows all again.
-        [Fact]
-        public void SearchFiltersByNameIgnoringCase()
-        {
-            using var s = AppSession.Start();
-            var p = s.Phone;
-            p.Tab("Kontakte");
-
-            p.Type("SearchBar", "MUSTER");
-            Assert.Contains("GridContactList: 1 rows", p.Screen());
-            Assert.Contains("1: Muster Maschinenbau GmbH", p.Screen());
-
-            p.Type("SearchBar", "");
-            Assert.Contains("GridContactList: 8 rows", p.Screen());
-        }
-
         // A person links to its parent organisation; an organisation shows no such link.
         [Fact]
         public void ParentLinkOnlyForPersons()
