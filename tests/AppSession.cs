@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Xml.Linq;
 using CYDARA.Host;
 using CYDARA.StubServer;
 using Microsoft.AspNetCore.Builder;
@@ -43,6 +44,17 @@ namespace CYDARA.Tests
             Phone.Quit();
             Phone.Dispose();
             Phone = Phone.Start(DataDir, () => new App());
+        }
+
+        // A copy of the seed, changed for one test; its path goes to Start(seed: ...).
+        public static string SeedCopy(Action<XElement> change)
+        {
+            var seed = XElement.Load(Path.Combine(Root, "stubs/server/seed.xml"));
+            change(seed);
+            var path = Path.Combine(Path.GetTempPath(), "cydara-tests", Guid.NewGuid().ToString("N") + ".xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            seed.Save(path);
+            return path;
         }
 
         public void Login(string user = "max", string password = "geheim", string client = "DEMO")

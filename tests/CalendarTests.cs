@@ -95,13 +95,9 @@ namespace CYDARA.Tests
             var first = new DateTime(Today.Year, Today.Month, 1).AddMonths(2);
             while (first.DayOfWeek == DayOfWeek.Monday) first = first.AddMonths(1);
             var month = first.AddMonths(1).AddDays(-1);
-            var seed = XElement.Load(Path.Combine(AppSession.Root, "stubs/server/seed.xml"));
             int offset = (month - Today).Days;
-            seed.Add(new XElement("awaytime", new XAttribute("user", 42), new XAttribute("from", offset), new XAttribute("to", offset),
-                new XAttribute("category", "holiday"), new XAttribute("basetype", "realised")));
-            var path = Path.Combine(Path.GetTempPath(), "cydara-tests", "seed-monthend.xml");
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            seed.Save(path);
+            var path = AppSession.SeedCopy(seed => seed.Add(new XElement("awaytime", new XAttribute("user", 42), new XAttribute("from", offset),
+                new XAttribute("to", offset), new XAttribute("category", "holiday"), new XAttribute("basetype", "realised"))));
 
             using var s = AppSession.Start(seed: path);
             var p = s.Phone;

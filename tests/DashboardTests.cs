@@ -15,16 +15,7 @@ namespace CYDARA.Tests
 
         static string Day(DateTime d) => "So Mo Di Mi Do Fr Sa".Split(' ')[(int)d.DayOfWeek];
 
-        // A copy of the seed, changed for one test.
-        static string Seed(Action<XElement> change)
-        {
-            var seed = XElement.Load(Path.Combine(AppSession.Root, "stubs/server/seed.xml"));
-            change(seed);
-            var path = Path.Combine(Path.GetTempPath(), "cydara-tests", Guid.NewGuid().ToString("N") + ".xml");
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            seed.Save(path);
-            return path;
-        }
+        static string Seed(Action<XElement> change) => AppSession.SeedCopy(change);
 
         // A time entry of today for the logged-in user, stored on the server as the app stores it.
         static void Entry(AppSession s, int job, string group, string key, string begin, string end = "")

@@ -234,14 +234,6 @@ namespace CYDARA.Tests
         }
 
         // The seed with one more element (a case the shared seed leaves out).
-        static string SeedWith(string element)
-        {
-            var seed = XElement.Load(Path.Combine(AppSession.Root, "stubs/server/seed.xml"));
-            seed.Add(XElement.Parse(element));
-            var path = Path.Combine(Path.GetTempPath(), "cydara-tests", Guid.NewGuid().ToString("N") + ".xml");
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            seed.Save(path);
-            return path;
-        }
+        static string SeedWith(string element) => AppSession.SeedCopy(seed => seed.Add(XElement.Parse(element)));
     }
 }

@@ -113,10 +113,8 @@ namespace CYDARA.Tests
                 Assert.StartsWith("Der Offline-Modus kann nicht aktiviert werden", s.Phone.Alert);
             }
 
-            var seed = Path.Combine(Path.GetTempPath(), "cydara-tests", "seed-nooffline-" + Guid.NewGuid().ToString("N") + ".xml");
-            Directory.CreateDirectory(Path.GetDirectoryName(seed));
-            File.WriteAllText(seed, File.ReadAllText(Path.Combine(AppSession.Root, "stubs/server/seed.xml"))
-                .Replace("key=\"cydara.allowoffline\" value=\"1\"", "key=\"cydara.allowoffline\" value=\"0\""));
+            var seed = AppSession.SeedCopy(x =>
+                x.Elements("config").First(c => (string)c.Attribute("key") == "cydara.allowoffline").SetAttributeValue("value", "0"));
             using (var s = StartSaved(seed))
             {
                 s.Phone.Tap("ButtonOffline");

@@ -25,15 +25,8 @@ namespace CYDARA.Tests
             s.Server.Services.GetRequiredService<Store>().Seed.Elements("job").First(j => (int)j.Attribute("id") == id);
 
         // A seed copy with shifts in use.
-        static string ShiftSeed()
-        {
-            var seed = XElement.Load(Path.Combine(AppSession.Root, "stubs/server/seed.xml"));
-            seed.Elements("config").First(c => (string)c.Attribute("key") == "cydara.dispotime.useshifts").SetAttributeValue("value", "1");
-            var path = Path.Combine(Path.GetTempPath(), "cydara-tests", "seed-shifts.xml");
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            seed.Save(path);
-            return path;
-        }
+        static string ShiftSeed() => AppSession.SeedCopy(seed =>
+            seed.Elements("config").First(c => (string)c.Attribute("key") == "cydara.dispotime.useshifts").SetAttributeValue("value", "1"));
 
         // Job 23: a tapped job opens its report for all shifts, listing its part records.
         [Fact]

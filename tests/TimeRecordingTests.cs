@@ -194,11 +194,8 @@ namespace CYDARA.Tests
         [Fact]
         public void StartChecks()
         {
-            var seed = Path.Combine(Path.GetTempPath(), "cydara-tests", Guid.NewGuid().ToString("N") + "-nojobs.xml");
-            var x = XElement.Load(Path.Combine(AppSession.Root, "stubs/server/seed.xml"));
-            x.Elements().Where(e => e.Name == "job" || e.Name == "schedule" || e.Name == "duedate" || e.Name == "reportpart").Remove();
-            Directory.CreateDirectory(Path.GetDirectoryName(seed));
-            x.Save(seed);
+            var seed = AppSession.SeedCopy(x =>
+                x.Elements().Where(e => e.Name == "job" || e.Name == "schedule" || e.Name == "duedate" || e.Name == "reportpart").Remove());
             using (var s = AppSession.Start(seed: seed))
             {
                 s.Phone.Tap("ButtonStart");
