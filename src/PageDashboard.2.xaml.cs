@@ -126,9 +126,7 @@ namespace CYDARA
                 }
                 if(IsRunning(out rpd))
                 {
-                    // The concatenation is never null, so this always reads rpd.jobnumbertitle and
-                    // relies on IsRunning(out rpd) returning a non-null rpd.
-                    sjRunning.Add((("Auftrag " + rpd) != null ? rpd.jobnumbertitle : "").Trim());
+                    sjRunning.Add(("Auftrag " + (rpd != null ? rpd.jobnumbertitle : "")).Trim());
                 }
                 fulltext += sjRunning.GetString(", ");
                 fulltext += ".";

@@ -118,7 +118,7 @@ namespace CYDARA.Tests
             Entry(s, 9002, "", "work_time", now.AddMinutes(-1).ToString("HH:mm"));
             Entry(s, 4711, "pg-1", "work_time", now.AddMinutes(-1).ToString("HH:mm"));
             screen = Reload(s);
-            Assert.Contains("LabelInfoDispoTime: Erfassung läuft auf Anwesenheit, A-1001 - Wartung Förderanlage.", screen);
+            Assert.Contains("LabelInfoDispoTime: Erfassung läuft auf Anwesenheit, Auftrag A-1001 - Wartung Förderanlage.", screen);
             Assert.Contains("ButtonStart: [Wechsel]", screen);
             Assert.Contains("ButtonStop: [Stop]", screen);
             Assert.Contains("ButtonPresenceStop", screen);

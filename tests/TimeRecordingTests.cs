@@ -65,7 +65,7 @@ namespace CYDARA.Tests
             s.Phone.Tap("Starten");
 
             Assert.IsType<PageDashboard>(s.Phone.CurrentPage);
-            Assert.Equal(Running + "Anwesenheit, A-1002 - Inspektion Pumpstation.", Text(s, "LabelInfoDispoTime"));
+            Assert.Equal(Running + "Anwesenheit, Auftrag A-1002 - Inspektion Pumpstation.", Text(s, "LabelInfoDispoTime"));
             Assert.Equal("Wechsel", s.Phone.Get<SfButton>("ButtonStart").Text);
             s.Phone.Tab("DispoTime");
             Assert.Matches(@"^1: Arbeitszeit Läuft: \d\d:\d\d .*\| Stadtwerke Beispielstadt \| Inspektion - Pumpstation P-3\n$", Grid(s));
@@ -92,7 +92,7 @@ namespace CYDARA.Tests
             Assert.Matches(@"^1: Arbeitszeit \d\d:\d\d - \d\d:\d\d .*\| Muster Maschinenbau GmbH \(Werk Nord\) \|", rows[0]);
             Assert.Matches(@"^2: Arbeitszeit Läuft: .*\| Stadtwerke Beispielstadt \|", rows[1]);
             s.Phone.Tab("Start");
-            Assert.Equal(Running + "Anwesenheit, A-1002 - Inspektion Pumpstation.", Text(s, "LabelInfoDispoTime"));
+            Assert.Equal(Running + "Anwesenheit, Auftrag A-1002 - Inspektion Pumpstation.", Text(s, "LabelInfoDispoTime"));
         }
 
         [Fact]
