@@ -37,6 +37,8 @@ namespace CYDARA
             {
                 _reportPart.partnumber1 = clonedPart.partnumber1;
                 _reportPart.partnumber2 = clonedPart.partnumber2;
+                // The shift copied from the clone is overwritten by the later combo box selection,
+                // which follows the report's shift, not the clone's.
                 _reportPart.shift.ShiftValue = clonedPart.shift.ShiftValue;
                 _reportPart.partguid = clonedPart.partguid;
                 _reportPart.part_chargenumber = clonedPart.part_chargenumber;
@@ -61,11 +63,11 @@ namespace CYDARA
             cmbShift.DataSource = shifts;
             cmbShift.DisplayMemberPath = "DisplayName";
             // Defaults to the first shift; the loop below moves the selection to the report's
-            // shift (a clone's own shift) if its numeric value matches.
+            // shift if its numeric value matches.
             cmbShift.SelectedItem = shifts[0];
             foreach (Shift shift in shifts)
             {
-                if ((int)shift.ShiftValue == (isClone ? (int)_reportPart.shift.ShiftValue : _rep.shift))
+                if ((int)shift.ShiftValue == _rep.shift)
                 {
                     cmbShift.SelectedItem = shift;
                     break;

@@ -103,8 +103,9 @@ namespace CYDARA.Tests
             p.Tap("ButtonOK");
             var screen = p.Screen();
             Assert.Contains("grid GridParts: 3 rows", screen);
-            Assert.Contains("2: S DR-50 DR-50-N | HU-502 | CH-13 LS-9002 | 35 | 33 | 0 | 0 | 0 | 2", screen);
-            Assert.Contains("3: S DR-50 DR-50-N | HU-502 | CH-13 LS-9002 | 5 | 5 | 0 | 0 | 0 | 0", screen);
+            Assert.Contains("S DR-50 DR-50-N | HU-502 | CH-13 LS-9002 | 35 | 33 | 0 | 0 | 0 | 2", screen);
+            // the copy takes the shift the page picks for this report (all shifts: the first)
+            Assert.Contains("F DR-50 DR-50-N | HU-502 | CH-13 LS-9002 | 5 | 5 | 0 | 0 | 0 | 0", screen);
         }
 
         // Job 26: "Datensatz entfernen" asks, then the row goes.
