@@ -70,6 +70,7 @@ namespace CYDARA.Tests
             Phone?.Dispose();
             Server?.StopAsync().GetAwaiter().GetResult();
             (Server as IAsyncDisposable)?.DisposeAsync().AsTask().GetAwaiter().GetResult();
+            if (Directory.Exists(DataDir)) Directory.Delete(DataDir, true);
         }
 
         static string FindRoot()

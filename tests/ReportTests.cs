@@ -126,6 +126,13 @@ namespace CYDARA.Tests
             var screen = p.Screen();
             Assert.Contains("grid GridParts: 1 rows", screen);
             Assert.DoesNotContain("HU-501", screen);
+
+            // reopened, the report still lacks it
+            p.Back();
+            p.TapRow("GridJobs", 2);
+            screen = p.Screen();
+            Assert.Contains("grid GridParts: 1 rows", screen);
+            Assert.DoesNotContain("HU-501", screen);
         }
 
         // Job 27: a scan button opens the scanner; the scanned code fills its field.
@@ -250,22 +257,6 @@ namespace CYDARA.Tests
             Assert.Equal("6 6 0 4 4 0 3 3 0 2 0 2", Counts());
             p.Tap("Speichern");
             Assert.Equal("6 6 0 4 4 0 3 3 0 2 0 2", Counts());
-        }
-
-        // Rule: a removed record stays removed when the report is opened again.
-        [Fact]
-        public void RemovedPartStaysRemoved()
-        {
-            using var s = Report(2);
-            var p = s.Phone;
-            p.LongPressRow("GridParts", 2);
-            p.Tap("Datensatz entfernen");
-            p.Answer("Ja");
-            p.Back();
-            p.TapRow("GridJobs", 2);
-            var screen = p.Screen();
-            Assert.Contains("grid GridParts: 1 rows", screen);
-            Assert.DoesNotContain("HU-502", screen);
         }
     }
 }

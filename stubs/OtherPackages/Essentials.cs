@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 namespace Xamarin.Essentials
 {
     public enum NetworkAccess { Unknown, None, Local, ConstrainedInternet, Internet }
-    public enum ConnectionProfile { Unknown, Bluetooth, Cellular, Ethernet, WiFi }
     public enum BrowserLaunchMode { SystemPreferred }
 
     public static class AppInfo
@@ -37,15 +36,6 @@ namespace Xamarin.Essentials
                     : up.Any() ? NetworkAccess.Local : NetworkAccess.None;
             }
         }
-
-        public static IEnumerable<ConnectionProfile> ConnectionProfiles => Offline ? new ConnectionProfile[0]
-            : Up().Where(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback).Select(n => n.NetworkInterfaceType switch
-            {
-                NetworkInterfaceType.Wireless80211 => ConnectionProfile.WiFi,
-                NetworkInterfaceType.Ethernet or NetworkInterfaceType.GigabitEthernet or NetworkInterfaceType.FastEthernetT => ConnectionProfile.Ethernet,
-                NetworkInterfaceType.Ppp or NetworkInterfaceType.Wwanpp or NetworkInterfaceType.Wwanpp2 => ConnectionProfile.Cellular,
-                _ => ConnectionProfile.Unknown
-            }).Distinct().ToList();
 
         private static bool Offline => Environment.GetEnvironmentVariable("CYDARA_NETWORK") == "none";
 

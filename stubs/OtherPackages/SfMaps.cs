@@ -19,14 +19,6 @@ namespace Syncfusion.SfMaps.XForms
         public MapMarkerSetting MarkerSettings { get; set; }
 
         public event EventHandler<TileUriArgs> RequestTileUri;
-
-        /// <summary>The renderer asks for the address of one tile.</summary>
-        public string SendRequestTileUri(int x, int y, int zoomLevel)
-        {
-            var e = new TileUriArgs { X = x, Y = y, ZoomLevel = zoomLevel };
-            RequestTileUri?.Invoke(this, e);
-            return e.Uri;
-        }
     }
 
     public class TileUriArgs : EventArgs

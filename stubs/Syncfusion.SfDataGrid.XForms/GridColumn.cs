@@ -38,5 +38,4 @@ namespace Syncfusion.SfDataGrid.XForms
     public class GridTextColumn : GridColumn { }
     public class GridTemplateColumn : GridColumn { }
     public class GridNumericColumn : GridColumn { }
-    public class GridCheckBoxColumn : GridColumn { }
 }

@@ -63,7 +63,6 @@ namespace Syncfusion.SfDataGrid.XForms
         public int FrozenColumnsCount { get; set; }
         public VerticalOverScrollMode VerticalOverScrollMode { get; set; }
         public GridLinesVisibility GridLinesVisibility { get; set; }
-        public bool AllowSorting { get; set; }
 
         public object SelectedItem
         {
@@ -100,16 +99,6 @@ namespace Syncfusion.SfDataGrid.XForms
         public void SendGridLongPressed(int rowIndex)
             => GridLongPressed?.Invoke(this, new GridLongPressedEventArgs(new RowColumnIndex(rowIndex, 0), GetRecordAtRowIndex(rowIndex)));
 
-        /// <summary>The renderer asks for the style of a cell (row 0 = header, column = index in Columns) before drawing it.</summary>
-        public ConditionalStyle SendQueryCellStyle(int rowIndex, int columnIndex)
-        {
-            GridColumn column = Columns[columnIndex];
-            object item = GetRecordAtRowIndex(rowIndex);
-            var e = new QueryCellStyleEventArgs(rowIndex, item, columnIndex, column, rowIndex == 0 ? column.HeaderText : ValueOf(item, column.MappingName));
-            QueryCellStyle?.Invoke(this, e);
-            return e.Style;
-        }
-
         private List<object> Records()
         {
             IEnumerable<object> items = (ItemsSource as IEnumerable)?.Cast<object>() ?? Enumerable.Empty<object>();
@@ -129,16 +118,11 @@ namespace Syncfusion.SfDataGrid.XForms
         public object RowData { get; }
     }
 
-    public class GridLongPressedEventsArgs : EventArgs
+    public class GridLongPressedEventArgs : EventArgs
     {
-        public GridLongPressedEventsArgs(RowColumnIndex rowColumnIndex, object rowData) { RowColumnIndex = rowColumnIndex; RowData = rowData; }
+        public GridLongPressedEventArgs(RowColumnIndex rowColumnIndex, object rowData) { RowColumnIndex = rowColumnIndex; RowData = rowData; }
         public RowColumnIndex RowColumnIndex { get; }
         public object RowData { get; }
-    }
-
-    public class GridLongPressedEventArgs : GridLongPressedEventsArgs
-    {
-        public GridLongPressedEventArgs(RowColumnIndex rowColumnIndex, object rowData) : base(rowColumnIndex, rowData) { }
     }
 
     public class ConditionalStyle

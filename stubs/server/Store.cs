@@ -183,7 +183,6 @@ public class Store
             "GET_CYDARA_SCHEDULEDUEDATES" => DueDates(user),
             "SET_CYDARA_SCHEDULEDUEDATEREQUEST" => BookDueDate(rq, user),
             "GET_CYDARA_DISPOTIME_DETAILTYPES" => DetailTypes(rq),
-            "GET_CYDARA_DISPOTIME_REPORTPERSONS" => X("data"),
             "GET_CYDARA_DISPOTIME_REPORTPERSONSDETAILS" => EntryList(user, e => e.Date == VDate(rq, "date") && (e.StaffId == user || e.CreatedBy == user)),
             "GET_CYDARA_DISPOTIME_REPORTPERSONSDETAILS4CALENDAR" => EntryList(user, e => e.StaffId == user && e.Date >= VDate(rq, "datefrom")
                 && e.Date <= VDate(rq, "dateto") && V(rq, "keys").Split(';', ',').Contains(e.Key)),
