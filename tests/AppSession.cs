@@ -1,11 +1,15 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
 using System.Runtime.InteropServices;
 using System.Xml.Linq;
 using CYDARA.Host;
 using CYDARA.StubServer;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace CYDARA.Tests
 {
@@ -45,6 +49,23 @@ namespace CYDARA.Tests
             Phone.Dispose();
             Phone = Phone.Start(DataDir, () => new App());
         }
+
+        public Store Store => Server.Services.GetRequiredService<Store>();
+
+        // A request sent to the server as another device of that user would, the reply read as the app reads it.
+        public XElement CallAs(string user, string password, string type, params object[] content)
+        {
+            XElement call(XElement rq) => XElement.Parse(WebUtility.HtmlDecode(Encoding.UTF8.GetString(Store.Handle(rq.ToString()).body)));
+            var token = call(new XElement("request", new XElement("request_type", "LOGIN"), new XElement("request_customer_name", "DEMO"),
+                new XElement("data", new XElement("username", user), new XElement("password", password)))).Element("response_data2").Value;
+            return call(new XElement("request", new XElement("request_type", type), new XElement("token", token), content));
+        }
+
+        public XElement Call(string type, params object[] content) => CallAs("max", "geheim", type, content);
+
+        // Today's time entries of max as the server holds them.
+        public XElement[] ServerEntries() => Call("GET_CYDARA_DISPOTIME_REPORTPERSONSDETAILS", new XElement("date", DateTime.Today.ToString("yyyy-MM-dd")))
+            .Descendants("reportpersondetail").ToArray();
 
         // A copy of the seed, changed for one test; its path goes to Start(seed: ...).
         public static string SeedCopy(Action<XElement> change)

@@ -13,7 +13,7 @@ namespace CYDARA.Tests
     // Jobs 33-35: find a contact, view / call / mail it, show it on a map (tab "Kontakte").
     public class ContactsTests
     {
-        static XElement Seed(AppSession s) => s.Server.Services.GetRequiredService<Store>().Seed;
+        static XElement Seed(AppSession s) => s.Store.Seed;
 
         static void NewContact(AppSession s, int id, string name) =>
             Seed(s).Add(new XElement("contact", new XAttribute("id", id), new XAttribute("type", "person"), new XAttribute("name", name)));

@@ -21,7 +21,7 @@ namespace CYDARA.Tests
         static void Entry(AppSession s, int job, string group, string key, string begin, string end = "")
         {
             var token = s.Phone.App.Properties["token"];
-            var reply = s.Server.Services.GetRequiredService<Store>().Handle(
+            var reply = s.Store.Handle(
                 $"<request><request_type>SET_CYDARA_DISPOTIME_REPORTPERSONSDETAILS</request_type><token>{token}</token><request_xml><reportpersondetail>"
                 + $"<guid></guid><jobid>{job}</jobid><persongroupguid>{group}</persongroupguid><date>{DateTime.Today:yyyy-MM-dd}</date>"
                 + $"<employee_begin>{begin}</employee_begin><employee_end>{end}</employee_end><detailtype>{key}</detailtype></reportpersondetail></request_xml></request>");

@@ -16,7 +16,7 @@ namespace CYDARA.Tests
         // The app's German date text of a day (today + offset).
         static string Day(int offset) => DateTime.Today.AddDays(offset).ToString("dddd, dd. MMM yyyy", new CultureInfo("de-DE"));
 
-        static XElement Job(AppSession s, string id) => s.Server.Services.GetRequiredService<Store>().Seed.Elements("job").First(j => (string)j.Attribute("id") == id);
+        static XElement Job(AppSession s, string id) => s.Store.Seed.Elements("job").First(j => (string)j.Attribute("id") == id);
 
         // Captures what the app hands to the Launcher/Browser stand-ins ("open: ...") during an action.
         internal static string Opened(Action action)
@@ -47,7 +47,7 @@ namespace CYDARA.Tests
             p.Tap("Zu Heute gehen");
             Assert.Contains(Day(0), p.Screen());
 
-            foreach (var part in s.Server.Services.GetRequiredService<Store>().Seed.Descendants("part").ToList()) part.Remove();
+            foreach (var part in s.Store.Seed.Descendants("part").ToList()) part.Remove();
             p.Tap("cmdPreviousDay");
             Assert.Contains(Day(-1), p.Screen());
             Assert.True(p.Get<Xamarin.Forms.Label>("LabelNoJobs").IsVisible);
@@ -103,7 +103,7 @@ namespace CYDARA.Tests
         public void JobGoneShowsAlert()
         {
             using var s = AppSession.Start(login: false);
-            s.Server.Services.GetRequiredService<Store>().Seed.Elements("config").First(c => (string)c.Attribute("key") == "cydara.dispotime.useshifts").SetAttributeValue("value", "1");
+            s.Store.Seed.Elements("config").First(c => (string)c.Attribute("key") == "cydara.dispotime.useshifts").SetAttributeValue("value", "1");
             s.Login();
             var p = s.Phone;
             p.Tab("Aufträge");

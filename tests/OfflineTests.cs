@@ -27,18 +27,7 @@ namespace CYDARA.Tests
 
         static string StatusButton(AppSession s) => s.Phone.Get<Syncfusion.XForms.Buttons.SfButton>("ButtonOffline").Text;
 
-        // The server's answer to a request of max, asked through the service's own requests.
-        static XElement AskServer(AppSession s, string request)
-        {
-            var store = (Store)s.Server.Services.GetService(typeof(Store));
-            XElement ask(string rq) => XElement.Parse(WebUtility.HtmlDecode(Encoding.UTF8.GetString(store.Handle("<request>" + rq + "</request>").body)));
-            var token = ask("<request_type>LOGIN</request_type><request_customer_name>DEMO</request_customer_name><data><username>max</username><password>geheim</password></data>")
-                .Element("response_data2").Value;
-            return ask(request.Replace("<token/>", $"<token>{token}</token>"));
-        }
-
-        static XElement[] ServerEntries(AppSession s) => AskServer(s,
-            $"<request_type>GET_CYDARA_DISPOTIME_REPORTPERSONSDETAILS</request_type><token/><date>{DateTime.Today:yyyy-MM-dd}</date>").Descendants("reportpersondetail").ToArray();
+        static XElement[] ServerEntries(AppSession s) => s.ServerEntries();
 
         static void GoOfflineAndStartPresence(AppSession s)
         {
@@ -94,8 +83,7 @@ namespace CYDARA.Tests
             Assert.Equal("ANW", entry.Element("jobnumber").Value);
             Assert.Equal(begin.Substring(0, 5), entry.Element("employee_begin_readable").Value);
             Assert.Equal("1", entry.Element("isconfirmed").Value);
-            var report = AskServer(s, "<request_type>GET_CYDARA_DISPOTIME_CONFIRMATIONREPORT</request_type><token/><signatureid>"
-                + entry.Element("signatureguid").Value + "</signatureid>");
+            var report = s.Call("GET_CYDARA_DISPOTIME_CONFIRMATIONREPORT", new XElement("signatureid", entry.Element("signatureguid").Value));
             Assert.Equal("MEIER", report.Descendants("signaturename").Single().Value);
         }
 

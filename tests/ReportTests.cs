@@ -22,7 +22,7 @@ namespace CYDARA.Tests
         }
 
         static XElement Job(AppSession s, int id) =>
-            s.Server.Services.GetRequiredService<Store>().Seed.Elements("job").First(j => (int)j.Attribute("id") == id);
+            s.Store.Seed.Elements("job").First(j => (int)j.Attribute("id") == id);
 
         // A seed copy with shifts in use.
         static string ShiftSeed() => AppSession.SeedCopy(seed =>

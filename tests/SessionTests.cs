@@ -8,13 +8,11 @@ namespace CYDARA.Tests
     // Jobs 1-4: log in, resume a saved session, switch user mode, log out and profile.
     public class SessionTests
     {
-        static Store StoreOf(AppSession s) => s.Server.Services.GetRequiredService<Store>();
-
         static object Prop(AppSession s, string key) => s.Phone.App.Properties.TryGetValue(key, out var v) ? v : null;
 
         // The server forgets the app's token (its session ends there).
         static void EndServerSession(AppSession s) =>
-            StoreOf(s).Handle("<request><request_type>LOGOUT</request_type><token>" + Prop(s, "token") + "</token></request>");
+            s.Store.Handle("<request><request_type>LOGOUT</request_type><token>" + Prop(s, "token") + "</token></request>");
 
         // Job 1: the portal lookup, the login and the config load lead to the tabs that cydara.pageconfig names.
         [Fact]
@@ -24,7 +22,7 @@ namespace CYDARA.Tests
             Assert.Null(s.Phone.Alert);
             Assert.IsType<PageDashboard>(s.Phone.CurrentPage);
             Assert.Contains("tabs: [Start] | DispoTime | Aufträge | Kalender | Kontakte | Fehlzeiten | Profil", s.Phone.Screen());
-            Assert.Equal(1, StoreOf(s).Sessions);
+            Assert.Equal(1, s.Store.Sessions);
             Assert.Equal(42, Prop(s, "currentuserid"));
             Assert.Equal("Max Mustermann", Prop(s, "fullname"));
             Assert.Equal(s.Server.ReceiverUrl(), Prop(s, "portalurl"));
@@ -41,7 +39,7 @@ namespace CYDARA.Tests
             s.Restart();
             Assert.IsType<PageDashboard>(s.Phone.CurrentPage);
             Assert.Contains("A-1001 - Wartung Förderanlage", s.Phone.Screen());
-            Assert.Equal(1, StoreOf(s).Sessions);
+            Assert.Equal(1, s.Store.Sessions);
         }
 
         // Job 3: on UWP the login page switches between standard and multi-user mode; multi-user
@@ -88,7 +86,7 @@ namespace CYDARA.Tests
             Assert.IsType<PageLogin>(s.Phone.CurrentPage);
             Assert.Null(Prop(s, "token"));
             Assert.Null(Prop(s, "password"));
-            Assert.Equal(0, StoreOf(s).Sessions);
+            Assert.Equal(0, s.Store.Sessions);
             s.Restart();
             Assert.IsType<PageLogin>(s.Phone.CurrentPage);
         }
@@ -113,7 +111,7 @@ namespace CYDARA.Tests
 
             Assert.IsType<PageLogin>(s.Phone.CurrentPage);
             Assert.Null(Prop(s, "token"));
-            Assert.Equal(0, StoreOf(s).Sessions);
+            Assert.Equal(0, s.Store.Sessions);
         }
 
         // Saved login data: the password is kept (encrypted), and a 401 logs in again silently,
@@ -137,7 +135,7 @@ namespace CYDARA.Tests
             Assert.Null(s.Phone.Alert);
             Assert.Contains("A-1001 - Wartung Förderanlage", s.Phone.Screen());
             Assert.NotEqual(old, Prop(s, "token"));
-            Assert.Equal(1, StoreOf(s).Sessions);
+            Assert.Equal(1, s.Store.Sessions);
         }
 
         [Fact]

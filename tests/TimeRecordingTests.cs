@@ -36,19 +36,7 @@ namespace CYDARA.Tests
         }
 
         // The entries of today as the server holds them, read as another device of the same user would.
-        static XElement[] Entries(AppSession s) => Call(s, "GET_CYDARA_DISPOTIME_REPORTPERSONSDETAILS", new XElement("date", DateTime.Today.ToString("yyyy-MM-dd")))
-            .Descendants("reportpersondetail").ToArray();
-
-        static XElement Call(AppSession s, string type, params object[] content) => CallAs(s, "max", "geheim", type, content);
-
-        static XElement CallAs(AppSession s, string user, string password, string type, params object[] content)
-        {
-            var store = s.Server.Services.GetRequiredService<Store>();
-            XElement call(XElement rq) => XElement.Parse(Encoding.UTF8.GetString(store.Handle(rq.ToString()).body));
-            var token = call(new XElement("request", new XElement("request_type", "LOGIN"), new XElement("request_customer_name", "DEMO"),
-                new XElement("data", new XElement("username", user), new XElement("password", password)))).Element("response_data2").Value;
-            return call(new XElement("request", new XElement("request_type", type), new XElement("token", token), content));
-        }
+        static XElement[] Entries(AppSession s) => s.ServerEntries();
 
         static TimeSpan Clock(XElement e, string name) => DateTime.Parse(e.Element(name).Value).TimeOfDay;
 
@@ -209,7 +197,7 @@ namespace CYDARA.Tests
 
             using (var s = AppSession.Start())
             {
-                CallAs(s, "erika", "sommer", "SET_CYDARA_DISPOTIME_REPORTPERSONSDETAILS", new XElement("request_xml", new XElement("reportpersondetail",
+                s.CallAs("erika", "sommer", "SET_CYDARA_DISPOTIME_REPORTPERSONSDETAILS", new XElement("request_xml", new XElement("reportpersondetail",
                     new XElement("jobid", 4711), new XElement("persongroupguid", "pg-1"), new XElement("date", DateTime.Today.ToString("yyyy-MM-dd")),
                     new XElement("employee_begin", "07:00"), new XElement("employee_end", "09:00"), new XElement("detailtype", "work_time"), new XElement("staffid", 0))));
                 // a second tap while the first is busy opens no second page
@@ -269,7 +257,7 @@ namespace CYDARA.Tests
 
             // the entry is stopped on another device; switching the view reloads the list, not the buttons
             var e = Entries(s).Single(x => x.Element("ispresence").Value == "0");
-            Call(s, "SET_CYDARA_DISPOTIME_REPORTPERSONSDETAILS", new XElement("request_xml", new XElement("reportpersondetail",
+            s.Call("SET_CYDARA_DISPOTIME_REPORTPERSONSDETAILS", new XElement("request_xml", new XElement("reportpersondetail",
                 new XElement("guid", e.Element("guid").Value), new XElement("jobid", e.Element("jobid").Value),
                 new XElement("persongroupguid", e.Element("persongroupguid").Value), new XElement("date", DateTime.Today.ToString("yyyy-MM-dd")),
                 new XElement("employee_begin", e.Element("employee_begin_readable").Value), new XElement("employee_end", DateTime.Now.ToString("HH:mm:ss")),
