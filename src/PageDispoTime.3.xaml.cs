@@ -777,7 +777,7 @@ namespace CYDARA
             });
         }
 
-        private static DataTemplate CreateCustomerJobHeaderTemplate()
+        private static DataTemplate CreateCustomerJobHeaderTemplate(string text = "Kunde / Auftrag")
         {
             return new DataTemplate(() => new Label
             {
@@ -785,12 +785,13 @@ namespace CYDARA
                 FontAttributes = FontAttributes.Bold,
                 TextColor = Color.Black,
                 Padding = new Thickness(6, 10, 0, 0),
-                Text = "Kunde / Auftrag",
+                Text = text,
                 LineBreakMode = LineBreakMode.TailTruncation
             });
         }
 
-        private static DataTemplate CreateClientCellTemplate()
+        // One bound line of text, for the client and the item columns.
+        private static DataTemplate CreateTextCellTemplate(string path)
         {
             return new DataTemplate(() =>
             {
@@ -801,36 +802,7 @@ namespace CYDARA
                     LineBreakMode = LineBreakMode.TailTruncation,
                     TextColor = Color.Black
                 };
-                label.SetBinding(Label.TextProperty, "ClientAndLocationNameLine");
-                return label;
-            });
-        }
-
-        private static DataTemplate CreateItemHeaderTemplate()
-        {
-            return new DataTemplate(() => new Label
-            {
-                FontSize = 12,
-                FontAttributes = FontAttributes.Bold,
-                TextColor = Color.Black,
-                Padding = new Thickness(6, 10, 0, 0),
-                Text = "Tätigkeit",
-                LineBreakMode = LineBreakMode.TailTruncation
-            });
-        }
-
-        private static DataTemplate CreateItemCellTemplate()
-        {
-            return new DataTemplate(() =>
-            {
-                Label label = new Label
-                {
-                    Margin = new Thickness(6, 7, 10, 0),
-                    FontSize = 12,
-                    LineBreakMode = LineBreakMode.TailTruncation,
-                    TextColor = Color.Black
-                };
-                label.SetBinding(Label.TextProperty, "PersonGroupCCMItemNameDisplay");
+                label.SetBinding(Label.TextProperty, path);
                 return label;
             });
         }
@@ -840,9 +812,9 @@ namespace CYDARA
         private class bw { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreatePerformanceDataHeaderTemplate().CreateContent(); }
         private class bx { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreateDispoTimeCellTemplate().CreateContent(); }
         private class bz { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreateCustomerJobHeaderTemplate().CreateContent(); }
-        private class ca { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreateClientCellTemplate().CreateContent(); }
-        private class cb { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreateItemHeaderTemplate().CreateContent(); }
-        private class cc { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreateItemCellTemplate().CreateContent(); }
+        private class ca { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreateTextCellTemplate("ClientAndLocationNameLine").CreateContent(); }
+        private class cb { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreateCustomerJobHeaderTemplate("Tätigkeit").CreateContent(); }
+        private class cc { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreateTextCellTemplate("PersonGroupCCMItemNameDisplay").CreateContent(); }
 
         private void Init()
         {
