@@ -134,35 +134,30 @@ namespace Syncfusion.SfSchedule.XForms
         public string TimeFormat { get; set; }
     }
 
-    public class DayViewSettings
+    // The hours the day, week and work-week views show.
+    public abstract class TimeViewSettings
     {
         public double StartHour { get; set; }
         public double WorkStartHour { get; set; }
         public double WorkEndHour { get; set; }
         public double EndHour { get; set; } = 24;
         public Color AllDayAppointmentLayoutColor { get; set; }
+    }
+
+    public class DayViewSettings : TimeViewSettings
+    {
         public LabelSettings DayLabelSettings { get; } = new LabelSettings();
     }
 
-    public class WeekViewSettings
+    public class WeekViewSettings : TimeViewSettings
     {
-        public double StartHour { get; set; }
-        public double WorkStartHour { get; set; }
-        public double WorkEndHour { get; set; }
-        public double EndHour { get; set; } = 24;
         public bool ShowAllDay { get; set; }
-        public Color AllDayAppointmentLayoutColor { get; set; }
         public LabelSettings WeekLabelSettings { get; } = new LabelSettings();
     }
 
-    public class WorkWeekViewSettings
+    public class WorkWeekViewSettings : TimeViewSettings
     {
-        public double StartHour { get; set; }
-        public double WorkStartHour { get; set; }
-        public double WorkEndHour { get; set; }
-        public double EndHour { get; set; } = 24;
         public bool ShowAllDay { get; set; }
-        public Color AllDayAppointmentLayoutColor { get; set; }
         public LabelSettings WorkWeekLabelSettings { get; } = new LabelSettings();
     }
 
