@@ -219,9 +219,9 @@ namespace CYDARA
             {
                 if ((_data.ConfigData.GetValue("cydara.dispotime.checkexistingdetails4jobandpersongroup", "0") == "1"))
                 {
-                    // The check runs only in EDIT and START modes; it shows the hint when the
+                    // The check runs only online, in EDIT and START modes; it shows the hint when the
                     // server reports details already present for this job, group and date.
-                    if (_pageMode == PageModes.EDIT || _pageMode == PageModes.START)
+                    if ((_pageMode == PageModes.EDIT || _pageMode == PageModes.START) && !_data.IsOffline)
                     {
                         RequestGetDispotimeReportPersonDetailsCheck request = new RequestGetDispotimeReportPersonDetailsCheck();
                         request.date = _data.SelectedDate.ToString("yyyy-MM-dd");

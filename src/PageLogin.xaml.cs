@@ -78,7 +78,7 @@ namespace CYDARA
                 txtClient.Text = "apple";
             } else {
 
-                if ((txtPortalUrl.Text ?? "").Trim() == "" || ((string)_data.GetAppProperty("clientcode", true, "")).Trim().ToLower()!=(txtClient.Text ?? "").Trim().ToLower()) {
+                if ((txtPortalUrl.Text ?? "").Trim() == "" || ((string)_data.GetAppProperty("clientcode", true, "") ?? "").Trim().ToLower()!=(txtClient.Text ?? "").Trim().ToLower()) {
                     try {
                         var wc = new System.Net.WebClient();
                         var url = wc.DownloadString("https://api.portal.example/interfaces/pritezo_getportalurl.php?code=" + txtClient.Text);

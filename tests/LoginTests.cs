@@ -1,6 +1,3 @@
-using System;
-using System.IO;
-using CYDARA.Host;
 using Xunit;
 
 // Xamarin.Forms keeps static state (Application.Current, Device, MessagingCenter): one app at a time.
@@ -10,18 +7,21 @@ namespace CYDARA.Tests
 {
     public class LoginTests
     {
-        static string NewDataDir() => Path.Combine(Path.GetTempPath(), "cydara-tests", Guid.NewGuid().ToString("N"));
-
-        // Issue 7: the app starts on the login page; "Anmelden" without a client code is refused.
+        // Issue 7: the app starts on the login page; "Anmelden" without a client code is refused,
+        // and the login filled in after the alert goes on to the tabs (issue 22).
         [Fact]
         public void LoginWithoutClientCodeShowsAlert()
         {
-            using var phone = Phone.Start(NewDataDir(), () => new App());
-            Assert.IsType<PageLogin>(phone.CurrentPage);
+            using var s = AppSession.Start(login: false);
+            Assert.IsType<PageLogin>(s.Phone.CurrentPage);
 
-            phone.Tap("Anmelden");
+            s.Phone.Tap("Anmelden");
 
-            Assert.Contains("Sie haben keinen Kundenname angegeben.", phone.Alert);
+            Assert.Contains("Sie haben keinen Kundenname angegeben.", s.Phone.Alert);
+            s.Phone.Answer("OK");
+            s.Login();
+            Assert.Null(s.Phone.Alert);
+            Assert.IsType<PageDashboard>(s.Phone.CurrentPage);
         }
     }
 }

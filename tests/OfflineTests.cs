@@ -55,6 +55,31 @@ namespace CYDARA.Tests
             Assert.Empty(ServerEntries(s));
         }
 
+        // Job 31: offline, work on a job starts from the Start button's page without the server's
+        // existing-entries check (the seed turns it on); going online sends the entry (issue 22).
+        [Fact]
+        public void GoOfflineStartsWorkOnAJob()
+        {
+            using var s = StartSaved();
+            s.Phone.Tap("ButtonOffline");
+            s.Phone.Network(false);
+
+            s.Phone.Tap("ButtonStart");
+            s.Phone.Pick("cmbJob", "A-1002 - Stadtwerke Beispielstadt");
+            s.Phone.Tap("Starten");
+
+            Assert.Null(s.Phone.Alert);
+            var cached = XElement.Load(RpdCache(s)).Descendants("reportpersondetail").Single(x => x.Element("jobnumber").Value == "A-1002");
+            Assert.Equal("1", cached.Element("cache_isnew").Value);
+            Assert.Empty(ServerEntries(s));
+
+            s.Phone.Network(true);
+            s.Phone.Tap("ButtonOffline");
+
+            Assert.Null(s.Phone.Alert);
+            Assert.Single(ServerEntries(s), x => x.Element("jobnumber").Value == "A-1002");
+        }
+
         // Job 32: going online sends the entry recorded and signed offline; the server then holds both.
         [Fact]
         public void GoOnlineSendsTheOfflineRecordingAndSignature()
