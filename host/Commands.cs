@@ -13,9 +13,12 @@ namespace CYDARA.Host
   type NAME some text    type into an entry/editor (replaces its text)
   pick NAME value        pick a picker/combo box value by its text (or 0-based index)
   pick NAME              clear a combo box (its clear button)
+                         an element without a name: KIND#N, the Nth of that kind on the screen,
+                         an open popup's first (e.g.  pick combo#1 E21 - Verformung)
   date NAME 2026-12-14   set a date          time NAME 08:30   set a time
   check NAME on|off      check/uncheck a check box or switch
   row GRID 2             tap grid row 2 (data rows from 1)     longrow GRID 2   long-press it
+  pull GRID              pull a grid down (its pull to refresh)
   back                   the back button      tab TITLE   switch tab
   answer TEXT            answer the open alert (button text / option / prompt text)
   scan TEXT              a barcode seen by the open scanner page
@@ -50,6 +53,7 @@ namespace CYDARA.Host
                     case "time": _phone.SetTime(Name(), TimeSpan.ParseExact(Value(), new[] { @"h\:mm", @"hh\:mm" }, CultureInfo.InvariantCulture)); break;
                     case "check": _phone.Check(Name(), Value().ToLowerInvariant() is "on" or "yes" or "true" or "1" or "x"); break;
                     case "row": _phone.TapRow(Name(), int.Parse(Value())); break;
+                    case "pull": _phone.Pull(Name()); break;
                     case "longrow": _phone.LongPressRow(Name(), int.Parse(Value())); break;
                     case "back":
                         _phone.Back();

@@ -154,6 +154,15 @@ namespace CYDARA.Host
             Reflect.Set(t, "SelectedItem", source[IndexOf(source.Select(x => ScreenReader.Display(x, path)).ToList(), value, name)]);
         });
 
+        // Pulls a grid down as a finger does: runs its refresh command if it allows pull to refresh.
+        public void Pull(string name) => Input(() =>
+        {
+            var t = Enabled(Find(name));
+            if (!(Reflect.Get(t, "AllowPullToRefresh") is true) || !(Reflect.Get(t, "PullToRefreshCommand") is System.Windows.Input.ICommand refresh))
+                throw new InvalidOperationException($"'{name}' cannot be pulled to refresh.");
+            if (refresh.CanExecute(null)) refresh.Execute(null);
+        });
+
         // Sets a date picker (a picker dialog closes as with its OK button), or swipes a schedule to the date.
         public void SetDate(string name, DateTime d) => Input(() =>
         {
@@ -431,12 +440,15 @@ namespace CYDARA.Host
             return ScreenReader.Read(Chain(), dialogs);
         }
 
-        // Finds an element on screen by x:Name, else by its text (button, label, toolbar item), else by its hint.
+        // Finds an element on screen by x:Name, else by its place (KIND#N: the Nth element of that kind,
+        // an open popup's first, e.g. combo#1), else by its text (button, label, toolbar item), else by its hint.
         Item Find(string nameOrText)
         {
             var items = Read().Items;
             var cmp = StringComparison.CurrentCultureIgnoreCase;
+            var place = System.Text.RegularExpressions.Regex.Match(nameOrText, @"^(\w+)#(\d+)$");
             return items.FirstOrDefault(i => i.Name == nameOrText)
+                ?? (place.Success ? items.Where(i => i.Kind == place.Groups[1].Value).ElementAtOrDefault(int.Parse(place.Groups[2].Value) - 1) : null)
                 ?? items.FirstOrDefault(i => i.Text == nameOrText && i.Kind != "label" && i.Kind != "entry")
                 ?? items.FirstOrDefault(i => string.Equals(i.Name, nameOrText, cmp))
                 ?? items.FirstOrDefault(i => string.Equals(i.Text?.Trim(), nameOrText.Trim(), cmp) && i.Kind != "entry")

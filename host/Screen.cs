@@ -242,6 +242,13 @@ namespace CYDARA.Host
                     if (dates != null && dates.Count > 0) hint = Reflect.Get(o, "ScheduleView") + " " + dates[0].ToString("dd.MM.yyyy") + " - " + dates[dates.Count - 1].ToString("dd.MM.yyyy");
                     Rows(o, "schedule", ScheduleRows(o), new[] { "StartTime", "EndTime", "Subject", "Location" }, hint: hint);
                     return;
+                case "SfMaps":
+                    // Drawing the map is the renderer's part; the screen shows its markers.
+                    var markers = ((Reflect.Get(o, "Layers") as IEnumerable)?.Cast<object>() ?? Enumerable.Empty<object>())
+                        .SelectMany(l => (Reflect.Get(l, "Markers") as IEnumerable)?.Cast<object>() ?? Enumerable.Empty<object>()).ToList();
+                    Add(o, "map", markers.Count + " markers", hint, enabled, markers.Count == 0 ? "(no markers)" : string.Join(" | ",
+                        markers.Select(m => "marker " + Reflect.Get(m, "Label") + " (lat " + Reflect.Get(m, "Latitude") + "; lon " + Reflect.Get(m, "Longitude") + ")")));
+                    return;
                 case "SignaturePadView": Add(o, "signature", "" + (Reflect.Get(o, "CaptionText") ?? Reflect.Get(o, "PromptText")), null, enabled, "(type  sign " + (NameOf(o) ?? "NAME") + " TEXT)"); return;
                 case "SfTextInputLayout":
                     foreach (var c in ChildrenOf(o)) Walk(c, Reflect.Get(o, "Hint") as string);

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Xml.Linq;
 using CYDARA.StubServer;
 using Microsoft.Extensions.DependencyInjection;
-using Syncfusion.SfDataGrid.XForms;
 using Syncfusion.SfMaps.XForms;
 using Xamarin.Forms;
 using Xunit;
@@ -44,9 +43,7 @@ namespace CYDARA.Tests
             Assert.Contains("9: Zoe Neumann", p.Screen());
 
             NewContact(s, 1041, "Zacharias Ott");
-            var grid = p.Get<SfDataGrid>("GridContactList");
-            p.OnMain(() => grid.PullToRefreshCommand.Execute(null));
-            p.WaitIdle();
+            p.Pull("GridContactList");
             Assert.Contains("10: Zoe Neumann", p.Screen());
         }
 
