@@ -64,6 +64,7 @@ namespace CYDARA
                 #endregion
 
                 ToolbarItemToday.SetBinding(ToolbarItem.IconProperty, new Binding("Start", converter: new ConvertScheduleToTodayIcon(), source: ((FormsApp)Application.Current).Settings));
+                ToolbarItems.Add(ToolbarItemToday);
             }
 
             BindingContext = new ViewModelPageDispoTime(this.CurrentDate);
@@ -328,9 +329,8 @@ namespace CYDARA
                         // the open record of the visit is picked if there is one. If there is
                         // none, a stopped record is picked instead.
                         Models.TimeRecord visitTimeRecord = cItem.TimeRecords.OrderBy(t => t.BookingStop.HasValue ? 1 : 0).FirstOrDefault();
-                        // Each visit entry overwrites this flag, so only the last visit in the
-                        // list decides whether the alert is shown.
-                        showActiveVisitAlert = visitTimeRecord != null && visitTimeRecord.CheckBookingStopIsValid();
+                        // One active visit in the list is enough to show the alert.
+                        showActiveVisitAlert |= visitTimeRecord != null && visitTimeRecord.CheckBookingStopIsValid();
                     }
                 }
             }
@@ -339,10 +339,9 @@ namespace CYDARA
             // other entry is still active. Cancelling leaves every record unchanged.
             if (((ViewModelPageDispoTime)this.BindingContext).CurrentTimeRecord.CheckBookingStopIsValid() && (isActiveTimeRecordNeedChange || showActiveVisitAlert))
             {
-                DialogMessageEx cDialogMessageEx = new DialogMessageEx(AppResources.DialogQuestion, AppResources.DialogActiveVisit, AppResources.DialogCancel, AppResources.DialogOk);
+                DialogMessageEx cDialogMessageEx = new DialogMessageEx(AppResources.DialogQuestion, AppResources.DialogActiveVisit, AppResources.DialogOk, AppResources.DialogCancel);
                 await cDialogMessageEx.ShowAsync();
-                // The buttons are passed as Cancel then Ok, so a true Result means Cancel was
-                // chosen. The code still proceeds only on a true Result.
+                // The buttons are passed as Ok then Cancel, so a true Result means Ok was chosen.
                 if (cDialogMessageEx.Result == null || !((DialogResultEx)cDialogMessageEx.Result).Result)
                 {
                     return;
@@ -399,17 +398,16 @@ namespace CYDARA
                 num -= 1440;
                 cCurrentDate = cCurrentDate.AddDays(1.0);
             }
-            // Only the time of day is kept. 90 minutes gives 01:30 after midnight, not 90 minutes
-            // after the current time.
-            TimeSpan timeSpan = cCurrentDate.AddMinutes(num).TimeOfDay;
-            // A leftover of exactly zero, for example a duration of 0 or 1440, would give an end
-            // at midnight. It is moved to 23:59 instead.
+            // The end is the current time of day plus the remaining minutes; past midnight it
+            // falls on the next day.
+            TimeSpan timeSpan = DateTime.Now.TimeOfDay.Add(TimeSpan.FromMinutes(num));
+            // A zero time span (an end at the very start of the day) is moved to 23:59 instead.
             if (timeSpan == new TimeSpan(0, 0, 0))
             {
                 timeSpan = timeSpan.Add(new TimeSpan(23, 59, 0));
             }
             // Example: the 5th at 10:15 with 30 minutes gives a start of 10:15 and an end of
-            // 00:30, both on the 5th.
+            // 10:45, both on the 5th.
             return new TimeRecord(-1, cCurrentDate.Date + DateTime.Now.TimeOfDay, cCurrentDate.Date + timeSpan, DateTime.Now, true);
         }
 
