@@ -88,8 +88,8 @@ namespace CYDARA
                       lat0 -= 0.003;
                       lat1 += 0.003;
 
-                      box.Northeast = new Position(lat0, lon0);
-                      box.Southwest = new Position(lat1, lon1);
+                      box.Northeast = new Position(lat1, lon1);
+                      box.Southwest = new Position(lat0, lon0);
 
                       MapMarkerSetting mms = new MapMarkerSetting();
                       mms.MarkerIcon = MapMarkerIcon.LocationPin;

@@ -79,6 +79,8 @@ namespace CYDARA.Tests
 
             Assert.IsType<PageContactMap>(p.CurrentPage);
             Assert.Equal((48.8283, 9.1735), Marker(p));
+            var box = p.OnMain(() => ((SfMaps)p.Get<ContentPresenter>("Presenter").Content).Layers[0].LatLngBounds);
+            Assert.Equal((48.8313, 48.8253), (Math.Round(box.Northeast.Latitude, 4), Math.Round(box.Southwest.Latitude, 4)));
             Assert.Equal("open: https://www.google.de/maps/search/Werk Nord,Nordring 5,70469 Stuttgart,Deutschland", JobsTests.Opened(() => p.Tap("Karte im Browser öffnen")));
         }
 
