@@ -191,8 +191,18 @@ namespace CYDARA
 
         async void OnShowContact(object sender, EventArgs e)
         {
-            // Any exception from GetParentContact escapes this async void handler uncaught.
-            Contact c = await GetParentContact();
+            // A failed request is shown through HandleError instead of escaping this async void
+            // handler.
+            Contact c = null;
+            try
+            {
+                c = await GetParentContact();
+            }
+            catch (Exception ex)
+            {
+                if (!await HandleError(ex))
+                    return;
+            }
 
             // If the parent is not found, the tap does nothing.
             if (c != null)

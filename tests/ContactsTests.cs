@@ -116,6 +116,12 @@ namespace CYDARA.Tests
             Assert.Equal("Werk Nord", p.Get<Label>("lblContactName").Text);
             Assert.DoesNotContain("Organisation anzeigen", p.Screen()); // Werk Nord has a parent, but is no person
             Assert.Equal(3, p.CurrentPage.Navigation.NavigationStack.Count);
+
+            // the server refuses the parent's request: alert, no crash
+            p.Back();
+            SessionTests.EndServerSession(s);
+            p.Tap("Organisation anzeigen");
+            Assert.Contains("Ihre Sitzung ist abgelaufen", p.Alert);
         }
 
         // A job without a client (id 0): the contact buttons of the job details and of the
