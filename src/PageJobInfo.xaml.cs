@@ -68,8 +68,19 @@ namespace CYDARA
             // An id of 0 means no client is assigned, so the click does nothing.
             if (_job.clientid != 0)
             {
-                Contact c = await GetContact(_job.clientid);
-                await Navigation.PushAsync(new PageContact(_data,c));
+                Contact c = null;
+                try
+                {
+                    c = await GetContact(_job.clientid);
+                }
+                catch (Exception ex)
+                {
+                    if (!await HandleError(ex))
+                        return;
+                }
+                // A contact the server does not list (null) opens nothing.
+                if (c != null)
+                    await Navigation.PushAsync(new PageContact(_data,c));
             }
         }
 
@@ -77,8 +88,19 @@ namespace CYDARA
         {
             if (_job.locationid != 0)
             {
-                Contact c = await GetContact(_job.locationid);
-                await Navigation.PushAsync(new PageContact(_data,c));
+                Contact c = null;
+                try
+                {
+                    c = await GetContact(_job.locationid);
+                }
+                catch (Exception ex)
+                {
+                    if (!await HandleError(ex))
+                        return;
+                }
+                // A contact the server does not list (null) opens nothing.
+                if (c != null)
+                    await Navigation.PushAsync(new PageContact(_data,c));
             }
         }
 
@@ -138,7 +160,7 @@ namespace CYDARA
 
         /// <summary>
         /// Loads the contact list for the id and returns the entry whose id matches, or null if
-        /// none does; PageContact then receives that null.
+        /// none does; the callers then open no PageContact.
         /// </summary>
         async Task<Contact> GetContact(long id)
         {

@@ -76,6 +76,15 @@ namespace CYDARA.Tests
             p.Back();
             p.Tap("ButtonLocation");
             Assert.Equal("Werk Nord", p.Get<Xamarin.Forms.Label>("lblContactName").Text);
+
+            // a contact the server no longer lists opens nothing; a refused request shows the alert
+            p.Back();
+            s.Store.Seed.Elements("contact").First(c => (string)c.Attribute("id") == "1002").Remove();
+            p.Tap("ButtonLocation");
+            Assert.IsType<PageJobInfo>(p.CurrentPage);
+            SessionTests.EndServerSession(s);
+            p.Tap("ButtonClient");
+            Assert.Contains("Ihre Sitzung ist abgelaufen", p.Alert);
         }
 
         // Job 22: an instruction's "Dateien" lists its files; tapping one downloads it into the
