@@ -124,10 +124,20 @@ namespace CYDARA
             // The file is addressed by the same scope values as the list plus its guid, so these
             // must match what GetFileList used.
             RequestGetFile request = new RequestGetFile(_scope, _scopedata1, _scopedata2, _scopedata3, f.guid, f.name);
-            var resp = await request.SendRequest();
+            Response resp;
+            try
+            {
+                resp = await request.SendRequest();
+            }
+            catch (Exception e)
+            {
+                // A failed download is shown here instead of escaping the async void tap handlers.
+                await HandleError(e);
+                return;
+            }
 
-            // The response message is treated as a local file path to open; the response code is
-            // not checked here.
+            // A download that returns always carries code 820 and the local file path as its
+            // message, so the path is opened without checking the code.
             await Launcher.OpenAsync(new OpenFileRequest
             {
                 File = new ReadOnlyFile(resp.response_message)

@@ -105,6 +105,11 @@ namespace CYDARA.Tests
             var path = Path.Combine(s.DataDir, "pruefanweisung_pa1.txt");
             Assert.Equal("open: " + path, Opened(() => p.TapRow("GridFiles", 1)));
             Assert.StartsWith("Prüfanweisung PA-1\n1. Teile auf Kratzer prüfen", File.ReadAllText(path));
+
+            // without network the download fails: alert, nothing opened, no crash
+            p.Network(false);
+            Assert.Equal("", Opened(() => p.TapRow("GridFiles", 2)));
+            Assert.StartsWith("Fehler", p.Alert);
         }
 
         // The popup's "Details anzeigen" (shifts on) for a job the server no longer has: alert.
