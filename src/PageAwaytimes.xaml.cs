@@ -61,8 +61,8 @@ namespace CYDARA {
                 await GetAwayTimeList(_data.CalendarDate);
             } catch (Exception e) {
                 // When HandleError returns true, the calendar is rebuilt from the previously
-                // loaded list.
-                if (!await HandleError(e)) return;
+                // loaded list; otherwise appointment updates are resumed before returning.
+                if (!await HandleError(e)) { ScheduleAwaytimes.ResumeAppointmentUpdate(); return; }
             }
             ScheduleAppointmentCollection appCollection = null;
             // The first load creates the collection. Later loads clear and refill the same
