@@ -297,14 +297,15 @@ namespace CYDARA
         async Task ShowJobInfo(int jobid)
         {
             // The single-job query re-reads the job from the server for the selected day, so a job
-            // removed since the list loaded leads to the alert below.
+            // removed since the list loaded leads to the alert below; a failed query (null) has
+            // already shown its error.
             var job = await GetJobList4Job(_data.SelectedDate, jobid);
 
             if (job != null && job.Jobs.Count > 0)
             {
                 await Navigation.PushAsync(new PageJobInfo(_data, job.Jobs[0]));
             }
-            else
+            else if (job != null)
             {
                 await this.DisplayAlert("Auftrag nicht verfügbar", "Dieser Auftrag ist aktuell nicht verfügbar", "OK");
             }
@@ -318,8 +319,8 @@ namespace CYDARA
             // set plus a job id.
             RequestGetJobList request = new RequestGetJobList(d, false, false, true, true, 0);
 
-            // Network or XML errors are swallowed and yield an empty JobList, so the page shows
-            // "no jobs" instead of failing.
+            // Network or XML errors are shown through HandleError and yield an empty JobList, so
+            // the page shows "no jobs" after the alert instead of failing.
             try
             {
                 Response resp = await request.SendRequest();
@@ -331,8 +332,9 @@ namespace CYDARA
                     jobList = jd;
                 }
             }
-            catch
+            catch (Exception e)
             {
+                await HandleError(e);
             }
 
             return jobList;
@@ -354,8 +356,12 @@ namespace CYDARA
                     jobList = jd;
                 }
             }
-            catch
+            catch (Exception e)
             {
+                // Network or XML errors are shown here; null keeps the caller from also reporting
+                // the job as unavailable.
+                await HandleError(e);
+                jobList = null;
             }
 
             return jobList;
