@@ -76,6 +76,15 @@ namespace CYDARA.Tests
             p.Back();
             p.Tap("ButtonLocation");
             Assert.Equal("Werk Nord", p.Get<Xamarin.Forms.Label>("lblContactName").Text);
+
+            // a contact the server no longer lists opens nothing; a refused request shows the alert
+            p.Back();
+            s.Store.Seed.Elements("contact").First(c => (string)c.Attribute("id") == "1002").Remove();
+            p.Tap("ButtonLocation");
+            Assert.IsType<PageJobInfo>(p.CurrentPage);
+            SessionTests.EndServerSession(s);
+            p.Tap("ButtonClient");
+            Assert.Contains("Ihre Sitzung ist abgelaufen", p.Alert);
         }
 
         // Job 22: an instruction's "Dateien" lists its files; tapping one downloads it into the
@@ -96,6 +105,11 @@ namespace CYDARA.Tests
             var path = Path.Combine(s.DataDir, "pruefanweisung_pa1.txt");
             Assert.Equal("open: " + path, Opened(() => p.TapRow("GridFiles", 1)));
             Assert.StartsWith("Prüfanweisung PA-1\n1. Teile auf Kratzer prüfen", File.ReadAllText(path));
+
+            // without network the download fails: alert, nothing opened, no crash
+            p.Network(false);
+            Assert.Equal("", Opened(() => p.TapRow("GridFiles", 2)));
+            Assert.StartsWith("Fehler", p.Alert);
         }
 
         // The popup's "Details anzeigen" (shifts on) for a job the server no longer has: alert.
