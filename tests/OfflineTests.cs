@@ -112,6 +112,40 @@ namespace CYDARA.Tests
             Assert.Equal("MEIER", report.Descendants("signaturename").Single().Value);
         }
 
+        // Job 32: an upload the server refuses keeps the app offline with its data, for the entry (the
+        // office removed its job meanwhile) and for the signature.
+        [Fact]
+        public void GoOnlineStaysOfflineWhenTheServerRefuses()
+        {
+            using var s = StartSaved();
+            var p = s.Phone;
+            GoOfflineAndStartPresence(s);
+            p.Tap("ButtonPresenceStop");
+            p.Tab("DispoTime");
+            p.Tap("ButtonViewJobsPresence");
+            p.LongPressRow("GridDispoTime", 1);
+            p.Tap("Tätigkeitsbestätigung");
+            p.Type("txtName", "MEIER");
+            p.Sign("signaturePadStaff", "10,10 20,20");
+            p.Tap("Bestätigen");
+
+            var job = s.Store.Seed.Elements("job").First(j => (string)j.Attribute("id") == "9002");
+            job.Remove();
+            p.Tap("ButtonOffline");
+            Assert.StartsWith("Fehler beim Aktivieren des Online-Modus", p.Alert);
+            Assert.Contains("Auftrag nicht gefunden", p.Alert);
+            p.Answer("OK");
+            Assert.Equal("Offline-Modus", StatusButton(s));
+            Assert.Equal("1", XElement.Load(RpdCache(s)).Descendants("cache_isdirty").Single().Value);
+
+            s.Store.Seed.Add(job);
+            s.Store.Refused.Add("SET_CYDARA_DISPOTIME_CONFIRMATIONREPORT");
+            p.Tap("ButtonOffline");
+            Assert.StartsWith("Fehler beim Aktivieren des Online-Modus", p.Alert);
+            p.Answer("OK");
+            Assert.Equal("Offline-Modus", StatusButton(s));
+        }
+
         // Offline mode needs a network while it is switched on, and the config's permission.
         [Fact]
         public void GoOfflineNeedsNetworkAndPermission()

@@ -260,6 +260,9 @@ namespace CYDARA.Storage
                                     TransferReportPersonDetails trp = new TransferReportPersonDetails(rp);
                                     RequestSetDispotimeReportPersonDetails req = new RequestSetDispotimeReportPersonDetails(trp);
                                     Response resp = await req.SendRequest();
+                                    // A refused upload stops the sync and leaves offline mode set,
+                                    // so the entry stays in the cache for a retry.
+                                    if (resp.response_code != "200") throw new PriteZoAPIException(int.Parse(resp.response_code), resp.response_message);
                                     rp.guid = resp.response_data1;
 
                                     // Entries are added after the send, so each list holds the
@@ -314,6 +317,7 @@ namespace CYDARA.Storage
 
                             RequestSetDispoTimeConfirmationReport req = new RequestSetDispoTimeConfirmationReport(tr);
                             Response resp = await req.SendRequest();
+                            if (resp.response_code != "200") throw new PriteZoAPIException(int.Parse(resp.response_code), resp.response_message);
                         }
                         catch (Exception ex)
                         {
@@ -337,7 +341,7 @@ namespace CYDARA.Storage
                 throw ex;
             }
 
-            // Reached only when every upload in both phases returned without an exception.
+            // Reached only when every upload in both phases was answered with "200".
             _data.SetAppProperty("offline_date", "", persist: true);
             _data.IsOffline = false;
         }

@@ -17,6 +17,8 @@ public class Store
     public string ReceiverUrl = "";
     /// <summary>The master data as loaded (a test may change it, as the office would meanwhile).</summary>
     public XElement Seed => seed;
+    /// <summary>Request types the server refuses from now on, as its own checks would (a test sets them).</summary>
+    public readonly HashSet<string> Refused = new();
 
     // state written by the app
     readonly Dictionary<string, int> tokens = new();
@@ -174,6 +176,7 @@ public class Store
             case "LOGOUT": tokens.Remove(V(rq, "token")); return Envelope(200, "OK");
         }
         int user = UserOf(rq);
+        if (Refused.Contains(type)) throw new Refusal(422, "Die Anfrage wurde abgelehnt.");
         XElement data = type switch
         {
             "GET_CYDARA_CONFIGDATA" => X("data", X("configdatalist", seed.Elements("config").Select((c, i) =>
