@@ -146,6 +146,29 @@ namespace CYDARA.Tests
             Assert.Equal("Offline-Modus", StatusButton(s));
         }
 
+        // Job 18 offline: a signature that cannot be saved because the day's cache is missing
+        // leaves no report file behind.
+        [Fact]
+        public void OfflineSignatureWithoutTheDaysCacheWritesNoReport()
+        {
+            using var s = StartSaved();
+            var p = s.Phone;
+            GoOfflineAndStartPresence(s);
+            p.Tap("ButtonPresenceStop");
+            p.Tab("DispoTime");
+            p.Tap("ButtonViewJobsPresence");
+            p.LongPressRow("GridDispoTime", 1);
+            p.Tap("Tätigkeitsbestätigung");
+            p.Type("txtName", "MEIER");
+            p.Sign("signaturePadStaff", "10,10 20,20");
+            var reports = Directory.GetFiles(Path.GetDirectoryName(RpdCache(s)), "ConfirmationReport_*");
+            File.Delete(RpdCache(s));
+
+            p.Tap("Bestätigen");
+
+            Assert.Equal(reports, Directory.GetFiles(Path.GetDirectoryName(RpdCache(s)), "ConfirmationReport_*"));
+        }
+
         // Offline mode needs a network while it is switched on, and the config's permission.
         [Fact]
         public void GoOfflineNeedsNetworkAndPermission()

@@ -81,15 +81,17 @@ namespace CYDARA.Network.Requests
             AddXmlElement(xmldoc_sig, xml_data, "cache_isdirty", "1");
             AddXmlElement(xmldoc_sig, xml_data, "cache_isnew", "1");
 
+            // Only the current day's person details are updated; rows cached for other dates keep
+            // their old signature.
+            string filename_rpd = "RequestGetDispotimeReportPersonDetails_" + ((App)Xamarin.Forms.Application.Current).Data.CurrentDate.ToString("yyyy-MM-dd") + ".xml";
+            // Read before the report file is written: if this day's file is not cached, the save
+            // fails here with nothing written.
+            XmlDocument xmldoc_rpd = await OfflineModeController.GetCachedData(filename_rpd);
+
             // Same file name that RequestGetDispotimeConfirmationReport reads, so the new report
             // can be fetched offline at once.
             await OfflineModeController.SetCachedData("ConfirmationReport_" + signatureguid + ".xml", xmldoc_sig);
 
-            // Only the current day's person details are updated; rows cached for other dates keep
-            // their old signature.
-            string filename_rpd = "RequestGetDispotimeReportPersonDetails_" + ((App)Xamarin.Forms.Application.Current).Data.CurrentDate.ToString("yyyy-MM-dd") + ".xml";
-            // If this day's file is not cached, the result may be null and the loop below fails.
-            XmlDocument xmldoc_rpd = await OfflineModeController.GetCachedData(filename_rpd);
             List<string> oldsigguids = new List<string>();
             foreach(XmlNode xnd in xmld.SelectNodes("request/request_xml/confirmationreport/reportpersondetails/reportpersondetailsguid"))
             {
