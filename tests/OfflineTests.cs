@@ -53,6 +53,10 @@ namespace CYDARA.Tests
             Assert.Equal("1", cached.Element("cache_isnew").Value);
             Assert.Equal("1", cached.Element("cache_isdirty").Value);
             Assert.Empty(ServerEntries(s));
+
+            // the jobs tab's list (jobs with parts only) is not one of the cached lists
+            s.Phone.Tab("Aufträge");
+            Assert.DoesNotContain("INT-1 Innendienst", s.Phone.Screen());
         }
 
         // Job 31: offline, work on a job starts from the Start button's page without the server's

@@ -58,9 +58,9 @@ namespace CYDARA.Network.Requests
 
         public string GetOfflineFilename()
         {
-            // isonlywithparts is left out of the key, so requests that differ only in it share one
-            // cache file. Example: "2024-03-05_0_1_0_0".
-            string dayOffsetPath = currentdate + "_" + isonlyscheduled.ToString() + "_" + iswithscheduleinfo.ToString() + "_" + iswithparts.ToString() + "_" + filterjobid.ToString();
+            // Every filter flag is part of the key, so each flag set has its own cache file.
+            // Example: "2024-03-05_0_1_0_0_0".
+            string dayOffsetPath = currentdate + "_" + isonlyscheduled.ToString() + "_" + iswithscheduleinfo.ToString() + "_" + iswithparts.ToString() + "_" + isonlywithparts.ToString() + "_" + filterjobid.ToString();
             return "RequestGetJobList_" + dayOffsetPath + ".xml";
         }
 

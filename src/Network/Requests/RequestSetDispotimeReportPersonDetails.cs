@@ -125,7 +125,7 @@ namespace CYDARA.Network.Requests
             bool isOnlyScheduled = ((App)Application.Current).Data.ConfigData.GetValue("cydara.dispotime.limittoschedule", "0") == "1";
             // The cache filename has to match the one the job list request writes, including the
             // limit-to-schedule flag.
-            string filename_joblist = "RequestGetJobList_" + rpddate.ToString("yyyy-MM-dd") + "_" + (isOnlyScheduled ? "1" : "0") + "_0_1_0.xml";
+            string filename_joblist = "RequestGetJobList_" + rpddate.ToString("yyyy-MM-dd") + "_" + (isOnlyScheduled ? "1" : "0") + "_0_1_0_0.xml";
             var xmldoc_joblist = await CYDARA.Storage.OfflineModeController.GetCachedData(filename_joblist);
             // xml_job is null if the job is not in the cached list, and inserting a new entry then
             // throws.
