@@ -220,14 +220,13 @@ namespace CYDARA.Models
         }
 
         /// <summary>
-        /// jobtitle must be non-null; a null jobnumber still works because the concatenation treats
-        /// it as "".
+        /// jobtitle must be non-null; a null jobnumber is taken as "".
         /// </summary>
         public string JobNumberAndTitle
         {
             get
             {
-                string TheResult = jobnumber;
+                string TheResult = jobnumber ?? "";
                 if (jobtitle.Trim() != "")
                 {
                     if (TheResult.Trim() != "") TheResult += " - ";
