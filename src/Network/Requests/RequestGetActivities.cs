@@ -16,7 +16,7 @@ namespace CYDARA.Network.Requests
     {
         public int iswithbirthdaygreeting { get; set; }
 
-        public RequestGetActivities() { }
+        public RequestGetActivities() : this(false) { }
         public RequestGetActivities(bool isWithBirthdayGreeting = false)
         {
             RequestType = RequestTypes.GET_CYDARA_ACTIVITIES;
