@@ -107,18 +107,20 @@ namespace CYDARA.Network.Requests
             // Convert employee_begin and employee_end times to DateTime 
             string employee_begin0 = "";
             string employee_end0 = "";
-            // Only the time of day is kept from employee_begin, joined to the report date with a
-            // fixed +02:00 offset. For example, date 2021-05-03 and begin 07:30 give
-            // "2021-05-03T07:30:00+02:00". employee_begin must hold a parseable time, even when
-            // deleting.
-            employee_begin0 = rpddate.ToString("yyyy-MM-dd") + "T" + DateTime.Parse(employee_begin).ToString("HH:mm:ss") + "+02:00";
+            // Only the time of day is kept from employee_begin, joined to the report date with the
+            // device's offset on that date and time. For example, date 2021-05-03 and begin 07:30
+            // give "2021-05-03T07:30:00+02:00" in Germany. employee_begin must hold a parseable
+            // time, even when deleting.
+            employee_begin0 = rpddate.Add(DateTime.Parse(employee_begin).TimeOfDay).ToString("yyyy-MM-dd'T'HH:mm:sszzz");
             DateTime e0 = DateTime.Parse(employee_begin0);
             // e1 starts equal to e0, so an entry still running shows a duration of 00:00.
             DateTime e1 = DateTime.Parse(employee_begin0);
             if (employee_end != "")
             {
-                employee_end0 = rpddate.ToString("yyyy-MM-dd") + "T" + DateTime.Parse(employee_end).ToString("HH:mm:ss") + "+02:00";
+                employee_end0 = rpddate.Add(DateTime.Parse(employee_end).TimeOfDay).ToString("yyyy-MM-dd'T'HH:mm:sszzz");
                 e1 = DateTime.Parse(employee_end0);
+                // An end before the begin lies on the next day (a night shift).
+                if (e1 < e0) e1 = e1.AddDays(1);
             }
 
             // Add job cache to xml
@@ -260,8 +262,7 @@ namespace CYDARA.Network.Requests
 
                 xml_rpd.SelectSingleNode("employee_begin").InnerText = employee_begin0;
                 xml_rpd.SelectSingleNode("employee_end").InnerText = employee_end0;
-                // Only Hours and Minutes are used. An end earlier than the begin gives negative
-                // parts, and whole days are dropped.
+                // Only Hours and Minutes are used; the span is always less than one day.
                 xml_rpd.SelectSingleNode("employee_duration_readable").InnerText = (e1 - e0).Hours.ToString("00") + ":" + (e1 - e0).Minutes.ToString("00");
                 // xml_detailtype0 is null when the detail type is missing from the cached list,
                 // and these lines then throw.
