@@ -159,7 +159,7 @@ namespace CYDARA.Storage
 
             string filename = ((IRequestOfflineCapable)r).GetOfflineFilename();
             IFile file = await sm.OfflineCacheFolder.GetFileAsync(filename);
-            await file.OpenAsync(FileAccess.Read);
+            (await file.OpenAsync(FileAccess.Read)).Dispose();
             string data = await file.ReadAllTextAsync();
             XmlDocument x = new XmlDocument();
             x.LoadXml(data);
