@@ -53,6 +53,10 @@ namespace CYDARA.Tests
             Assert.Equal("1", cached.Element("cache_isnew").Value);
             Assert.Equal("1", cached.Element("cache_isdirty").Value);
             Assert.Empty(ServerEntries(s));
+
+            // the jobs tab's list (jobs with parts only) is not one of the cached lists
+            s.Phone.Tab("Aufträge");
+            Assert.DoesNotContain("INT-1 Innendienst", s.Phone.Screen());
         }
 
         // Job 31: offline, work on a job starts from the Start button's page without the server's
@@ -110,6 +114,63 @@ namespace CYDARA.Tests
             Assert.Equal("1", entry.Element("isconfirmed").Value);
             var report = s.Call("GET_CYDARA_DISPOTIME_CONFIRMATIONREPORT", new XElement("signatureid", entry.Element("signatureguid").Value));
             Assert.Equal("MEIER", report.Descendants("signaturename").Single().Value);
+        }
+
+        // Job 32: an upload the server refuses keeps the app offline with its data, for the entry (the
+        // office removed its job meanwhile) and for the signature.
+        [Fact]
+        public void GoOnlineStaysOfflineWhenTheServerRefuses()
+        {
+            using var s = StartSaved();
+            var p = s.Phone;
+            GoOfflineAndStartPresence(s);
+            p.Tap("ButtonPresenceStop");
+            p.Tab("DispoTime");
+            p.Tap("ButtonViewJobsPresence");
+            p.LongPressRow("GridDispoTime", 1);
+            p.Tap("Tätigkeitsbestätigung");
+            p.Type("txtName", "MEIER");
+            p.Sign("signaturePadStaff", "10,10 20,20");
+            p.Tap("Bestätigen");
+
+            var job = s.Store.Seed.Elements("job").First(j => (string)j.Attribute("id") == "9002");
+            job.Remove();
+            p.Tap("ButtonOffline");
+            Assert.StartsWith("Fehler beim Aktivieren des Online-Modus", p.Alert);
+            Assert.Contains("Auftrag nicht gefunden", p.Alert);
+            p.Answer("OK");
+            Assert.Equal("Offline-Modus", StatusButton(s));
+            Assert.Equal("1", XElement.Load(RpdCache(s)).Descendants("cache_isdirty").Single().Value);
+
+            s.Store.Seed.Add(job);
+            s.Store.Refused.Add("SET_CYDARA_DISPOTIME_CONFIRMATIONREPORT");
+            p.Tap("ButtonOffline");
+            Assert.StartsWith("Fehler beim Aktivieren des Online-Modus", p.Alert);
+            p.Answer("OK");
+            Assert.Equal("Offline-Modus", StatusButton(s));
+        }
+
+        // Job 18 offline: a signature that cannot be saved because the day's cache is missing
+        // leaves no report file behind.
+        [Fact]
+        public void OfflineSignatureWithoutTheDaysCacheWritesNoReport()
+        {
+            using var s = StartSaved();
+            var p = s.Phone;
+            GoOfflineAndStartPresence(s);
+            p.Tap("ButtonPresenceStop");
+            p.Tab("DispoTime");
+            p.Tap("ButtonViewJobsPresence");
+            p.LongPressRow("GridDispoTime", 1);
+            p.Tap("Tätigkeitsbestätigung");
+            p.Type("txtName", "MEIER");
+            p.Sign("signaturePadStaff", "10,10 20,20");
+            var reports = Directory.GetFiles(Path.GetDirectoryName(RpdCache(s)), "ConfirmationReport_*");
+            File.Delete(RpdCache(s));
+
+            p.Tap("Bestätigen");
+
+            Assert.Equal(reports, Directory.GetFiles(Path.GetDirectoryName(RpdCache(s)), "ConfirmationReport_*"));
         }
 
         // Offline mode needs a network while it is switched on, and the config's permission.
