@@ -106,6 +106,12 @@ namespace CYDARA.Tests
             Assert.Equal("open: " + path, Opened(() => p.TapRow("GridFiles", 1)));
             Assert.StartsWith("Prüfanweisung PA-1\n1. Teile auf Kratzer prüfen", File.ReadAllText(path));
 
+            // a file gone on the server meanwhile: alert, nothing opened
+            s.Store.Seed.Elements("file").First(f => (string)f.Attribute("guid") == "f-2").Remove();
+            Assert.Equal("", Opened(() => p.TapRow("GridFiles", 2)));
+            Assert.StartsWith("Fehler", p.Alert);
+            p.Answer("OK");
+
             // without network the download fails: alert, nothing opened, no crash
             p.Network(false);
             Assert.Equal("", Opened(() => p.TapRow("GridFiles", 2)));

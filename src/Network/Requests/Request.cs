@@ -117,14 +117,16 @@ namespace CYDARA.Network.Requests
 
                 //Asynchroner HTTP-Post
                 var requestContent = new StringContent(Xml, Encoding.UTF8, "text/html");
-                // The POST goes to url from the portalurl property; the HTTP status code is not
-                // checked, only the response_code inside the XML.
+                // The POST goes to url from the portalurl property; the HTTP status code is checked
+                // only for a file download, an XML reply by its response_code.
                 var httpResponseMessage = await httpClient.PostAsync(url, requestContent);
                 HttpResponseMessage hresp = httpResponseMessage;
 
                 //Respone auswerten: Datei herunterladen oder XML laden
                 if (IsFileDownload)
                 {
+                    // A file the server cannot send (e.g. 404) is not saved and opened as if it were the file.
+                    hresp.EnsureSuccessStatusCode();
                     byte[] respdata = await (hresp).Content.ReadAsByteArrayAsync();
                     string path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
                     // Throws InvalidCastException if IsFileDownload is set on anything other than
