@@ -239,9 +239,9 @@ namespace CYDARA
                         }
                         else
                         {
-                            // A non-200 reply throws from this async void handler, so the
-                            // exception is not caught here.
-                            throw (new PriteZoAPIException(Convert.ToInt16(resp.response_code), resp.response_message));
+                            // A non-200 reply is shown through HandleError and the hint stays as it is.
+                            await HandleError(new PriteZoAPIException(Convert.ToInt16(resp.response_code), resp.response_message));
+                            return;
                         }
 
                         // Only the first check result is read; an empty list throws.
@@ -509,10 +509,11 @@ namespace CYDARA
                 RequestSetDispotimeReportPersonDetails req = new RequestSetDispotimeReportPersonDetails(trp); 
 
                 Response resp = await req.SendRequest();
-                // A failed delete is only written to the console; the page is closed anyway.
+                // A failed delete is shown through HandleError and the page stays open.
                 if (resp.response_code != "200")
                 {
-                    Console.WriteLine("Fehler! Der Datensatz konnte nicht übertragen werden.");
+                    await HandleError(new PriteZoAPIException(Convert.ToInt16(resp.response_code), resp.response_message));
+                    return;
                 }
                 await Navigation.PopAsync();
             }

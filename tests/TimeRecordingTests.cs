@@ -40,6 +40,10 @@ namespace CYDARA.Tests
 
         static TimeSpan Clock(XElement e, string name) => DateTime.Parse(e.Element(name).Value).TimeOfDay;
 
+        // The server forgets the app's token (its session ends there).
+        static void EndServerSession(AppSession s) =>
+            s.Store.Handle("<request><request_type>LOGOUT</request_type><token>" + s.Phone.App.Properties["token"] + "</token></request>");
+
         // ---- one test per job
 
         [Fact]
@@ -216,6 +220,12 @@ namespace CYDARA.Tests
                 Assert.StartsWith("Auftrag nicht angegeben", s.Phone.Alert);
                 s.Phone.Answer("OK");
                 Assert.DoesNotContain(Entries(s), e => e.Element("staffid").Value == "42");
+
+                // the server refuses the check (its session ended): the app says so
+                s.Phone.Pick("cmbJob", "A-1001 - Werk Nord");
+                EndServerSession(s);
+                s.Phone.Pick("cmbPersonGroup", "Elektrik (Schaltschrank S-12)");
+                Assert.Contains("Ihre Sitzung ist abgelaufen", s.Phone.Alert);
             }
         }
 
