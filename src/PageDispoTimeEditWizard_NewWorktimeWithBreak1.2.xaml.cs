@@ -187,7 +187,7 @@ namespace CYDARA
 
         /// <summary>
         /// The entry is marked deleted and sent again rather than removed locally. A failed send is
-        /// only written to the console, and the page closes either way.
+        /// shown through HandleError and the page stays open.
         /// </summary>
         private async void OnDeletePressed(object sender, EventArgs args)
         {
@@ -201,7 +201,8 @@ namespace CYDARA
                 var resp = await req.SendRequest();
                 if (resp.response_code != "200")
                 {
-                    Console.WriteLine("Fehler! Der Datensatz konnte nicht übertragen werden.");
+                    await HandleError(new PriteZoAPIException(Convert.ToInt16(resp.response_code), resp.response_message));
+                    return;
                 }
 
                 await Navigation.PopAsync();

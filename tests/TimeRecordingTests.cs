@@ -346,6 +346,14 @@ namespace CYDARA.Tests
             s.Phone.Pick("cmbJob", "A-1001 - Werk Nord");
             s.Phone.Tap("ButtonOK");
             Assert.Equal("08:00 - 12:00", Entries(s).Single().Element("employee_begin_readable").Value + " - " + Entries(s).Single().Element("employee_end_readable").Value);
+
+            // a delete the server refuses (its session ended) is reported, not taken for done
+            s.Phone.Tap("ButtonPresenceInsertWizardWorktime");
+            EndServerSession(s);
+            s.Phone.Tap("Löschen");
+            s.Phone.Answer("Ja");
+            Assert.Contains("Ihre Sitzung ist abgelaufen", s.Phone.Alert);
+            Assert.IsType<PageDispoTimeEditWizard_NewWorktimeWithBreak1>(s.Phone.CurrentPage);
         }
     }
 }

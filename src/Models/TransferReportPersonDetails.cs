@@ -60,7 +60,8 @@ namespace CYDARA.Models
             this.description = rp.description;
             // staffid is sent as text; 0 is sent as "0".
             this.staffid = rp.staffid.ToString();
-            this.resultkey = rp.result.ResultKey;
+            // A new entry has no result until its page's OK sets one; deleting it sends none.
+            this.resultkey = rp.result?.ResultKey;
             this.partguid = rp.partguid;
             this.problems = rp.problems;
             // Like is_deleted, is_outoforder goes out as "0" or "1".
