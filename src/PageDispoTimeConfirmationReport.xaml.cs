@@ -366,9 +366,14 @@ namespace CYDARA
                     r.ReportPersonDetails = items;
                     r.SpecialInfo = cmbSpecialInfo.Text;
 
-                // After the request returns, the page closes without checking the response code.
-                // Exceptions from the request show their message and keep the page open.
+                // A reply other than 200 is shown through HandleError and keeps the page open, as do
+                // exceptions from the request, which show their message.
                 Response resp = await this.SendReport(r);
+                if (resp.response_code != "200")
+                {
+                    await HandleError(new PriteZoAPIException(int.Parse(resp.response_code), resp.response_message));
+                    return;
+                }
 
                 // Seite wird nach dem Senden wieder geschlossen
 

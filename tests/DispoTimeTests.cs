@@ -226,6 +226,21 @@ namespace CYDARA.Tests
             Assert.Contains("== Leistungsdaten bearbeiten ==", p.Screen());
         }
 
+        // Rule: a sign-off the server refuses (its session ended) is reported, not taken for saved.
+        [Fact]
+        public void RefusedSignOffIsReported()
+        {
+            using var s = OnDay(-1);
+            var p = s.Phone;
+            p.LongPressRow("GridDispoTime", 2);
+            p.Tap("Tätigkeitsbestätigung");
+            p.Sign("signaturePadStaff", "M. Mustermann");
+            s.Store.Handle("<request><request_type>LOGOUT</request_type><token>" + p.App.Properties["token"] + "</token></request>");
+            p.Tap("Bestätigen");
+            Assert.Contains("Ihre Sitzung ist abgelaufen", p.Alert);
+            Assert.IsType<PageDispoTimeConfirmationReport>(p.CurrentPage);
+        }
+
         static bool IsPng(Image image)
         {
             var stream = ((StreamImageSource)image.Source).Stream(CancellationToken.None).Result;
