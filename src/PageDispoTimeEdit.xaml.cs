@@ -388,6 +388,7 @@ namespace CYDARA
                     sftStaff.IsVisible = false;
                     cmbStaff.DataSource = null;
                     _rpd.staffid = 0;
+                    _personGroupPerson = null;
                     UpdatePersonGroups ();
                 }
             }

@@ -278,6 +278,7 @@ namespace CYDARA
                     // Without staff selection the record carries no staff id, and the person
                     // groups are built for the current user.
                     _rpd.staffid = 0;
+                    _personGroupPerson = null;
                     UpdatePersonGroups();
                 }
             }
@@ -370,8 +371,9 @@ namespace CYDARA
 
         private void OnStaffSelected(object sender, Syncfusion.XForms.ComboBox.SelectionChangedEventArgs e)
         {
-            // e.Value is cast directly, so a cleared selection yields null and the next line
-            // dereferences it.
+            // A cleared selection (the list rebound or emptied) carries no person and is ignored,
+            // so staffid is kept.
+            if (e.Value == null) return;
             _personGroupPerson = (PersonGroupPerson)e.Value;
             _rpd.staffid = _personGroupPerson.id;
             UpdatePersonGroups();

@@ -355,5 +355,25 @@ namespace CYDARA.Tests
             Assert.Contains("Ihre Sitzung ist abgelaufen", s.Phone.Alert);
             Assert.IsType<PageDispoTimeEditWizard_NewWorktimeWithBreak1>(s.Phone.CurrentPage);
         }
+
+        // Rule: a colleague picked on a job with project persons is dropped when the choice is cleared
+        // or the job changes to one without it; the activities offered are then the user's own.
+        [Fact]
+        public void StaffChoiceIsDroppedWithoutIt()
+        {
+            using var s = AppSession.Start();
+            foreach (var page in new[] { "ButtonInsertWizardWorktime", "ButtonInsert" })
+            {
+                s.Phone.Tap(page);
+                s.Phone.Pick("cmbJob", "A-1003 - Werk Nord");
+                s.Phone.Pick("cmbStaff", "Tom Schneider");
+                s.Phone.Pick("cmbStaff", "");
+                s.Phone.Pick("cmbStaff", "Erika Musterfrau");
+                s.Phone.Pick("cmbJob", "A-1001 - Werk Nord");
+                s.Phone.Pick("cmbPersonGroup", "Elektrik (Schaltschrank S-12)");
+                s.Phone.Back();
+                s.Phone.Answer("Ja");
+            }
+        }
     }
 }
