@@ -47,7 +47,7 @@ namespace CYDARA
             // Date picker dialog with a footer button to jump to today
             this.txtReportDate = new SfDatePicker
             {
-                Format = DateFormat.MM_yyyy,
+                Format = DateFormat.dd_MM_yyyy,
                 PickerMode = PickerMode.Dialog,
                 HeaderBackgroundColor = accentColor,
                 HeaderText = "Datumsauswahl",
