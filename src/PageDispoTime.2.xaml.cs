@@ -270,8 +270,9 @@ namespace CYDARA
 
 			try
 			{
-				// On a non-200 reply or any exception, an empty JobList is returned with no
-				// message. Callers then see zero jobs and show the "no jobs" alert.
+				// On a non-200 reply an empty JobList is returned with no message; an exception is
+				// shown through HandleError first. Callers then see zero jobs and show the "no
+				// jobs" alert.
 				Response resp = await request.SendRequest();
 				if (resp.response_code == "200")
 				{
@@ -279,9 +280,9 @@ namespace CYDARA
 					jobList = jd;
 				}
 			}
-			catch
+			catch (Exception e)
 			{
-
+				await HandleError(e);
 			}
 
 			return jobList;

@@ -292,12 +292,12 @@ namespace CYDARA
         void UpdateJob() {
             cmbJob.IsEditableMode = false;
             cmbJob.DisplayMemberPath = "jobnumberlocation";
-            // The combo lists presence or work jobs, but the match below searches the full Jobs
-            // list; a job found there but not in the bound list may not show as selected.
-            cmbJob.DataSource = _isPresenceMode ? _jobList.JobsPresence : _jobList.JobsWork;
+            // The combo lists presence or work jobs, and the match below searches that same list.
+            var jobs = _isPresenceMode ? _jobList.JobsPresence : _jobList.JobsWork;
+            cmbJob.DataSource = jobs;
             var found = false;
-            if (_jobList.Jobs.Count > 0) {
-                foreach (var j in _jobList.Jobs)
+            if (jobs.Count > 0) {
+                foreach (var j in jobs)
                     if (j.jobid == _rpd.jobid)
                     {
                         cmbJob.SelectedItem = j;

@@ -278,15 +278,16 @@ namespace CYDARA
         private async void OnTimeFromPressed2(object sender, EventArgs args)
         {
             _pickerMode = PickerModes.TIMEFROM2;
-            // The second-interval pickers start from the first interval's values, not from the
-            // second interval's.
-            if (_employeeFrom == null || _employeeFrom.Equals(""))
+            // The second-interval pickers start from the second interval's stored values, or from
+            // the first interval's while the second is not set.
+            string from = _hasEmployeeFrom2 ? _employeeFrom2 : _employeeFrom;
+            if (from == null || from.Equals(""))
             {
                 TimePicker.Time = new TimeSpan(DateTime.Now.Hour, DateTime.Now.Minute, 0);
             }
             else
             {
-                DateTime dt = DateTime.Parse(_employeeFrom);
+                DateTime dt = DateTime.Parse(from);
                 TimePicker.Time = new TimeSpan(dt.Hour, dt.Minute, 0);
             }
 
@@ -297,13 +298,14 @@ namespace CYDARA
         private async void OnTimeToPressed2(object sender, EventArgs args)
         {
             _pickerMode = PickerModes.TIMETO2;
-            if (_employeeTo == null || _employeeTo.Equals(""))
+            string to = _hasEmployeeTo2 ? _employeeTo2 : _employeeTo;
+            if (to == null || to.Equals(""))
             {
                 TimePicker.Time = new TimeSpan(DateTime.Now.Hour, DateTime.Now.Minute, 0);
             }
             else
             {
-                DateTime dt = DateTime.Parse(_employeeTo);
+                DateTime dt = DateTime.Parse(to);
                 TimePicker.Time = new TimeSpan(dt.Hour, dt.Minute, 0);
             }
 
