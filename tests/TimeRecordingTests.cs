@@ -40,6 +40,10 @@ namespace CYDARA.Tests
 
         static TimeSpan Clock(XElement e, string name) => DateTime.Parse(e.Element(name).Value).TimeOfDay;
 
+        // The server forgets the app's token (its session ends there).
+        static void EndServerSession(AppSession s) =>
+            s.Store.Handle("<request><request_type>LOGOUT</request_type><token>" + s.Phone.App.Properties["token"] + "</token></request>");
+
         // ---- one test per job
 
         [Fact]
@@ -216,6 +220,12 @@ namespace CYDARA.Tests
                 Assert.StartsWith("Auftrag nicht angegeben", s.Phone.Alert);
                 s.Phone.Answer("OK");
                 Assert.DoesNotContain(Entries(s), e => e.Element("staffid").Value == "42");
+
+                // the server refuses the check (its session ended): the app says so
+                s.Phone.Pick("cmbJob", "A-1001 - Werk Nord");
+                EndServerSession(s);
+                s.Phone.Pick("cmbPersonGroup", "Elektrik (Schaltschrank S-12)");
+                Assert.Contains("Ihre Sitzung ist abgelaufen", s.Phone.Alert);
             }
         }
 
@@ -336,6 +346,34 @@ namespace CYDARA.Tests
             s.Phone.Pick("cmbJob", "A-1001 - Werk Nord");
             s.Phone.Tap("ButtonOK");
             Assert.Equal("08:00 - 12:00", Entries(s).Single().Element("employee_begin_readable").Value + " - " + Entries(s).Single().Element("employee_end_readable").Value);
+
+            // a delete the server refuses (its session ended) is reported, not taken for done
+            s.Phone.Tap("ButtonPresenceInsertWizardWorktime");
+            EndServerSession(s);
+            s.Phone.Tap("Löschen");
+            s.Phone.Answer("Ja");
+            Assert.Contains("Ihre Sitzung ist abgelaufen", s.Phone.Alert);
+            Assert.IsType<PageDispoTimeEditWizard_NewWorktimeWithBreak1>(s.Phone.CurrentPage);
+        }
+
+        // Rule: a colleague picked on a job with project persons is dropped when the choice is cleared
+        // or the job changes to one without it; the activities offered are then the user's own.
+        [Fact]
+        public void StaffChoiceIsDroppedWithoutIt()
+        {
+            using var s = AppSession.Start();
+            foreach (var page in new[] { "ButtonInsertWizardWorktime", "ButtonInsert" })
+            {
+                s.Phone.Tap(page);
+                s.Phone.Pick("cmbJob", "A-1003 - Werk Nord");
+                s.Phone.Pick("cmbStaff", "Tom Schneider");
+                s.Phone.Pick("cmbStaff", "");
+                s.Phone.Pick("cmbStaff", "Erika Musterfrau");
+                s.Phone.Pick("cmbJob", "A-1001 - Werk Nord");
+                s.Phone.Pick("cmbPersonGroup", "Elektrik (Schaltschrank S-12)");
+                s.Phone.Back();
+                s.Phone.Answer("Ja");
+            }
         }
     }
 }
