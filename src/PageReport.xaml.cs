@@ -190,8 +190,8 @@ namespace CYDARA
         private async void OnInsertPart(object sender, EventArgs e)
         {
             Job j = await GetJob();
-            // GetJob returns null when the job list is empty, which makes this Count access throw.
-            if (j.Parts.Count > 0)
+            // GetJob returns null when the job list is empty; such a job has no parts to record.
+            if (j != null && j.Parts.Count > 0)
             {
                 // The job is fetched again rather than using _job, so the edit page gets the job's
                 // current parts for this date.
@@ -206,12 +206,22 @@ namespace CYDARA
         private async Task OnEditPart(ReportPart part)
         {
             Job j = await GetJob();
+            if (j == null)
+            {
+                await DisplayAlert("Auftrag nicht verfügbar", "Dieser Auftrag ist aktuell nicht verfügbar", "OK");
+                return;
+            }
             await Navigation.PushAsync(new PageReportPartEdit(_data, j, _rep, part));
         }
 
         private async Task OnClonePart(ReportPart part)
         {
             Job j = await GetJob();
+            if (j == null)
+            {
+                await DisplayAlert("Auftrag nicht verfügbar", "Dieser Auftrag ist aktuell nicht verfügbar", "OK");
+                return;
+            }
             await Navigation.PushAsync(new PageReportPartEdit(_data, j, _rep, true, part));
         }
 

@@ -72,14 +72,24 @@ namespace CYDARA.Tests
             Assert.Contains("grid GridParts: 1 rows", p.Screen());
         }
 
-        // Job 24, check: a job whose parts are gone meanwhile has nothing to record.
+        // Job 24, check: a job whose parts are gone meanwhile has nothing to record; a job gone
+        // altogether has no parts either, and its records can no longer be edited.
         [Fact]
         public void RecordingWithoutJobPartsShowsAlert()
         {
-            using var s = Report(1);
-            Job(s, 4711).Elements("part").Remove();
-            s.Phone.Tap("Neue Erfassung");
-            Assert.Contains("Keine Werkteile vorhanden", s.Phone.Alert);
+            using var s = Report(2);
+            var p = s.Phone;
+            Job(s, 4712).Elements("part").Remove();
+            p.Tap("Neue Erfassung");
+            Assert.Contains("Keine Werkteile vorhanden", p.Alert);
+            p.Answer("OK");
+
+            Job(s, 4712).Remove();
+            p.Tap("Neue Erfassung");
+            Assert.Contains("Keine Werkteile vorhanden", p.Alert);
+            p.Answer("OK");
+            p.TapRow("GridParts", 1);
+            Assert.Contains("Auftrag nicht verfügbar", p.Alert);
         }
 
         // Job 25: a tapped row is edited in place; "Datensatz duplizieren" adds a copy.
