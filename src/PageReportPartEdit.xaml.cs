@@ -233,14 +233,13 @@ namespace CYDARA
             _reportPart.partnumber2 = part.partnumber2;
             _reportPart.description = part.description;
             _reportPart.shift = (Shift)cmbShift.SelectedItem;
-            // Convert.ToInt16 turns a null text into 0 but throws on empty or non-numeric text and
-            // on values outside -32768..32767, e.g. "40000"; the exception is not caught here.
-            _reportPart.count_checked = Convert.ToInt16(txtChecked.Text);
-            _reportPart.count_ok = Convert.ToInt16(txtOK.Text);
-            _reportPart.count_notok = Convert.ToInt16(txtNotOK.Text);
-            _reportPart.count_reworked = Convert.ToInt16(txtReworked.Text);
-            _reportPart.count_reworked_ok = Convert.ToInt16(txtReworkedOK.Text);
-            _reportPart.count_failed = Convert.ToInt16(txtFailed.Text);
+            // An empty or non-numeric count field, or one outside the int range, counts as 0.
+            _reportPart.count_checked = int.TryParse(txtChecked.Text, out int count) ? count : 0;
+            _reportPart.count_ok = int.TryParse(txtOK.Text, out count) ? count : 0;
+            _reportPart.count_notok = int.TryParse(txtNotOK.Text, out count) ? count : 0;
+            _reportPart.count_reworked = int.TryParse(txtReworked.Text, out count) ? count : 0;
+            _reportPart.count_reworked_ok = int.TryParse(txtReworkedOK.Text, out count) ? count : 0;
+            _reportPart.count_failed = int.TryParse(txtFailed.Text, out count) ? count : 0;
             _reportPart.part_containernumber = cmbPartContainerNumber.Text;
             _reportPart.part_serialnumber = cmbPartSerialNumber.Text;
             _reportPart.part_chargenumber = cmbPartChargeNumber.Text;

@@ -205,10 +205,10 @@ namespace CYDARA
             // counting it twice. Example: saved entries 3 and 2, this entry saved as 2 and now
             // typed as 5, gives 5 - 2 + 5 = 8 used. In insert mode the new entry holds default
             // counts and is not yet in the list, so only the typed value is added.
-            used_cnt_notok = used_cnt_notok - _errorDetail.countnotok + Convert.ToInt16(txtNotOK.Text);
-            used_cnt_reworked = used_cnt_reworked - _errorDetail.countreworked + Convert.ToInt16(txtReworked.Text);
-            used_cnt_reworked_ok = used_cnt_reworked_ok - _errorDetail.countreworkedok + Convert.ToInt16(txtReworkedOK.Text);
-            used_cnt_failed = used_cnt_failed - _errorDetail.countfailed + Convert.ToInt16(txtFailed.Text);
+            used_cnt_notok = used_cnt_notok - _errorDetail.countnotok + ParseCount(txtNotOK.Text);
+            used_cnt_reworked = used_cnt_reworked - _errorDetail.countreworked + ParseCount(txtReworked.Text);
+            used_cnt_reworked_ok = used_cnt_reworked_ok - _errorDetail.countreworkedok + ParseCount(txtReworkedOK.Text);
+            used_cnt_failed = used_cnt_failed - _errorDetail.countfailed + ParseCount(txtFailed.Text);
 
             LabelCountNotOkUsed.Text = used_cnt_notok.ToString();
             LabelCountReworkedUsed.Text = used_cnt_reworked.ToString();
@@ -241,10 +241,10 @@ namespace CYDARA
             {
                 _errorDetail.cataloguenumber = cmbCatalogueNumber.Text;
                 _errorDetail.errordescription = cmbErrorDescription.Text;
-                _errorDetail.countnotok = Convert.ToInt16(txtNotOK.Text);
-                _errorDetail.countreworked = Convert.ToInt16(txtReworked.Text);
-                _errorDetail.countreworkedok = Convert.ToInt16(txtReworkedOK.Text);
-                _errorDetail.countfailed = Convert.ToInt16(txtFailed.Text);
+                _errorDetail.countnotok = ParseCount(txtNotOK.Text);
+                _errorDetail.countreworked = ParseCount(txtReworked.Text);
+                _errorDetail.countreworkedok = ParseCount(txtReworkedOK.Text);
+                _errorDetail.countfailed = ParseCount(txtFailed.Text);
 
                 // Only insert mode adds to the part's list; in edit mode the entry object is
                 // already in it and is changed in place.
@@ -254,10 +254,10 @@ namespace CYDARA
             {
                 _errorDetail.cataloguenumber = cmbCatalogueNumber.Text;
                 _errorDetail.errordescription = cmbErrorDescription.Text;
-                _errorDetail.countnotok = Convert.ToInt16(txtNotOK.Text);
-                _errorDetail.countreworked = Convert.ToInt16(txtReworked.Text);
-                _errorDetail.countreworkedok = Convert.ToInt16(txtReworkedOK.Text);
-                _errorDetail.countfailed = Convert.ToInt16(txtFailed.Text);
+                _errorDetail.countnotok = ParseCount(txtNotOK.Text);
+                _errorDetail.countreworked = ParseCount(txtReworked.Text);
+                _errorDetail.countreworkedok = ParseCount(txtReworkedOK.Text);
+                _errorDetail.countfailed = ParseCount(txtFailed.Text);
             }
             await Navigation.PopAsync();
         }
@@ -276,8 +276,8 @@ namespace CYDARA
         }
 
         /// <summary>
-        /// Each keystroke in a count field recomputes the statistics, so intermediate text reaches
-        /// the Int16 conversion.
+        /// Each keystroke in a count field recomputes the statistics, so intermediate text, such as
+        /// an emptied field, reaches ParseCount.
         /// </summary>
         private void OnValueChanged(object sender, TextChangedEventArgs e)
         {

@@ -161,7 +161,8 @@ namespace CYDARA.Tests
             Assert.Contains("1: F PN-100 PN-100-L | SN-4711 |", p.Screen());
         }
 
-        // Job 28: an error detail from the catalogue is recorded and saved with the part.
+        // Job 28: an error detail from the catalogue is recorded and saved with the part; an
+        // emptied count field counts 0, a large count is kept.
         [Fact]
         public void RecordingErrorDetailsSavesThemWithThePart()
         {
@@ -169,16 +170,21 @@ namespace CYDARA.Tests
             var p = s.Phone;
             p.Tap("Neue Erfassung");
             p.Pick("cmbPart", "PN-200 (Antriebswelle)");
+            p.Type("txtChecked", "40000");
+            p.Type("txtOK", "");
             p.Type("txtNotOK", "3");
             p.Tap("Fehlerdetails");
             p.Tap("Neuer Fehlerdetail-Eintrag");
             p.Tap("ButtonCatalogueSelector1");
             p.Tap("Übernehmen");
             p.Type("txtNotOK", "2");
+            p.Type("txtFailed", "1");
+            p.Type("txtFailed", "");
             p.Tap("Speichern");
             Assert.Contains("1: E01 | Kratzer | 2 | 0 | 0 | 0", p.Screen());
             p.Tap("Zurück zur Werkteileansicht");
             p.Tap("ButtonOK");
+            Assert.Contains("| 40000 | 0 | 3 | 0 | 0 | 0", p.Screen());
 
             p.TapRow("GridParts", 1);
             p.Tap("Fehlerdetails");
