@@ -228,6 +228,8 @@ namespace CYDARA
 					{
 						_reportPart.ErrorDetails.Remove(ed);
 						GridErrorDetails.Refresh();
+						LabelNoErrorDetails.IsVisible = _reportPart.ErrorDetails.Count == 0;
+						GridErrorDetails.IsVisible = _reportPart.ErrorDetails.Count > 0;
 						UpdateStatistics();
 						break;
 					}
