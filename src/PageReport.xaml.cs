@@ -189,7 +189,17 @@ namespace CYDARA
 
         private async void OnInsertPart(object sender, EventArgs e)
         {
-            Job j = await GetJob();
+            Job j;
+            try
+            {
+                j = await GetJob();
+            }
+            catch (Exception ex)
+            {
+                // A failed job request (e.g. an expired session) is shown like a failed report fetch.
+                await HandleError(ex);
+                return;
+            }
             // GetJob returns null when the job list is empty; such a job has no parts to record.
             if (j != null && j.Parts.Count > 0)
             {
@@ -205,7 +215,16 @@ namespace CYDARA
 
         private async Task OnEditPart(ReportPart part)
         {
-            Job j = await GetJob();
+            Job j;
+            try
+            {
+                j = await GetJob();
+            }
+            catch (Exception ex)
+            {
+                await HandleError(ex);
+                return;
+            }
             if (j == null)
             {
                 await DisplayAlert("Auftrag nicht verfügbar", "Dieser Auftrag ist aktuell nicht verfügbar", "OK");
@@ -216,7 +235,16 @@ namespace CYDARA
 
         private async Task OnClonePart(ReportPart part)
         {
-            Job j = await GetJob();
+            Job j;
+            try
+            {
+                j = await GetJob();
+            }
+            catch (Exception ex)
+            {
+                await HandleError(ex);
+                return;
+            }
             if (j == null)
             {
                 await DisplayAlert("Auftrag nicht verfügbar", "Dieser Auftrag ist aktuell nicht verfügbar", "OK");

@@ -73,7 +73,8 @@ namespace CYDARA.Tests
         }
 
         // Job 24, check: a job whose parts are gone meanwhile has nothing to record; a job gone
-        // altogether has no parts either, and its records can no longer be edited.
+        // altogether has no parts either, and its records can no longer be edited. With the
+        // session ended on the server, recording leads to the expiry alert and the login page.
         [Fact]
         public void RecordingWithoutJobPartsShowsAlert()
         {
@@ -90,6 +91,13 @@ namespace CYDARA.Tests
             p.Answer("OK");
             p.TapRow("GridParts", 1);
             Assert.Contains("Auftrag nicht verfügbar", p.Alert);
+            p.Answer("OK");
+
+            s.Store.Handle("<request><request_type>LOGOUT</request_type><token>" + p.App.Properties["token"] + "</token></request>");
+            p.Tap("Neue Erfassung");
+            Assert.Contains("Ihre Sitzung ist abgelaufen", p.Alert);
+            p.Answer("OK");
+            Assert.IsType<PageLogin>(p.CurrentPage);
         }
 
         // Job 25: a tapped row is edited in place; "Datensatz duplizieren" adds a copy.
