@@ -13,8 +13,8 @@ namespace CYDARA
         #region Templates
         public static DataTemplate NumberHeaderTemplate => CreateHeaderTemplate(" Nr.");
         /// <summary>
-        /// The binding path is lowercase while the properties are capitalised, so these templates
-        /// only show values if the binding source exposes members under these exact names.
+        /// The binding paths are the lowercase property names of ErrorDetail, the grid's row type;
+        /// a path that matches no property would leave the cell empty.
         /// </summary>
         public static DataTemplate NumberCellTemplate => CreateCellTemplate("cataloguenumber");
         public static DataTemplate DescriptionHeaderTemplate => CreateHeaderTemplate(" Fehlerbeschreibung");
