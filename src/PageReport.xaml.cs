@@ -153,8 +153,10 @@ namespace CYDARA
         {
             contextMenu.IsOpen = false;
             // _selectedPart is only set by a long press, and this menu is opened only there, so it
-            // holds the row that was pressed; it may be null if the press was not on a data row.
-            await OnEditPart(_selectedPart);
+            // holds the row that was pressed; it is null if the press was not on a data row, and
+            // then there is nothing to edit (nor to duplicate).
+            if (_selectedPart != null)
+                await OnEditPart(_selectedPart);
         }
 
         private async void OnContextMenuClickDelete(object sender, EventArgs args)
@@ -184,7 +186,8 @@ namespace CYDARA
         private async void OnContextMenuClickClone(object sender, EventArgs args)
         {
             contextMenu.IsOpen = false;
-            await OnClonePart(_selectedPart);
+            if (_selectedPart != null)
+                await OnClonePart(_selectedPart);
         }
 
         private async void OnInsertPart(object sender, EventArgs e)

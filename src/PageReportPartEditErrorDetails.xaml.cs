@@ -194,8 +194,10 @@ namespace CYDARA
 
 		async void GridParts_GridTapped(object sender, Syncfusion.SfDataGrid.XForms.GridTappedEventArgs e)
 		{
+			// A tap on the header row carries no entry, so there is nothing to edit.
 			_contextMenuCurrentClickedItem = e.RowData as ErrorDetail;
-			await Edit(_contextMenuCurrentClickedItem);
+			if (_contextMenuCurrentClickedItem != null)
+				await Edit(_contextMenuCurrentClickedItem);
 		}
 
 

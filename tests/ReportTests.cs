@@ -100,12 +100,17 @@ namespace CYDARA.Tests
             Assert.IsType<PageLogin>(p.CurrentPage);
         }
 
-        // Job 25: a tapped row is edited in place; "Datensatz duplizieren" adds a copy.
+        // Job 25: a tapped row is edited in place; "Datensatz duplizieren" adds a copy. The header
+        // row's menu has no record to edit.
         [Fact]
         public void EditingAndDuplicatingAPartRecord()
         {
             using var s = Report(2);
             var p = s.Phone;
+            p.LongPressRow("GridParts", 0);
+            p.Tap("Datensatz bearbeiten");
+            Assert.IsType<PageReport>(p.CurrentPage);
+
             p.TapRow("GridParts", 2);
             Assert.Equal("HU-502", p.Get<Syncfusion.XForms.ComboBox.SfComboBox>("cmbPartContainerNumber").Text);
             p.Type("txtChecked", "35");
@@ -199,7 +204,8 @@ namespace CYDARA.Tests
             Assert.Contains("1: E01 | Kratzer | 2 | 0 | 0 | 0", p.Screen());
         }
 
-        // Job 28, checks: a part without catalogue gets an alert; delete and cancel ask first.
+        // Job 28, checks: a part without catalogue gets an alert; delete and cancel ask first; a
+        // tap on the header row opens nothing.
         [Fact]
         public void ErrorDetailChecksAndConfirmations()
         {
@@ -207,6 +213,8 @@ namespace CYDARA.Tests
             var p = s.Phone;
             p.TapRow("GridParts", 1);
             p.Tap("Fehlerdetails");
+            p.TapRow("GridErrorDetails", 0);
+            Assert.IsType<PageReportPartEditErrorDetails>(p.CurrentPage);
             p.LongPressRow("GridErrorDetails", 2);
             p.Tap("Löschen");
             Assert.Contains("Fehlerdetail-Eintrag löschen", p.Alert);
