@@ -169,7 +169,17 @@ namespace CYDARA
                     // The trailing true is passed alongside the part, job id and report date; the
                     // server reply decides success, and only a "200" code triggers a reload.
                     var req = new RequestSetDispotimeReportPart(_selectedPart, _rep.jobid, Convert.ToDateTime(_rep.date), true);
-                    var resp = await req.SendRequest();
+                    Response resp;
+                    try
+                    {
+                        resp = await req.SendRequest();
+                    }
+                    catch (Exception ex)
+                    {
+                        // Without a data connection the request throws; the row stays.
+                        await HandleError(ex);
+                        return;
+                    }
                     if (resp.response_code != "200")
                     {
                         // Convert.ToInt16 throws if the response code is not numeric or exceeds

@@ -213,7 +213,17 @@ namespace CYDARA
             // The entry goes to the server for the report's job and date; the page is only popped
             // on code "200", otherwise the error is shown and the edits stay on screen.
             RequestSetDispotimeReportPart req = new RequestSetDispotimeReportPart(_reportPart, _rep.jobid, Convert.ToDateTime(_rep.date), false);
-            Response resp = await req.SendRequest();
+            Response resp;
+            try
+            {
+                resp = await req.SendRequest();
+            }
+            catch (Exception ex)
+            {
+                // Without a data connection the request throws; the edits stay on screen as well.
+                await HandleError(ex);
+                return;
+            }
             if (resp.response_code != "200")
             {
                 // Convert.ToInt16 throws if the response code is not a number, in which case

@@ -116,6 +116,13 @@ namespace CYDARA.Tests
             p.Type("txtChecked", "35");
             p.Type("txtOK", "33");
             p.Type("txtFailed", "2");
+            // without a network the save fails with an alert and the edits stay for another try
+            p.Network(false);
+            p.Tap("ButtonOK");
+            Assert.Contains("Fehler", p.Alert);
+            p.Answer("OK");
+            p.Network(true);
+            Assert.Equal("35", p.Get<Syncfusion.XForms.ComboBox.SfComboBox>("txtChecked").Text);
             p.Tap("ButtonOK");
             Assert.Contains("2: S DR-50 DR-50-N | HU-502 | CH-13 LS-9002 | 35 | 33 | 0 | 0 | 0 | 2", p.Screen());
 
@@ -141,6 +148,15 @@ namespace CYDARA.Tests
             p.Tap("Datensatz entfernen");
             Assert.Contains("Datensatz löschen", p.Alert);
             p.Answer("Nein");
+            Assert.Contains("grid GridParts: 2 rows", p.Screen());
+
+            p.LongPressRow("GridParts", 1);
+            p.Tap("Datensatz entfernen");
+            p.Network(false);
+            p.Answer("Ja");
+            Assert.Contains("Fehler", p.Alert);
+            p.Answer("OK");
+            p.Network(true);
             Assert.Contains("grid GridParts: 2 rows", p.Screen());
 
             p.LongPressRow("GridParts", 1);
