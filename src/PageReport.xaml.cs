@@ -153,8 +153,10 @@ namespace CYDARA
         {
             contextMenu.IsOpen = false;
             // _selectedPart is only set by a long press, and this menu is opened only there, so it
-            // holds the row that was pressed; it may be null if the press was not on a data row.
-            await OnEditPart(_selectedPart);
+            // holds the row that was pressed; it is null if the press was not on a data row, and
+            // then there is nothing to edit (nor to duplicate).
+            if (_selectedPart != null)
+                await OnEditPart(_selectedPart);
         }
 
         private async void OnContextMenuClickDelete(object sender, EventArgs args)
@@ -167,7 +169,17 @@ namespace CYDARA
                     // The trailing true is passed alongside the part, job id and report date; the
                     // server reply decides success, and only a "200" code triggers a reload.
                     var req = new RequestSetDispotimeReportPart(_selectedPart, _rep.jobid, Convert.ToDateTime(_rep.date), true);
-                    var resp = await req.SendRequest();
+                    Response resp;
+                    try
+                    {
+                        resp = await req.SendRequest();
+                    }
+                    catch (Exception ex)
+                    {
+                        // Without a data connection the request throws; the row stays.
+                        await HandleError(ex);
+                        return;
+                    }
                     if (resp.response_code != "200")
                     {
                         // Convert.ToInt16 throws if the response code is not numeric or exceeds
@@ -184,14 +196,25 @@ namespace CYDARA
         private async void OnContextMenuClickClone(object sender, EventArgs args)
         {
             contextMenu.IsOpen = false;
-            await OnClonePart(_selectedPart);
+            if (_selectedPart != null)
+                await OnClonePart(_selectedPart);
         }
 
         private async void OnInsertPart(object sender, EventArgs e)
         {
-            Job j = await GetJob();
-            // GetJob returns null when the job list is empty, which makes this Count access throw.
-            if (j.Parts.Count > 0)
+            Job j;
+            try
+            {
+                j = await GetJob();
+            }
+            catch (Exception ex)
+            {
+                // A failed job request (e.g. an expired session) is shown like a failed report fetch.
+                await HandleError(ex);
+                return;
+            }
+            // GetJob returns null when the job list is empty; such a job has no parts to record.
+            if (j != null && j.Parts.Count > 0)
             {
                 // The job is fetched again rather than using _job, so the edit page gets the job's
                 // current parts for this date.
@@ -205,13 +228,41 @@ namespace CYDARA
 
         private async Task OnEditPart(ReportPart part)
         {
-            Job j = await GetJob();
+            Job j;
+            try
+            {
+                j = await GetJob();
+            }
+            catch (Exception ex)
+            {
+                await HandleError(ex);
+                return;
+            }
+            if (j == null)
+            {
+                await DisplayAlert("Auftrag nicht verfügbar", "Dieser Auftrag ist aktuell nicht verfügbar", "OK");
+                return;
+            }
             await Navigation.PushAsync(new PageReportPartEdit(_data, j, _rep, part));
         }
 
         private async Task OnClonePart(ReportPart part)
         {
-            Job j = await GetJob();
+            Job j;
+            try
+            {
+                j = await GetJob();
+            }
+            catch (Exception ex)
+            {
+                await HandleError(ex);
+                return;
+            }
+            if (j == null)
+            {
+                await DisplayAlert("Auftrag nicht verfügbar", "Dieser Auftrag ist aktuell nicht verfügbar", "OK");
+                return;
+            }
             await Navigation.PushAsync(new PageReportPartEdit(_data, j, _rep, true, part));
         }
 

@@ -72,27 +72,57 @@ namespace CYDARA.Tests
             Assert.Contains("grid GridParts: 1 rows", p.Screen());
         }
 
-        // Job 24, check: a job whose parts are gone meanwhile has nothing to record.
+        // Job 24, check: a job whose parts are gone meanwhile has nothing to record; a job gone
+        // altogether has no parts either, and its records can no longer be edited. With the
+        // session ended on the server, recording leads to the expiry alert and the login page.
         [Fact]
         public void RecordingWithoutJobPartsShowsAlert()
         {
-            using var s = Report(1);
-            Job(s, 4711).Elements("part").Remove();
-            s.Phone.Tap("Neue Erfassung");
-            Assert.Contains("Keine Werkteile vorhanden", s.Phone.Alert);
+            using var s = Report(2);
+            var p = s.Phone;
+            Job(s, 4712).Elements("part").Remove();
+            p.Tap("Neue Erfassung");
+            Assert.Contains("Keine Werkteile vorhanden", p.Alert);
+            p.Answer("OK");
+
+            Job(s, 4712).Remove();
+            p.Tap("Neue Erfassung");
+            Assert.Contains("Keine Werkteile vorhanden", p.Alert);
+            p.Answer("OK");
+            p.TapRow("GridParts", 1);
+            Assert.Contains("Auftrag nicht verfügbar", p.Alert);
+            p.Answer("OK");
+
+            s.Store.Handle("<request><request_type>LOGOUT</request_type><token>" + p.App.Properties["token"] + "</token></request>");
+            p.Tap("Neue Erfassung");
+            Assert.Contains("Ihre Sitzung ist abgelaufen", p.Alert);
+            p.Answer("OK");
+            Assert.IsType<PageLogin>(p.CurrentPage);
         }
 
-        // Job 25: a tapped row is edited in place; "Datensatz duplizieren" adds a copy.
+        // Job 25: a tapped row is edited in place; "Datensatz duplizieren" adds a copy. The header
+        // row's menu has no record to edit.
         [Fact]
         public void EditingAndDuplicatingAPartRecord()
         {
             using var s = Report(2);
             var p = s.Phone;
+            p.LongPressRow("GridParts", 0);
+            p.Tap("Datensatz bearbeiten");
+            Assert.IsType<PageReport>(p.CurrentPage);
+
             p.TapRow("GridParts", 2);
             Assert.Equal("HU-502", p.Get<Syncfusion.XForms.ComboBox.SfComboBox>("cmbPartContainerNumber").Text);
             p.Type("txtChecked", "35");
             p.Type("txtOK", "33");
             p.Type("txtFailed", "2");
+            // without a network the save fails with an alert and the edits stay for another try
+            p.Network(false);
+            p.Tap("ButtonOK");
+            Assert.Contains("Fehler", p.Alert);
+            p.Answer("OK");
+            p.Network(true);
+            Assert.Equal("35", p.Get<Syncfusion.XForms.ComboBox.SfComboBox>("txtChecked").Text);
             p.Tap("ButtonOK");
             Assert.Contains("2: S DR-50 DR-50-N | HU-502 | CH-13 LS-9002 | 35 | 33 | 0 | 0 | 0 | 2", p.Screen());
 
@@ -118,6 +148,15 @@ namespace CYDARA.Tests
             p.Tap("Datensatz entfernen");
             Assert.Contains("Datensatz löschen", p.Alert);
             p.Answer("Nein");
+            Assert.Contains("grid GridParts: 2 rows", p.Screen());
+
+            p.LongPressRow("GridParts", 1);
+            p.Tap("Datensatz entfernen");
+            p.Network(false);
+            p.Answer("Ja");
+            Assert.Contains("Fehler", p.Alert);
+            p.Answer("OK");
+            p.Network(true);
             Assert.Contains("grid GridParts: 2 rows", p.Screen());
 
             p.LongPressRow("GridParts", 1);
@@ -151,7 +190,8 @@ namespace CYDARA.Tests
             Assert.Contains("1: F PN-100 PN-100-L | SN-4711 |", p.Screen());
         }
 
-        // Job 28: an error detail from the catalogue is recorded and saved with the part.
+        // Job 28: an error detail from the catalogue is recorded and saved with the part; an
+        // emptied count field counts 0, a large count is kept.
         [Fact]
         public void RecordingErrorDetailsSavesThemWithThePart()
         {
@@ -159,23 +199,29 @@ namespace CYDARA.Tests
             var p = s.Phone;
             p.Tap("Neue Erfassung");
             p.Pick("cmbPart", "PN-200 (Antriebswelle)");
+            p.Type("txtChecked", "40000");
+            p.Type("txtOK", "");
             p.Type("txtNotOK", "3");
             p.Tap("Fehlerdetails");
             p.Tap("Neuer Fehlerdetail-Eintrag");
             p.Tap("ButtonCatalogueSelector1");
             p.Tap("Übernehmen");
             p.Type("txtNotOK", "2");
+            p.Type("txtFailed", "1");
+            p.Type("txtFailed", "");
             p.Tap("Speichern");
             Assert.Contains("1: E01 | Kratzer | 2 | 0 | 0 | 0", p.Screen());
             p.Tap("Zurück zur Werkteileansicht");
             p.Tap("ButtonOK");
+            Assert.Contains("| 40000 | 0 | 3 | 0 | 0 | 0", p.Screen());
 
             p.TapRow("GridParts", 1);
             p.Tap("Fehlerdetails");
             Assert.Contains("1: E01 | Kratzer | 2 | 0 | 0 | 0", p.Screen());
         }
 
-        // Job 28, checks: a part without catalogue gets an alert; delete and cancel ask first.
+        // Job 28, checks: a part without catalogue gets an alert; delete and cancel ask first; a
+        // tap on the header row opens nothing.
         [Fact]
         public void ErrorDetailChecksAndConfirmations()
         {
@@ -183,6 +229,8 @@ namespace CYDARA.Tests
             var p = s.Phone;
             p.TapRow("GridParts", 1);
             p.Tap("Fehlerdetails");
+            p.TapRow("GridErrorDetails", 0);
+            Assert.IsType<PageReportPartEditErrorDetails>(p.CurrentPage);
             p.LongPressRow("GridErrorDetails", 2);
             p.Tap("Löschen");
             Assert.Contains("Fehlerdetail-Eintrag löschen", p.Alert);
