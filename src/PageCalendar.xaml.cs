@@ -383,13 +383,13 @@ namespace CYDARA
                         }
                     }
                 }
-                else if (((ScheduleAppointment)args.Appointment).Notes.StartsWith("##DUEDATE##"))
+                else if (((ScheduleAppointment)args.Appointment).Notes.StartsWith("##DUEDATEREQUEST##"))
                 {
-                    // QRCode auf Position blau ... OUTDATED! Siehe ##DUEDATEREQUEST##
+                    // Angefragte Position (##DUEDATEREQUEST##): die Buchung wird erneut geöffnet
                     string identkey = ((ScheduleAppointment)args.Appointment).Notes;
                     // The remainder after the marker is the identkey. No matching entry means
                     // nothing is opened.
-                    identkey = identkey.Substring("##DUEDATE##".Length);
+                    identkey = identkey.Substring("##DUEDATEREQUEST##".Length);
 
                     ScheduleDueDate sdd = null;
                     foreach (ScheduleDueDate a in _scheduleDueDateList.ScheduleDueDates)

@@ -87,9 +87,11 @@ namespace CYDARA
             // Im NavigationStack 2 Rücksprünge machen, so dass wir bei der DueDate Seite herauskommen
             for (int counter = 1; counter < (2); counter++)
             {
-                // The loop body runs exactly once. It removes the page directly beneath this one,
-                // so the PopAsync that follows lands two levels back.
-                Navigation.RemovePage(Navigation.NavigationStack[Navigation.NavigationStack.Count - 2]);
+                // The loop body runs exactly once. It removes the list page directly beneath this
+                // one, so the PopAsync that follows lands two levels back. Opened from a request in
+                // the calendar, the calendar lies beneath and the PopAsync alone returns to it.
+                if (Navigation.NavigationStack[Navigation.NavigationStack.Count - 2] is PageCalendarScheduleCheckInDueDates)
+                    Navigation.RemovePage(Navigation.NavigationStack[Navigation.NavigationStack.Count - 2]);
             }
 
             await Navigation.PopAsync();

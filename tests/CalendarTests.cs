@@ -64,6 +64,17 @@ namespace CYDARA.Tests
             p.Pick("ComboView", "Tagesansicht");
             p.SetDate("Schedule", Today.AddDays(2));
             Assert.Contains($"{Day(Today.AddDays(2))} 09:00 | {Day(Today.AddDays(2))} 11:30 | A-1001 - Förderanlage FA-200 / Muster Maschinenbau GmbH", p.Screen());
+
+            // The request in the calendar opens its booking again; new times replace the old ones.
+            p.TapRow("Schedule", 1);
+            Assert.Contains("LabelInfo: A-1001 - Muster Maschinenbau GmbH - Förderanlage FA-200", p.Screen());
+            p.Tap("cmdTimeFrom");
+            p.SetTime("TimePicker", new TimeSpan(10, 0, 0));
+            p.Tap("cmdTimeTo");
+            p.SetTime("TimePicker", new TimeSpan(12, 0, 0));
+            p.Tap("OK");
+            Assert.IsType<PageCalendar>(p.CurrentPage);
+            Assert.Contains($"{Day(Today.AddDays(2))} 10:00 | {Day(Today.AddDays(2))} 12:00 | A-1001 - Förderanlage FA-200", p.Screen());
         }
 
         // A booked due date is no longer offered; the button counts what is left (1 in the singular).
