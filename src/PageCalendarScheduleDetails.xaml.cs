@@ -44,7 +44,17 @@ namespace CYDARA
         {
             base.OnAppearing();
 
-            _ccmitem = await GetCCMItem(_job.ccmitemguid);
+            try
+            {
+                _ccmitem = await GetCCMItem(_job.ccmitemguid);
+            }
+            catch (Exception e)
+            {
+                // A failed load shows its error and keeps the placeholder; the next appearance
+                // tries again.
+                await HandleError(e);
+                return;
+            }
             // The grid gets its rows before it is made visible, so it never shows empty in place
             // of the placeholder.
             GridCCMItemProperties.ItemsSource = _ccmitem.Properties;

@@ -84,9 +84,10 @@ namespace CYDARA
             if (_job.clientid != 0)
             {
                 Models.Contact p = await GetContact(_job.clientid);
-                // The contact may be null when the server list holds no matching id, and it is
-                // passed on as is.
-                await Navigation.PushAsync((new PageContact(_data, p)));
+                // The contact is null when the server list holds no matching id, or when the
+                // request failed (the error is already shown); then nothing is opened.
+                if (p != null)
+                    await Navigation.PushAsync((new PageContact(_data, p)));
             }
         }
 
@@ -95,7 +96,8 @@ namespace CYDARA
             if (_job.clientpersonid != 0)
             {
                 Models.Contact p = await GetContact(_job.clientpersonid);
-                await Navigation.PushAsync((new PageContact(_data, p)));
+                if (p != null)
+                    await Navigation.PushAsync((new PageContact(_data, p)));
             }
         }
 
@@ -104,7 +106,8 @@ namespace CYDARA
             if (_job.locationid != 0)
             {
                 Models.Contact p = await GetContact(_job.locationid);
-                await Navigation.PushAsync((new PageContact(_data, p)));
+                if (p != null)
+                    await Navigation.PushAsync((new PageContact(_data, p)));
             }
 
         }
@@ -114,7 +117,8 @@ namespace CYDARA
             if (_job.locationpersonid != 0)
             {
                 Models.Contact p = await GetContact(_job.locationpersonid);
-                await Navigation.PushAsync((new PageContact(_data, p)));
+                if (p != null)
+                    await Navigation.PushAsync((new PageContact(_data, p)));
             }
         }
 
@@ -123,17 +127,26 @@ namespace CYDARA
             Models.ContactList contactlist = new Models.ContactList();
 
             Network.Requests.RequestGetContactList request = new Network.Requests.RequestGetContactList(id.ToString());
-            Models.Response resp = await request.SendRequest();
-            if (resp.response_code == "200") //erfolgreich abgeschlossen
+            try
             {
-                // The whole list returned for the id is parsed, and only the entry whose id
-                // matches is returned below; null is returned if none matches.
-                contactlist = (Models.ContactList)Utils.Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(Models.ContactList));
+                Models.Response resp = await request.SendRequest();
+                if (resp.response_code == "200") //erfolgreich abgeschlossen
+                {
+                    // The whole list returned for the id is parsed, and only the entry whose id
+                    // matches is returned below; null is returned if none matches.
+                    contactlist = (Models.ContactList)Utils.Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(Models.ContactList));
+                }
+                else
+                {
+                    //Fehler bei der übertragung mit dem Text der Antwort vom Server
+                    throw new Utils.PriteZoAPIException(Convert.ToInt16(resp.response_code), resp.response_message);
+                }
             }
-            else
+            catch (Exception e)
             {
-                //Fehler bei der übertragung mit dem Text der Antwort vom Server
-                throw new Utils.PriteZoAPIException(Convert.ToInt16(resp.response_code), resp.response_message);
+                // A failed request shows its error here and gives no contact, so nothing opens.
+                await HandleError(e);
+                return null;
             }
 
             //nur den Suchkontakt zurückgeben

@@ -103,6 +103,32 @@ namespace CYDARA.Tests
             Assert.Contains("Werk Nord", s.Phone.Screen());
         }
 
+        // Job 7's error paths: a contact the server no longer holds opens nothing; an ended session
+        // on a contact button or on the details tab shows the expiry alert and leads to the login.
+        [Fact]
+        public void AssignmentWithMissingContactOrEndedSession()
+        {
+            using var s = AppSession.Start();
+            s.Phone.TapRow("GridSchedule", 1);
+            s.Store.Seed.Elements("contact").First(c => (string)c.Attribute("id") == "1000").Remove();
+            s.Phone.Tap("ButtonClient");
+            Assert.IsType<PageCalendarScheduleInfo>(s.Phone.CurrentPage);
+
+            SessionTests.EndServerSession(s);
+            s.Phone.Tap("ButtonLocation");
+            Assert.Contains("Ihre Sitzung ist abgelaufen", s.Phone.Alert);
+            s.Phone.Answer("OK");
+            Assert.IsType<PageLogin>(s.Phone.CurrentPage);
+
+            s.Login();
+            s.Phone.TapRow("GridSchedule", 1);
+            SessionTests.EndServerSession(s);
+            s.Phone.Tab("Details");
+            Assert.Contains("Ihre Sitzung ist abgelaufen", s.Phone.Alert);
+            s.Phone.Answer("OK");
+            Assert.IsType<PageLogin>(s.Phone.CurrentPage);
+        }
+
         // Running entries show what is running and turn Start into "Wechsel"; finished ones don't.
         [Fact]
         public void RunningEntriesShowWhatIsRunning()

@@ -11,7 +11,7 @@ namespace CYDARA.Tests
         static object Prop(AppSession s, string key) => s.Phone.App.Properties.TryGetValue(key, out var v) ? v : null;
 
         // The server forgets the app's token (its session ends there).
-        static void EndServerSession(AppSession s) =>
+        internal static void EndServerSession(AppSession s) =>
             s.Store.Handle("<request><request_type>LOGOUT</request_type><token>" + Prop(s, "token") + "</token></request>");
 
         // Job 1: the portal lookup, the login and the config load lead to the tabs that cydara.pageconfig names.
