@@ -44,10 +44,10 @@ namespace CYDARA
             PageLogin pl = new PageLogin(_data);
             NavigationPage.SetHasBackButton(pl, false);
             MessagingCenter.Send<ITitle, string>(this, "settitle", "");
-            // The login page is pushed first and then the stack is emptied. Because the list is
-            // copied before the loop, the pushed page is in it as well.
-            await Navigation.PushAsync(new PageLogin(_data));
-            var existingPages = Navigation.NavigationStack.ToList();
+            // The login page is pushed first and then every other page is removed, so it stays
+            // as the only page.
+            await Navigation.PushAsync(pl);
+            var existingPages = Navigation.NavigationStack.Where(p => p != pl).ToList();
             foreach (var page in existingPages)
             {
                 Navigation.RemovePage(page);
