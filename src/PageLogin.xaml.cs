@@ -52,6 +52,8 @@ namespace CYDARA
             _data.SetAppProperty("model", CrossDeviceInfo.Current.Model);
             _data.SetAppProperty("devid", CrossDeviceInfo.Current.Id);
 
+            // SetInitialData runs on every appearance, so the old subscription goes first.
+            MessagingCenter.Unsubscribe<App>(this, "SetInitalData");
             MessagingCenter.Subscribe<App>(this, "SetInitalData", (app) => {
                 SetInitialData();
             });
