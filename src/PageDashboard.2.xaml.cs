@@ -132,7 +132,8 @@ namespace CYDARA
                 fulltext += ".";
             }
             LabelInfoDispoTime.Text = fulltext;
-            GridLayoutDispoTime.IsVisible = true;
+            // Shown only when cydara.pageconfig enables dispotime, as in the constructor.
+            GridLayoutDispoTime.IsVisible = (";" + _data.ConfigData.GetValue("cydara.pageconfig", "").Trim().ToLower() + ";").Contains(";dispotime;");
 
         }
 

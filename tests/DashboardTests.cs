@@ -53,6 +53,18 @@ namespace CYDARA.Tests
             Assert.DoesNotContain("Schulung Prüfmittel", screen);
         }
 
+        // Without "dispotime" in cydara.pageconfig the overview shows no time recording.
+        [Fact]
+        public void NoTimeRecordingWithoutDispoTimeInThePageConfig()
+        {
+            var seed = Seed(x => x.Elements("config").First(c => (string)c.Attribute("key") == "cydara.pageconfig").SetAttributeValue("value", "reports;calendar"));
+            using var s = AppSession.Start(seed: seed);
+            var screen = s.Phone.Screen();
+            Assert.Contains("tabs: [Start] | Aufträge | Kalender | Profil", screen);
+            Assert.DoesNotContain("LabelInfoDispoTime", screen);
+            Assert.DoesNotContain("ButtonStart", screen);
+        }
+
         // Job 6 (with an empty subject on one item).
         [Fact]
         public void ActivityRowOpensTheItem()
