@@ -41,7 +41,7 @@ namespace CYDARA
             GridActivities.GridStyle = new DataGridStyle1();
 
             // Muss der Monteur seine Anwesenheitszeit eintragen?
-            if (!(";" + _data.ConfigData.GetValue("cydara.pageconfig", "").Trim().ToLower() + ";").Contains("dispotime"))
+            if (!(";" + _data.ConfigData.GetValue("cydara.pageconfig", "").Trim().ToLower() + ";").Contains(";dispotime;"))
             {
                 GridLayoutDispoTime.IsVisible = false;
             }

@@ -16,14 +16,15 @@ namespace CYDARA {
 
             if (Device.RuntimePlatform == Device.Android)
             {
-                // The page list is built from a lowercased, trimmed config string. Each tab is
-                // enabled by a plain substring match, not by whole ';'-separated tokens. If the
-                // config is empty, only Start and Profil are shown. Tab order is always fixed
-                // here, whatever order the config lists the pages in.
+                // The page list is built from a lowercased, trimmed config string. DispoTime needs
+                // its whole ';'-separated token, as the Start tab's time recording does; the other
+                // tabs are enabled by a plain substring match. If the config is empty, only Start
+                // and Profil are shown. Tab order is always fixed here, whatever order the config
+                // lists the pages in.
                 var config = ";" + _data.ConfigData.GetValue("cydara.pageconfig", "").Trim().ToLower() + ";";
                 Children.Clear();
                 Children.Add(new PageDashboard(_data) { Title = "Start", IconImageSource = "newspaper.png" });
-                if (config.Contains("dispotime")) Children.Add(new PageDispoTime(_data) { Title = "DispoTime", IconImageSource = "timecheck.png" });
+                if (config.Contains(";dispotime;")) Children.Add(new PageDispoTime(_data) { Title = "DispoTime", IconImageSource = "timecheck.png" });
                 if (config.Contains("reports")) Children.Add(new PageJobs(_data) { Title = "Aufträge", IconImageSource = "report.png" });
                 if (config.Contains("calendar")) Children.Add(new PageCalendar(_data) { Title = "Kalender", IconImageSource = "calendar.png" });
                 if (config.Contains("contacts")) Children.Add(new PageContacts(_data) { Title = "Kontakte", IconImageSource = "contacts.png" });
@@ -36,7 +37,7 @@ namespace CYDARA {
                 var config = ";" + _data.ConfigData.GetValue("cydara.pageconfig", "").Trim().ToLower() + ";";
                 Children.Clear();
                 Children.Add(new PageDashboard(_data) { Title = "Start", IconImageSource = "newspaper16.png" });
-                if (config.Contains("dispotime")) Children.Add(new PageDispoTime(_data) { Title = "DispoTime", IconImageSource = "timecheck16.png" });
+                if (config.Contains(";dispotime;")) Children.Add(new PageDispoTime(_data) { Title = "DispoTime", IconImageSource = "timecheck16.png" });
                 if (config.Contains("reports")) Children.Add(new PageJobs(_data) { Title = "Aufträge", IconImageSource = "report16.png" });
                 if (config.Contains("calendar")) Children.Add(new PageCalendar(_data) { Title = "Kalender", IconImageSource = "calendar16.png" });
                 if (config.Contains("contacts")) Children.Add(new PageContacts(_data) { Title = "Kontakte", IconImageSource = "contacts16.png" });
