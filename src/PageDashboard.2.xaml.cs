@@ -113,7 +113,8 @@ namespace CYDARA
 
             StringJoiner sjRunning = new StringJoiner();
             string fulltext = "Aktuell läuft keine Leistungserfassung.";
-            if(IsRunning() || IsPresenceRunning())
+            // Presence alone counts only when it is listed (see below).
+            if(IsRunning() || (IsPresenceRunning() && _data.ConfigData.GetValue("cydara.dispotime.showpresencecostcarrier", "") == "1"))
             {
                 fulltext = "Erfassung läuft auf ";
                 ReportPersonDetail rpd = null;
