@@ -507,8 +507,13 @@ namespace CYDARA
                 {
                     HideLoading();
                     _lockDispoTime = false;
-                    UpdateDispoTimeControls(_rpdc);
-                    UpdateDispoTimeInfo();
+                    // After the STOPALL page is pushed the view is reset and reloads when it
+                    // appears again, so the stale states are not rebuilt here.
+                    if (!_isLoadOnAppearing)
+                    {
+                        UpdateDispoTimeControls(_rpdc);
+                        UpdateDispoTimeInfo();
+                    }
                 }
 
             }
