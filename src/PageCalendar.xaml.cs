@@ -121,7 +121,7 @@ namespace CYDARA
             _isDateChanging = false;
             
             // Appointment updates stay suspended while the collection is rebuilt. They are resumed
-            // on the main thread once all entries are added.
+            // on the main thread once all entries are added, or when a failed load ends here.
             Schedule.SuspendAppointmentUpdate();
 
             try
@@ -136,7 +136,10 @@ namespace CYDARA
                 // When HandleError returns true, filling continues with whatever lists are already
                 // held from the previous load.
                 if (!await HandleError(e))
+                {
+                    Schedule.ResumeAppointmentUpdate();
                     return;
+                }
             }
 
             // Kalender einfüllen
