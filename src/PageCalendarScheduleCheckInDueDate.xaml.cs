@@ -70,9 +70,11 @@ namespace CYDARA
         private async void ButtonOK_Clicked(object sender, EventArgs e)
         {
             // The booking day comes from the first ten characters of the due date. Both times are
-            // attached to that day, e.g. the date prefix plus " 14:30:00".
+            // attached to that day, e.g. the date prefix plus " 14:30:00"; an end before the start
+            // (e.g. the default end after 23:00) lies past midnight, on the next day.
             DateTime dateFrom = DateTime.Parse(_dueDate.date.Substring(0, 10) + " " + _from + ":00");
             DateTime dateTo = DateTime.Parse(_dueDate.date.Substring(0, 10) + " " + _to + ":00");
+            if (dateTo < dateFrom) dateTo = dateTo.AddDays(1);
             var req = new CYDARA.Network.Requests.RequestSetScheduleDueDateRequest(dateFrom, dateTo, _dueDate);
             var resp = await req.SendRequest();
             if (resp.response_code != "200")
