@@ -15,21 +15,29 @@ namespace CYDARA
 
         /// <summary>
         /// Loads the job list for one day; when config "cydara.dispotime.limittoschedule" is "1" the
-        /// request is limited to scheduled jobs. Any response code other than "200" is thrown as
-        /// PriteZoAPIException.
+        /// request is limited to scheduled jobs. A failed load (such as a response code other than
+        /// "200") shows its error and gives null, which the availability checks refuse.
         /// </summary>
         private async Task<JobList> GetJobList4DispoTime(DateTime d) {
             bool isOnlyScheduled = _data.ConfigData.GetValue("cydara.dispotime.limittoschedule", "0") == "1";
             var request = new RequestGetJobList(d, false, isOnlyScheduled, true, false, 0);
-            Response resp = await request.SendRequest();
-            if (resp.response_code == "200")
+            try
             {
-                JobList jd = (JobList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(JobList));
-                return jd;
+                Response resp = await request.SendRequest();
+                if (resp.response_code == "200")
+                {
+                    JobList jd = (JobList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(JobList));
+                    return jd;
+                }
+                // Convert.ToInt16 throws itself if the response code is not numeric or exceeds the
+                // Int16 range.
+                throw new PriteZoAPIException(Convert.ToInt16(resp.response_code), resp.response_message);
             }
-            // Convert.ToInt16 throws itself if the response code is not numeric or exceeds the
-            // Int16 range.
-            throw new PriteZoAPIException(Convert.ToInt16(resp.response_code), resp.response_message);
+            catch (Exception e)
+            {
+                await HandleError(e);
+                return null;
+            }
         }
 
         private async Task GetActivities()
@@ -83,6 +91,9 @@ namespace CYDARA
 
         private async Task<bool> CheckJobAvailability(JobList jl)
         {
+            // null: the list could not be loaded, and its error is already shown.
+            if (jl == null)
+                return false;
             // Only JobsWork counts here; presence jobs are checked separately by
             // CheckPresenceJobAvailability.
             if (jl.JobsWork.Count > 0)
@@ -93,6 +104,8 @@ namespace CYDARA
 
         private async Task<bool> CheckPresenceJobAvailability(JobList jl)
         {
+            if (jl == null)
+                return false;
             if (jl.JobsPresence.Count > 0)
                 return true;
             await DisplayAlert("Keine Anwesenheits-Kostenträger verfügbar", "Für dieses Datum sind keine Anwesenheits-Kostenträger zur Leistungserfassung für Sie verfügbar.", "OK");

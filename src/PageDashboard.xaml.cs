@@ -472,6 +472,9 @@ namespace CYDARA
                     ShowLoading();
 
                     var jobList = await GetJobList4DispoTime(_data.CurrentDate);
+                    // The list could not be loaded; its error is already shown.
+                    if (jobList == null)
+                        return;
 
                     // Laufende Arbeitszeit suchen
                     ReportPersonDetail workrpd = null;

@@ -219,6 +219,23 @@ namespace CYDARA.Tests
             }
         }
 
+        // An ended session on the Start tab's work or presence Start shows the expiry alert and
+        // leads to the login.
+        [Fact]
+        public void StartWithAnEndedSessionLeadsToTheLogin()
+        {
+            using var s = AppSession.Start();
+            foreach (var button in new[] { "ButtonStart", "ButtonPresenceStart" })
+            {
+                SessionTests.EndServerSession(s);
+                s.Phone.Tap(button);
+                Assert.Contains("Ihre Sitzung ist abgelaufen", s.Phone.Alert);
+                s.Phone.Answer("OK");
+                Assert.IsType<PageLogin>(s.Phone.CurrentPage);
+                s.Login();
+            }
+        }
+
         [Fact]
         public void SwitchEndsTheOldEntryWhereTheNewOneStarts()
         {
