@@ -76,7 +76,17 @@ namespace CYDARA
             DateTime dateTo = DateTime.Parse(_dueDate.date.Substring(0, 10) + " " + _to + ":00");
             if (dateTo < dateFrom) dateTo = dateTo.AddDays(1);
             var req = new CYDARA.Network.Requests.RequestSetScheduleDueDateRequest(dateFrom, dateTo, _dueDate);
-            var resp = await req.SendRequest();
+            CYDARA.Models.Response resp;
+            try
+            {
+                resp = await req.SendRequest();
+            }
+            catch (Exception ex)
+            {
+                // No network or offline mode: the error is shown and the page stays open.
+                await HandleError(ex);
+                return;
+            }
             if (resp.response_code != "200")
             {
                 // Convert.ToInt16 throws if the response code is not a number that fits in a

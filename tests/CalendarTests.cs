@@ -77,6 +77,22 @@ namespace CYDARA.Tests
             Assert.Contains($"{Day(Today.AddDays(2))} 10:00 | {Day(Today.AddDays(2))} 12:00 | A-1001 - Förderanlage FA-200", p.Screen());
         }
 
+        // Without network the booking shows the error and stays open.
+        [Fact]
+        public void BookingWithoutNetworkShowsTheError()
+        {
+            using var s = AppSession.Start();
+            var p = s.Phone;
+            p.Tab("Kalender");
+            p.Tap("ButtonDueDates");
+            p.TapRow("GridSchedule", 1);
+            p.Network(false);
+            p.Tap("OK");
+            Assert.StartsWith("Fehler", p.Alert);
+            p.Answer("OK");
+            Assert.IsType<PageCalendarScheduleCheckInDueDate>(p.CurrentPage);
+        }
+
         // A booked due date is no longer offered; the button counts what is left (1 in the singular).
         [Fact]
         public void BookedDueDateIsNoLongerOffered()
