@@ -121,7 +121,7 @@ namespace CYDARA
             _isDateChanging = false;
             
             // Appointment updates stay suspended while the collection is rebuilt. They are resumed
-            // on the main thread once all entries are added.
+            // on the main thread once all entries are added, or when a failed load ends here.
             Schedule.SuspendAppointmentUpdate();
 
             try
@@ -136,7 +136,10 @@ namespace CYDARA
                 // When HandleError returns true, filling continues with whatever lists are already
                 // held from the previous load.
                 if (!await HandleError(e))
+                {
+                    Schedule.ResumeAppointmentUpdate();
                     return;
+                }
             }
 
             // Kalender einfüllen
@@ -383,13 +386,13 @@ namespace CYDARA
                         }
                     }
                 }
-                else if (((ScheduleAppointment)args.Appointment).Notes.StartsWith("##DUEDATE##"))
+                else if (((ScheduleAppointment)args.Appointment).Notes.StartsWith("##DUEDATEREQUEST##"))
                 {
-                    // QRCode auf Position blau ... OUTDATED! Siehe ##DUEDATEREQUEST##
+                    // Angefragte Position (##DUEDATEREQUEST##): die Buchung wird erneut geöffnet
                     string identkey = ((ScheduleAppointment)args.Appointment).Notes;
                     // The remainder after the marker is the identkey. No matching entry means
                     // nothing is opened.
-                    identkey = identkey.Substring("##DUEDATE##".Length);
+                    identkey = identkey.Substring("##DUEDATEREQUEST##".Length);
 
                     ScheduleDueDate sdd = null;
                     foreach (ScheduleDueDate a in _scheduleDueDateList.ScheduleDueDates)

@@ -70,11 +70,23 @@ namespace CYDARA
         private async void ButtonOK_Clicked(object sender, EventArgs e)
         {
             // The booking day comes from the first ten characters of the due date. Both times are
-            // attached to that day, e.g. the date prefix plus " 14:30:00".
+            // attached to that day, e.g. the date prefix plus " 14:30:00"; an end before the start
+            // (e.g. the default end after 23:00) lies past midnight, on the next day.
             DateTime dateFrom = DateTime.Parse(_dueDate.date.Substring(0, 10) + " " + _from + ":00");
             DateTime dateTo = DateTime.Parse(_dueDate.date.Substring(0, 10) + " " + _to + ":00");
+            if (dateTo < dateFrom) dateTo = dateTo.AddDays(1);
             var req = new CYDARA.Network.Requests.RequestSetScheduleDueDateRequest(dateFrom, dateTo, _dueDate);
-            var resp = await req.SendRequest();
+            CYDARA.Models.Response resp;
+            try
+            {
+                resp = await req.SendRequest();
+            }
+            catch (Exception ex)
+            {
+                // No network or offline mode: the error is shown and the page stays open.
+                await HandleError(ex);
+                return;
+            }
             if (resp.response_code != "200")
             {
                 // Convert.ToInt16 throws if the response code is not a number that fits in a
@@ -87,9 +99,11 @@ namespace CYDARA
             // Im NavigationStack 2 Rücksprünge machen, so dass wir bei der DueDate Seite herauskommen
             for (int counter = 1; counter < (2); counter++)
             {
-                // The loop body runs exactly once. It removes the page directly beneath this one,
-                // so the PopAsync that follows lands two levels back.
-                Navigation.RemovePage(Navigation.NavigationStack[Navigation.NavigationStack.Count - 2]);
+                // The loop body runs exactly once. It removes the list page directly beneath this
+                // one, so the PopAsync that follows lands two levels back. Opened from a request in
+                // the calendar, the calendar lies beneath and the PopAsync alone returns to it.
+                if (Navigation.NavigationStack[Navigation.NavigationStack.Count - 2] is PageCalendarScheduleCheckInDueDates)
+                    Navigation.RemovePage(Navigation.NavigationStack[Navigation.NavigationStack.Count - 2]);
             }
 
             await Navigation.PopAsync();

@@ -41,7 +41,7 @@ namespace CYDARA
             GridActivities.GridStyle = new DataGridStyle1();
 
             // Muss der Monteur seine Anwesenheitszeit eintragen?
-            if (!(";" + _data.ConfigData.GetValue("cydara.pageconfig", "").Trim().ToLower() + ";").Contains("dispotime"))
+            if (!(";" + _data.ConfigData.GetValue("cydara.pageconfig", "").Trim().ToLower() + ";").Contains(";dispotime;"))
             {
                 GridLayoutDispoTime.IsVisible = false;
             }
@@ -472,6 +472,9 @@ namespace CYDARA
                     ShowLoading();
 
                     var jobList = await GetJobList4DispoTime(_data.CurrentDate);
+                    // The list could not be loaded; its error is already shown.
+                    if (jobList == null)
+                        return;
 
                     // Laufende Arbeitszeit suchen
                     ReportPersonDetail workrpd = null;
@@ -507,8 +510,13 @@ namespace CYDARA
                 {
                     HideLoading();
                     _lockDispoTime = false;
-                    UpdateDispoTimeControls(_rpdc);
-                    UpdateDispoTimeInfo();
+                    // After the STOPALL page is pushed the view is reset and reloads when it
+                    // appears again, so the stale states are not rebuilt here.
+                    if (!_isLoadOnAppearing)
+                    {
+                        UpdateDispoTimeControls(_rpdc);
+                        UpdateDispoTimeInfo();
+                    }
                 }
 
             }

@@ -53,6 +53,18 @@ namespace CYDARA.Tests
             Assert.DoesNotContain("Schulung Prüfmittel", screen);
         }
 
+        // Without "dispotime" in cydara.pageconfig the overview shows no time recording.
+        [Fact]
+        public void NoTimeRecordingWithoutDispoTimeInThePageConfig()
+        {
+            var seed = Seed(x => x.Elements("config").First(c => (string)c.Attribute("key") == "cydara.pageconfig").SetAttributeValue("value", "reports;calendar"));
+            using var s = AppSession.Start(seed: seed);
+            var screen = s.Phone.Screen();
+            Assert.Contains("tabs: [Start] | Aufträge | Kalender | Profil", screen);
+            Assert.DoesNotContain("LabelInfoDispoTime", screen);
+            Assert.DoesNotContain("ButtonStart", screen);
+        }
+
         // Job 6 (with an empty subject on one item).
         [Fact]
         public void ActivityRowOpensTheItem()
@@ -101,6 +113,32 @@ namespace CYDARA.Tests
             s.Phone.Tap("ButtonLocation");
             Assert.IsType<PageContact>(s.Phone.CurrentPage);
             Assert.Contains("Werk Nord", s.Phone.Screen());
+        }
+
+        // Job 7's error paths: a contact the server no longer holds opens nothing; an ended session
+        // on a contact button or on the details tab shows the expiry alert and leads to the login.
+        [Fact]
+        public void AssignmentWithMissingContactOrEndedSession()
+        {
+            using var s = AppSession.Start();
+            s.Phone.TapRow("GridSchedule", 1);
+            s.Store.Seed.Elements("contact").First(c => (string)c.Attribute("id") == "1000").Remove();
+            s.Phone.Tap("ButtonClient");
+            Assert.IsType<PageCalendarScheduleInfo>(s.Phone.CurrentPage);
+
+            SessionTests.EndServerSession(s);
+            s.Phone.Tap("ButtonLocation");
+            Assert.Contains("Ihre Sitzung ist abgelaufen", s.Phone.Alert);
+            s.Phone.Answer("OK");
+            Assert.IsType<PageLogin>(s.Phone.CurrentPage);
+
+            s.Login();
+            s.Phone.TapRow("GridSchedule", 1);
+            SessionTests.EndServerSession(s);
+            s.Phone.Tab("Details");
+            Assert.Contains("Ihre Sitzung ist abgelaufen", s.Phone.Alert);
+            s.Phone.Answer("OK");
+            Assert.IsType<PageLogin>(s.Phone.CurrentPage);
         }
 
         // Running entries show what is running and turn Start into "Wechsel"; finished ones don't.
