@@ -235,7 +235,7 @@ namespace CYDARA.Tests
             p.LongPressRow("GridDispoTime", 2);
             p.Tap("Tätigkeitsbestätigung");
             p.Sign("signaturePadStaff", "M. Mustermann");
-            s.Store.Handle("<request><request_type>LOGOUT</request_type><token>" + p.App.Properties["token"] + "</token></request>");
+            SessionTests.EndServerSession(s);
             p.Tap("Bestätigen");
             Assert.Contains("Ihre Sitzung ist abgelaufen", p.Alert);
             Assert.IsType<PageDispoTimeConfirmationReport>(p.CurrentPage);

@@ -93,7 +93,7 @@ namespace CYDARA.Tests
             Assert.Contains("Auftrag nicht verfügbar", p.Alert);
             p.Answer("OK");
 
-            s.Store.Handle("<request><request_type>LOGOUT</request_type><token>" + p.App.Properties["token"] + "</token></request>");
+            SessionTests.EndServerSession(s);
             p.Tap("Neue Erfassung");
             Assert.Contains("Ihre Sitzung ist abgelaufen", p.Alert);
             p.Answer("OK");

@@ -40,10 +40,6 @@ namespace CYDARA.Tests
 
         static TimeSpan Clock(XElement e, string name) => DateTime.Parse(e.Element(name).Value).TimeOfDay;
 
-        // The server forgets the app's token (its session ends there).
-        static void EndServerSession(AppSession s) =>
-            s.Store.Handle("<request><request_type>LOGOUT</request_type><token>" + s.Phone.App.Properties["token"] + "</token></request>");
-
         // ---- one test per job
 
         [Fact]
@@ -223,7 +219,7 @@ namespace CYDARA.Tests
 
                 // the server refuses the check (its session ended): the app says so
                 s.Phone.Pick("cmbJob", "A-1001 - Werk Nord");
-                EndServerSession(s);
+                SessionTests.EndServerSession(s);
                 s.Phone.Pick("cmbPersonGroup", "Elektrik (Schaltschrank S-12)");
                 Assert.Contains("Ihre Sitzung ist abgelaufen", s.Phone.Alert);
             }
@@ -366,7 +362,7 @@ namespace CYDARA.Tests
 
             // a delete the server refuses (its session ended) is reported, not taken for done
             s.Phone.Tap("ButtonPresenceInsertWizardWorktime");
-            EndServerSession(s);
+            SessionTests.EndServerSession(s);
             s.Phone.Tap("Löschen");
             s.Phone.Answer("Ja");
             Assert.Contains("Ihre Sitzung ist abgelaufen", s.Phone.Alert);
