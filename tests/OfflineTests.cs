@@ -39,6 +39,20 @@ namespace CYDARA.Tests
             Assert.Equal("Erfassung läuft auf Anwesenheit.", s.Phone.Get<Xamarin.Forms.Label>("LabelInfoDispoTime").Text);
         }
 
+        // Offline: presence started and stopped, its entry signed by MEIER on the confirmation page (not yet sent).
+        static void SignPresenceOffline(AppSession s)
+        {
+            var p = s.Phone;
+            GoOfflineAndStartPresence(s);
+            p.Tap("ButtonPresenceStop");
+            p.Tab("DispoTime");
+            p.Tap("ButtonViewJobsPresence");
+            p.LongPressRow("GridDispoTime", 1);
+            p.Tap("Tätigkeitsbestätigung");
+            p.Type("txtName", "MEIER");
+            p.Sign("signaturePadStaff", "10,10 20,20");
+        }
+
         // Job 31: the server's data is cached, and time recorded offline goes into the cache only.
         [Fact]
         public void GoOfflineRecordsTimeInTheCache()
@@ -90,14 +104,7 @@ namespace CYDARA.Tests
         {
             using var s = StartSaved();
             var p = s.Phone;
-            GoOfflineAndStartPresence(s);
-            p.Tap("ButtonPresenceStop");
-            p.Tab("DispoTime");
-            p.Tap("ButtonViewJobsPresence");
-            p.LongPressRow("GridDispoTime", 1);
-            p.Tap("Tätigkeitsbestätigung");
-            p.Type("txtName", "MEIER");
-            p.Sign("signaturePadStaff", "10,10 20,20");
+            SignPresenceOffline(s);
             p.Tap("Bestätigen");
             Assert.Null(p.Alert);
             var begin = XElement.Load(RpdCache(s)).Descendants("employee_begin_readable").Single().Value;
@@ -123,14 +130,7 @@ namespace CYDARA.Tests
         {
             using var s = StartSaved();
             var p = s.Phone;
-            GoOfflineAndStartPresence(s);
-            p.Tap("ButtonPresenceStop");
-            p.Tab("DispoTime");
-            p.Tap("ButtonViewJobsPresence");
-            p.LongPressRow("GridDispoTime", 1);
-            p.Tap("Tätigkeitsbestätigung");
-            p.Type("txtName", "MEIER");
-            p.Sign("signaturePadStaff", "10,10 20,20");
+            SignPresenceOffline(s);
             p.Tap("Bestätigen");
 
             var job = s.Store.Seed.Elements("job").First(j => (string)j.Attribute("id") == "9002");
@@ -157,14 +157,7 @@ namespace CYDARA.Tests
         {
             using var s = StartSaved();
             var p = s.Phone;
-            GoOfflineAndStartPresence(s);
-            p.Tap("ButtonPresenceStop");
-            p.Tab("DispoTime");
-            p.Tap("ButtonViewJobsPresence");
-            p.LongPressRow("GridDispoTime", 1);
-            p.Tap("Tätigkeitsbestätigung");
-            p.Type("txtName", "MEIER");
-            p.Sign("signaturePadStaff", "10,10 20,20");
+            SignPresenceOffline(s);
             var reports = Directory.GetFiles(Path.GetDirectoryName(RpdCache(s)), "ConfirmationReport_*");
             File.Delete(RpdCache(s));
 
