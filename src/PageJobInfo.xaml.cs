@@ -68,17 +68,8 @@ namespace CYDARA
             // An id of 0 means no client is assigned, so the click does nothing.
             if (_job.clientid != 0)
             {
-                Contact c = null;
-                try
-                {
-                    c = await GetContact(_job.clientid);
-                }
-                catch (Exception ex)
-                {
-                    if (!await HandleError(ex))
-                        return;
-                }
-                // A contact the server does not list (null) opens nothing.
+                Contact c = await GetContact(_job.clientid);
+                // A contact the server does not list, or a failed request (null), opens nothing.
                 if (c != null)
                     await Navigation.PushAsync(new PageContact(_data,c));
             }
@@ -88,17 +79,8 @@ namespace CYDARA
         {
             if (_job.locationid != 0)
             {
-                Contact c = null;
-                try
-                {
-                    c = await GetContact(_job.locationid);
-                }
-                catch (Exception ex)
-                {
-                    if (!await HandleError(ex))
-                        return;
-                }
-                // A contact the server does not list (null) opens nothing.
+                Contact c = await GetContact(_job.locationid);
+                // A contact the server does not list, or a failed request (null), opens nothing.
                 if (c != null)
                     await Navigation.PushAsync(new PageContact(_data,c));
             }
@@ -160,20 +142,29 @@ namespace CYDARA
 
         /// <summary>
         /// Loads the contact list for the id and returns the entry whose id matches, or null if
-        /// none does; the callers then open no PageContact.
+        /// none does or the request failed (its error is shown here); the callers then open no
+        /// PageContact.
         /// </summary>
         async Task<Contact> GetContact(long id)
         {
             ContactList contactlist = new ContactList();
             RequestGetContactList request = new RequestGetContactList(id.ToString());
-            Response resp = await request.SendRequest();
-            // response code 200 = OK Contact
-            if (resp.response_code == "200") // OK SFM
+            try
             {
-                contactlist = (ContactList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(ContactList));
+                Response resp = await request.SendRequest();
+                // response code 200 = OK Contact
+                if (resp.response_code == "200") // OK SFM
+                {
+                    contactlist = (ContactList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(ContactList));
+                }
+                else
+                    throw new PriteZoAPIException(Convert.ToInt16(resp.response_code), resp.response_message);
             }
-            else
-                throw new PriteZoAPIException(Convert.ToInt16(resp.response_code), resp.response_message);
+            catch (Exception e)
+            {
+                await HandleError(e);
+                return null;
+            }
 
             foreach (Contact c in contactlist.Contacts)
             {

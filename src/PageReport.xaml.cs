@@ -228,25 +228,23 @@ namespace CYDARA
 
         private async Task OnEditPart(ReportPart part)
         {
-            Job j;
-            try
-            {
-                j = await GetJob();
-            }
-            catch (Exception ex)
-            {
-                await HandleError(ex);
-                return;
-            }
-            if (j == null)
-            {
-                await DisplayAlert("Auftrag nicht verfügbar", "Dieser Auftrag ist aktuell nicht verfügbar", "OK");
-                return;
-            }
-            await Navigation.PushAsync(new PageReportPartEdit(_data, j, _rep, part));
+            Job j = await GetJobForPart();
+            if (j != null)
+                await Navigation.PushAsync(new PageReportPartEdit(_data, j, _rep, part));
         }
 
         private async Task OnClonePart(ReportPart part)
+        {
+            Job j = await GetJobForPart();
+            if (j != null)
+                await Navigation.PushAsync(new PageReportPartEdit(_data, j, _rep, true, part));
+        }
+
+        /// <summary>
+        /// The job for editing or duplicating a record, or null once a failed request or a job no
+        /// longer listed for the date has been reported.
+        /// </summary>
+        private async Task<Job> GetJobForPart()
         {
             Job j;
             try
@@ -256,14 +254,11 @@ namespace CYDARA
             catch (Exception ex)
             {
                 await HandleError(ex);
-                return;
+                return null;
             }
             if (j == null)
-            {
                 await DisplayAlert("Auftrag nicht verfügbar", "Dieser Auftrag ist aktuell nicht verfügbar", "OK");
-                return;
-            }
-            await Navigation.PushAsync(new PageReportPartEdit(_data, j, _rep, true, part));
+            return j;
         }
 
         private async Task<Report> GetReport()
