@@ -79,18 +79,18 @@ namespace CYDARA.Anwendungs_Infrastruktur.Utils
             // counted twice.
             var tpc = new TimePeriodCombiner<TimeRange>();
 
-            ITimePeriodCollection orderPeriods = tpc.CombinePeriods(timeRangeWorkFiltered);
-            ITimePeriodCollection parkingPeriods = tpc.CombinePeriods(timeRangeWorkTravelFiltered);
-            ITimePeriodCollection activityPeriods = tpc.CombinePeriods(timeRangePresenceFiltered);
+            ITimePeriodCollection workPeriods = tpc.CombinePeriods(timeRangeWorkFiltered);
+            ITimePeriodCollection workTravelPeriods = tpc.CombinePeriods(timeRangeWorkTravelFiltered);
+            ITimePeriodCollection presencePeriods = tpc.CombinePeriods(timeRangePresenceFiltered);
 
-            _workSecs = (decimal)orderPeriods.TotalDuration.TotalSeconds;
-            _presenceSecs = (decimal)activityPeriods.TotalDuration.TotalSeconds;
-            _workTravelSecs = (decimal)parkingPeriods.TotalDuration.TotalSeconds;
+            _workSecs = (decimal)workPeriods.TotalDuration.TotalSeconds;
+            _presenceSecs = (decimal)presencePeriods.TotalDuration.TotalSeconds;
+            _workTravelSecs = (decimal)workTravelPeriods.TotalDuration.TotalSeconds;
 
             var subtractor = new TimePeriodSubtractor<TimeRange>();
             // Leaves the work time that lies outside any presence range. For example, presence
             // 08:00–12:00 and work 11:00–13:00 give 1 h extra, so PresenceTotal is 5 h.
-            ITimePeriodCollection overtimePeriods = subtractor.SubtractPeriods(orderPeriods, activityPeriods, true);
+            ITimePeriodCollection overtimePeriods = subtractor.SubtractPeriods(workPeriods, presencePeriods, true);
 
             _additionalWorkSecs = (decimal)overtimePeriods.TotalDuration.TotalSeconds;
         }
