@@ -123,18 +123,17 @@ namespace CYDARA.Models
             {
                 string TheReturn = persongroupname.Trim();
 
-                // Despite its name, this flag is true when the group name is non-empty; it decides
-                // whether brackets are added.
-                bool WorknameExists = (TheReturn.Trim() != "");
+                // True when the group name is non-empty; it decides whether brackets are added.
+                bool PersongroupNameExists = (TheReturn.Trim() != "");
 
                 // A null workname is replaced with "" on the object itself, so reading the
                 // property mutates the job.
                 if (workname == null) workname = "";
                 if (workname.Trim() != "")
                 {
-                    if (WorknameExists) TheReturn += " (";
+                    if (PersongroupNameExists) TheReturn += " (";
                     TheReturn += workname.Trim();
-                    if (WorknameExists) TheReturn += ")";
+                    if (PersongroupNameExists) TheReturn += ")";
 
                 }
                 return TheReturn;
