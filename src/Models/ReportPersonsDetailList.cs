@@ -61,7 +61,7 @@ namespace CYDARA.Models
                 TheReportPersonDetailAdditionalWorkInfo.ccmitemguid = "";
                 // Seconds are converted to hours and rounded to 2 places, e.g. 9000 s gives 2.50
                 // and 5418 s (1.505 h) gives 1.51.
-                TheReportPersonDetailAdditionalWorkInfo.employee_value = Math.Round((decimal)TheReportDetailInfo.AdditionalWorkSecs / 3600, 2, MidpointRounding.AwayFromZero);
+                TheReportPersonDetailAdditionalWorkInfo.employee_value = Math.Round(TheReportDetailInfo.AdditionalWorkSecs / 3600, 2, MidpointRounding.AwayFromZero);
                 TheReportPersonDetailAdditionalWorkInfo.detailtype.editvalueformatstring = "f2";
                 TheReportPersonDetailAdditionalWorkInfo.detailtype.editvalueformatstringsuffix = "h";
                 TheReportPersonDetailAdditionalWorkInfo.staffid = userid;

@@ -97,10 +97,10 @@ namespace CYDARA.Anwendungs_Infrastruktur.Utils
 
         private string makeTimeString(decimal secs)
         {
-            decimal hours = Math.Truncate((secs) / 3600);
+            decimal hours = Math.Truncate(secs / 3600);
             // Rounds the minute fraction half away from zero. For example, 5430 s gives 1 h and
             // 30.5 min, shown as "01:31".
-            decimal minutes = Math.Round(((((secs) / (decimal)3600) - hours) * 60), 0, MidpointRounding.AwayFromZero);
+            decimal minutes = Math.Round((secs / 3600 - hours) * 60, 0, MidpointRounding.AwayFromZero);
             // Rounding can reach 60. For example, 7199 s gives 1 h and 59.98 min, shown as "02:00"
             // instead of "01:60".
             if (minutes == 60)
