@@ -42,8 +42,7 @@ namespace CYDARA.Storage
         static async Task<IFolder> CreateBaseFolder()
         {
             IFolder rootFolder = FileSystem.Current.LocalStorage;
-            IFolder folder = rootFolder;
-            return folder;
+            return rootFolder;
         }
 
     }
