@@ -119,15 +119,14 @@ namespace CYDARA.Network.Requests
                 var requestContent = new StringContent(Xml, Encoding.UTF8, "text/html");
                 // The POST goes to url from the portalurl property; the HTTP status code is checked
                 // only for a file download, an XML reply by its response_code.
-                var httpResponseMessage = await httpClient.PostAsync(url, requestContent);
-                HttpResponseMessage hresp = httpResponseMessage;
+                HttpResponseMessage hresp = await httpClient.PostAsync(url, requestContent);
 
                 //Respone auswerten: Datei herunterladen oder XML laden
                 if (IsFileDownload)
                 {
                     // A file the server cannot send (e.g. 404) is not saved and opened as if it were the file.
                     hresp.EnsureSuccessStatusCode();
-                    byte[] respdata = await (hresp).Content.ReadAsByteArrayAsync();
+                    byte[] respdata = await hresp.Content.ReadAsByteArrayAsync();
                     string path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
                     // Throws InvalidCastException if IsFileDownload is set on anything other than
                     // RequestGetFile.
@@ -145,7 +144,7 @@ namespace CYDARA.Network.Requests
                 }
                 else
                 {
-                    string httpreceived = await (hresp).Content.ReadAsStringAsync();
+                    string httpreceived = await hresp.Content.ReadAsStringAsync();
                     // The reply is HTML-decoded before it is parsed as XML.
                     string xml = System.Web.HttpUtility.HtmlDecode(httpreceived);
                     using (System.IO.TextReader sr = new System.IO.StringReader(xml))
