@@ -60,8 +60,8 @@ namespace CYDARA.Network.Requests
         {
             // Every filter flag is part of the key, so each flag set has its own cache file.
             // Example: "2024-03-05_0_1_0_0_0".
-            string dayOffsetPath = currentdate + "_" + isonlyscheduled.ToString() + "_" + iswithscheduleinfo.ToString() + "_" + iswithparts.ToString() + "_" + isonlywithparts.ToString() + "_" + filterjobid.ToString();
-            return "RequestGetJobList_" + dayOffsetPath + ".xml";
+            string cacheKey = currentdate + "_" + isonlyscheduled.ToString() + "_" + iswithscheduleinfo.ToString() + "_" + iswithparts.ToString() + "_" + isonlywithparts.ToString() + "_" + filterjobid.ToString();
+            return "RequestGetJobList_" + cacheKey + ".xml";
         }
 
         public bool SupportsOfflineGetResponse()
