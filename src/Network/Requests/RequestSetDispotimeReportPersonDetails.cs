@@ -105,22 +105,22 @@ namespace CYDARA.Network.Requests
             string employee_value        = GetXmlText(doc.SelectSingleNode("request/request_xml/reportpersondetail/employee_value"), "");
 
             // Convert employee_begin and employee_end times to DateTime 
-            string employee_begin0 = "";
-            string employee_end0 = "";
+            string employee_begin_iso = "";
+            string employee_end_iso = "";
             // Only the time of day is kept from employee_begin, joined to the report date with the
             // device's offset on that date and time. For example, date 2021-05-03 and begin 07:30
             // give "2021-05-03T07:30:00+02:00" in Germany. employee_begin must hold a parseable
             // time, even when deleting.
-            employee_begin0 = rpddate.Add(DateTime.Parse(employee_begin).TimeOfDay).ToString("yyyy-MM-dd'T'HH:mm:sszzz");
-            DateTime e0 = DateTime.Parse(employee_begin0);
-            // e1 starts equal to e0, so an entry still running shows a duration of 00:00.
-            DateTime e1 = DateTime.Parse(employee_begin0);
+            employee_begin_iso = rpddate.Add(DateTime.Parse(employee_begin).TimeOfDay).ToString("yyyy-MM-dd'T'HH:mm:sszzz");
+            DateTime begin = DateTime.Parse(employee_begin_iso);
+            // end starts equal to begin, so an entry still running shows a duration of 00:00.
+            DateTime end = DateTime.Parse(employee_begin_iso);
             if (employee_end != "")
             {
-                employee_end0 = rpddate.Add(DateTime.Parse(employee_end).TimeOfDay).ToString("yyyy-MM-dd'T'HH:mm:sszzz");
-                e1 = DateTime.Parse(employee_end0);
+                employee_end_iso = rpddate.Add(DateTime.Parse(employee_end).TimeOfDay).ToString("yyyy-MM-dd'T'HH:mm:sszzz");
+                end = DateTime.Parse(employee_end_iso);
                 // An end before the begin lies on the next day (a night shift).
-                if (e1 < e0) e1 = e1.AddDays(1);
+                if (end < begin) end = end.AddDays(1);
             }
 
             // Add job cache to xml
@@ -136,7 +136,7 @@ namespace CYDARA.Network.Requests
             // Getting detailtype
             string filename_detailtypes = "RequestGetDispoTimeDetailTypes_" + rpddate.ToString("yyyy-MM-dd") + "_.xml";
             var xmldoc_detailtypes = await CYDARA.Storage.OfflineModeController.GetCachedData(filename_detailtypes);
-            var xml_detailtype0 = xmldoc_detailtypes.SelectSingleNode("/data/detailtypes/detailtype[key= '" + detailtype.ToString() + "']");
+            var xml_catalog_detailtype = xmldoc_detailtypes.SelectSingleNode("/data/detailtypes/detailtype[key= '" + detailtype.ToString() + "']");
 
             // Load reportpersonsdetails
             string filename_rpd = "RequestGetDispotimeReportPersonDetails_" + rpddate.ToString("yyyy-MM-dd") + ".xml";
@@ -260,19 +260,19 @@ namespace CYDARA.Network.Requests
                 // An empty end time marks the entry as still running.
                 xml_rpd.SelectSingleNode("isrunning").InnerText = (employee_end == "") ? "1" : "0";
 
-                xml_rpd.SelectSingleNode("employee_begin").InnerText = employee_begin0;
-                xml_rpd.SelectSingleNode("employee_end").InnerText = employee_end0;
+                xml_rpd.SelectSingleNode("employee_begin").InnerText = employee_begin_iso;
+                xml_rpd.SelectSingleNode("employee_end").InnerText = employee_end_iso;
                 // Only Hours and Minutes are used; the span is always less than one day.
-                xml_rpd.SelectSingleNode("employee_duration_readable").InnerText = (e1 - e0).Hours.ToString("00") + ":" + (e1 - e0).Minutes.ToString("00");
-                // xml_detailtype0 is null when the detail type is missing from the cached list,
-                // and these lines then throw.
-                xml_rpd.SelectSingleNode("detailtype/key").InnerText = GetXmlText(xml_detailtype0.SelectSingleNode("key"), "");
-                xml_rpd.SelectSingleNode("detailtype/name").InnerText = GetXmlText(xml_detailtype0.SelectSingleNode("name"), "");
-                xml_rpd.SelectSingleNode("detailtype/editortype").InnerText = GetXmlText(xml_detailtype0.SelectSingleNode("editortype"), "");
-                xml_rpd.SelectSingleNode("detailtype/editvaluelabel").InnerText = GetXmlText(xml_detailtype0.SelectSingleNode("editvaluelabel"), "");
-                xml_rpd.SelectSingleNode("detailtype/editvaluedefault").InnerText = GetXmlText(xml_detailtype0.SelectSingleNode("editvaluedefault"), "");
-                xml_rpd.SelectSingleNode("detailtype/editvalueformatstring").InnerText = GetXmlText(xml_detailtype0.SelectSingleNode("editvalueformatstring"), "");
-                xml_rpd.SelectSingleNode("detailtype/editvalueformatstringsuffix").InnerText = GetXmlText(xml_detailtype0.SelectSingleNode("editvalueformatstringsuffix"), "");
+                xml_rpd.SelectSingleNode("employee_duration_readable").InnerText = (end - begin).Hours.ToString("00") + ":" + (end - begin).Minutes.ToString("00");
+                // xml_catalog_detailtype is null when the detail type is missing from the cached
+                // list, and these lines then throw.
+                xml_rpd.SelectSingleNode("detailtype/key").InnerText = GetXmlText(xml_catalog_detailtype.SelectSingleNode("key"), "");
+                xml_rpd.SelectSingleNode("detailtype/name").InnerText = GetXmlText(xml_catalog_detailtype.SelectSingleNode("name"), "");
+                xml_rpd.SelectSingleNode("detailtype/editortype").InnerText = GetXmlText(xml_catalog_detailtype.SelectSingleNode("editortype"), "");
+                xml_rpd.SelectSingleNode("detailtype/editvaluelabel").InnerText = GetXmlText(xml_catalog_detailtype.SelectSingleNode("editvaluelabel"), "");
+                xml_rpd.SelectSingleNode("detailtype/editvaluedefault").InnerText = GetXmlText(xml_catalog_detailtype.SelectSingleNode("editvaluedefault"), "");
+                xml_rpd.SelectSingleNode("detailtype/editvalueformatstring").InnerText = GetXmlText(xml_catalog_detailtype.SelectSingleNode("editvalueformatstring"), "");
+                xml_rpd.SelectSingleNode("detailtype/editvalueformatstringsuffix").InnerText = GetXmlText(xml_catalog_detailtype.SelectSingleNode("editvalueformatstringsuffix"), "");
             }
             else
             {
