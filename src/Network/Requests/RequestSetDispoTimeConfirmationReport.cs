@@ -98,23 +98,23 @@ namespace CYDARA.Network.Requests
                 string rpdguid = xnd.InnerText;
                 // The guid is placed straight into the XPath, so a guid with a quote would break
                 // the query.
-                foreach(XmlNode xn1 in xmldoc_rpd.SelectNodes("data/reportpersonsdetails/reportpersondetail[guid='"+rpdguid+"']"))
+                foreach(XmlNode xml_rpd in xmldoc_rpd.SelectNodes("data/reportpersonsdetails/reportpersondetail[guid='"+rpdguid+"']"))
                 {
-                    string oldsigguid = xn1.SelectSingleNode("signatureguid").InnerText;
+                    string oldsigguid = xml_rpd.SelectSingleNode("signatureguid").InnerText;
                     // Old signature guids are gathered without repeats so that each old report
                     // file is deleted once.
                     if(oldsigguid!="" && !oldsigguids.Contains(oldsigguid))
                         oldsigguids.Add(oldsigguid);
 
-                    xn1.SelectSingleNode("signatureguid").InnerText = signatureguid;
-                    xn1.SelectSingleNode("isconfirmed").InnerText = "1";
+                    xml_rpd.SelectSingleNode("signatureguid").InnerText = signatureguid;
+                    xml_rpd.SelectSingleNode("isconfirmed").InnerText = "1";
 
-                    XmlNode xml_isdirty = xn1.SelectSingleNode("cache_isdirty");
+                    XmlNode xml_isdirty = xml_rpd.SelectSingleNode("cache_isdirty");
                     // Older cached rows may lack the dirty flag, so it is added when absent and
                     // set otherwise.
                     if (xml_isdirty == null)
                     {
-                        AddXmlElement(xmldoc_rpd, xn1, "cache_isdirty", "1");
+                        AddXmlElement(xmldoc_rpd, xml_rpd, "cache_isdirty", "1");
                     }
                     else
                     {
