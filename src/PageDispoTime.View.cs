@@ -610,12 +610,12 @@ namespace CYDARA
                 MaximumWidth = 300,
             };
 
-            var readableValueHeaderLoader = new bw { root = this };
+            var readableValueHeaderLoader = new ReadableValueHeaderLoader { root = this };
             var readableValueHeaderTemplate = new DataTemplate(readableValueHeaderLoader.LoadDataTemplate);
             readableValueHeaderLoader.parentValues = new object[] { readableValueHeaderTemplate, readableValueColumn, this.GridDispoTime, activitiesLayout, activitiesView, this.MainGrid, this };
             readableValueColumn.HeaderTemplate = readableValueHeaderTemplate;
 
-            var readableValueCellLoader = new bx { root = this };
+            var readableValueCellLoader = new ReadableValueCellLoader { root = this };
             var readableValueCellTemplate = new DataTemplate(readableValueCellLoader.LoadDataTemplate);
             readableValueCellLoader.parentValues = new object[] { readableValueCellTemplate, readableValueColumn, this.GridDispoTime, activitiesLayout, activitiesView, this.MainGrid, this };
             readableValueColumn.CellTemplate = readableValueCellTemplate;
@@ -632,12 +632,12 @@ namespace CYDARA
                 MaximumWidth = 500,
             };
 
-            var clientHeaderLoader = new bz { root = this };
+            var clientHeaderLoader = new ClientHeaderLoader { root = this };
             var clientHeaderTemplate = new DataTemplate(clientHeaderLoader.LoadDataTemplate);
             clientHeaderLoader.parentValues = new object[] { clientHeaderTemplate, clientColumn, this.GridDispoTime, activitiesLayout, activitiesView, this.MainGrid, this };
             clientColumn.HeaderTemplate = clientHeaderTemplate;
 
-            var clientCellLoader = new ca { root = this };
+            var clientCellLoader = new ClientCellLoader { root = this };
             var clientCellTemplate = new DataTemplate(clientCellLoader.LoadDataTemplate);
             clientCellLoader.parentValues = new object[] { clientCellTemplate, clientColumn, this.GridDispoTime, activitiesLayout, activitiesView, this.MainGrid, this };
             clientColumn.CellTemplate = clientCellTemplate;
@@ -675,12 +675,12 @@ namespace CYDARA
                 ColumnSizer = ColumnSizer.Star,
             };
 
-            var itemHeaderLoader = new cb { root = this };
+            var itemHeaderLoader = new ItemHeaderLoader { root = this };
             var itemHeaderTemplate = new DataTemplate(itemHeaderLoader.LoadDataTemplate);
             itemHeaderLoader.parentValues = new object[] { itemHeaderTemplate, itemColumn, this.GridDispoTime, activitiesLayout, activitiesView, this.MainGrid, this };
             itemColumn.HeaderTemplate = itemHeaderTemplate;
 
-            var itemCellLoader = new cc { root = this };
+            var itemCellLoader = new ItemCellLoader { root = this };
             var itemCellTemplate = new DataTemplate(itemCellLoader.LoadDataTemplate);
             itemCellLoader.parentValues = new object[] { itemCellTemplate, itemColumn, this.GridDispoTime, activitiesLayout, activitiesView, this.MainGrid, this };
             itemColumn.CellTemplate = itemCellTemplate;
@@ -809,12 +809,12 @@ namespace CYDARA
         #endregion
 
         // Loaders of the grid columns' templates in InitializeComponent
-        private class bw { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreatePerformanceDataHeaderTemplate().CreateContent(); }
-        private class bx { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreateDispoTimeCellTemplate().CreateContent(); }
-        private class bz { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreateCustomerJobHeaderTemplate().CreateContent(); }
-        private class ca { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreateTextCellTemplate("ClientAndLocationNameLine").CreateContent(); }
-        private class cb { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreateCustomerJobHeaderTemplate("Tätigkeit").CreateContent(); }
-        private class cc { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreateTextCellTemplate("PersonGroupCCMItemNameDisplay").CreateContent(); }
+        private class ReadableValueHeaderLoader { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreatePerformanceDataHeaderTemplate().CreateContent(); }
+        private class ReadableValueCellLoader { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreateDispoTimeCellTemplate().CreateContent(); }
+        private class ClientHeaderLoader { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreateCustomerJobHeaderTemplate().CreateContent(); }
+        private class ClientCellLoader { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreateTextCellTemplate("ClientAndLocationNameLine").CreateContent(); }
+        private class ItemHeaderLoader { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreateCustomerJobHeaderTemplate("Tätigkeit").CreateContent(); }
+        private class ItemCellLoader { public PageDispoTime root; public object[] parentValues; public object LoadDataTemplate() => CreateTextCellTemplate("PersonGroupCCMItemNameDisplay").CreateContent(); }
 
         private void Init()
         {
