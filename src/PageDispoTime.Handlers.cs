@@ -130,7 +130,7 @@ namespace CYDARA
 		{
 			// RowData comes from the conditional-style event args and may be null for rows with no
 			// item, such as headers.
-			ReportPersonDetail dataRow = (ReportPersonDetail)((QueryConditionalStyleEventArgs)e).RowData;
+			ReportPersonDetail dataRow = (ReportPersonDetail)e.RowData;
 			if (dataRow != null)
 			{
 				if (dataRow.isrunning)
@@ -276,8 +276,7 @@ namespace CYDARA
 				Response resp = await request.SendRequest();
 				if (resp.response_code == "200")
 				{
-					JobList jd = (JobList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(JobList));
-					jobList = jd;
+					jobList = (JobList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(JobList));
 				}
 			}
 			catch (Exception e)

@@ -60,7 +60,7 @@ namespace CYDARA
                 };
                 btnEditAction.Clicked += OnContextMenuClickEdit;
 
-                var btnReportAction = (Button)null;
+                Button btnReportAction = null;
                 // The default "1" means the activity confirmation action is offered unless the
                 // configuration turns it off.
                 if (_data.ConfigData.GetValue("cydara.dispotime.allowperformancereports", "1") == "1")
