@@ -34,7 +34,7 @@ namespace CYDARA
             // scheduled in it; otherwise membership alone is enough.
             bool cydara_dispotime_limittoschedule = _data.ConfigData.GetValue("cydara.dispotime.limittoschedule", "0") == "1";
 
-            List<PersonGroup> j1 = new List<PersonGroup>();
+            List<PersonGroup> personGroups = new List<PersonGroup>();
 
 
             // The cast assumes the app property "currentuserid" holds a boxed int; a selected
@@ -50,7 +50,7 @@ namespace CYDARA
                 // membership.
                 if (_job.isinternal == 1 || p.ShowAlways == "1")
                 {
-                    j1.Add((p));
+                    personGroups.Add(p);
                     continue;
                 }
                 
@@ -62,7 +62,7 @@ namespace CYDARA
                 {
                     if ((pp.id == id)&&(pp.scheduled=="1" || !cydara_dispotime_limittoschedule))
                     {               
-                        j1.Add((p));
+                        personGroups.Add(p);
                     }
                 }
 
@@ -73,10 +73,10 @@ namespace CYDARA
             cmbPersonGroup.Clear();
 
             cmbPersonGroup.DisplayMemberPath = "NameAndCcmName";
-            cmbPersonGroup.DataSource = j1;
+            cmbPersonGroup.DataSource = personGroups;
 
             // in the case no entries are assigned allso remove them from the list without a list we can not select a entry
-            if (j1.Count == 0)
+            if (personGroups.Count == 0)
             {
                 cmbPersonGroup.SelectedValue = null;
                 sftPersonGroup.IsVisible = false;
@@ -86,7 +86,7 @@ namespace CYDARA
             {
                 sftPersonGroup.IsVisible = true;
                 bool found = false;
-                foreach (PersonGroup pg in j1)
+                foreach (PersonGroup pg in personGroups)
                 {
                     if (pg.Guid == _rpd.persongroupguid)
                     {
@@ -99,7 +99,7 @@ namespace CYDARA
                 // is always selected while the list is not empty.
                 if (!found)
                 {
-                    this.cmbPersonGroup.SelectedItem = j1[0];
+                    this.cmbPersonGroup.SelectedItem = personGroups[0];
                 }
                 sftPersonGroup.IsVisible = true;
                 cmbPersonGroup.IsVisible = true;
@@ -422,11 +422,11 @@ namespace CYDARA
                         //in den bereiten Strukturen vorhanden, aber nicht immer aktuell.
 
 
-                        ReportPersonsDetailList Rxpdc = await this.GetReportPersonsDetails4Jobs();
+                        ReportPersonsDetailList rpdc = await this.GetReportPersonsDetails4Jobs();
 
 
 
-                        await ReportPersonDetailHelper.StartPresenceRecording(_jobList, Rxpdc.ReportPersonDetails, _data.SelectedDate);
+                        await ReportPersonDetailHelper.StartPresenceRecording(_jobList, rpdc.ReportPersonDetails, _data.SelectedDate);
                     }
                     catch (Exception ex)
                     {
@@ -444,9 +444,9 @@ namespace CYDARA
                 {
                     // Daten erneut einlesen - denn die Leistungszeiterfassung wurde vorher gestoppt.
 
-                    ReportPersonsDetailList Rxpdc = await this.GetReportPersonsDetails4Jobs();
+                    ReportPersonsDetailList rpdc = await this.GetReportPersonsDetails4Jobs();
                     
-                    await ReportPersonDetailHelper.StopPresenceRecording(Rxpdc.ReportPersonDetails);
+                    await ReportPersonDetailHelper.StopPresenceRecording(rpdc.ReportPersonDetails);
 
                 }
                 catch (Exception ex)

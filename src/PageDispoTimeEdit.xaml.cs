@@ -410,10 +410,10 @@ namespace CYDARA
             cmbIntervalType.DataSource = detailtypes;
             if (detailtypes.Count > 0) {
                 var found = false;
-                foreach (var rpdc in detailtypes)
-                    if (rpdc.key == _rpd.detailtype?.key)
+                foreach (var rpdt in detailtypes)
+                    if (rpdt.key == _rpd.detailtype?.key)
                     {
-                        cmbIntervalType.SelectedItem = rpdc;
+                        cmbIntervalType.SelectedItem = rpdt;
                         found = true;
                         break;
                     }
