@@ -134,8 +134,7 @@ namespace CYDARA
         /// <param name="args"></param>
         private void OnTypeSelected(object sender, EventArgs args)
         {
-            var itemSelected = this.cmbIntervalType.SelectedItem;
-            ReportPersonDetailType sel = itemSelected as ReportPersonDetailType;
+            ReportPersonDetailType sel = this.cmbIntervalType.SelectedItem as ReportPersonDetailType;
 
             _rpd.detailtype = sel;
 
@@ -194,8 +193,7 @@ namespace CYDARA
             }
             else
             {
-                var itemSelected = cmbResult.SelectedItem;
-                ReportPersonDetailResult sel = itemSelected as ReportPersonDetailResult;
+                ReportPersonDetailResult sel = cmbResult.SelectedItem as ReportPersonDetailResult;
 
                 if (sel == null)
                 {
@@ -465,7 +463,7 @@ namespace CYDARA
             if (_pageMode == PageModes.STOP4START)
             {
                 // A new start page has to be opened
-                await this.Navigation.PushAsync((Page)new PageDispoTimeEdit(_data, PageModes.START, _jobList, _rpdc,false));
+                await this.Navigation.PushAsync(new PageDispoTimeEdit(_data, PageModes.START, _jobList, _rpdc,false));
 
                 // And the current stop page has to be closed
                 this.Navigation.RemovePage(this);
@@ -623,8 +621,7 @@ namespace CYDARA
 
             if (resp.response_code == "200")
             {
-                ReportPersonDetailTypeList cl = (ReportPersonDetailTypeList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(ReportPersonDetailTypeList));
-                detailtypes = cl;
+                detailtypes = (ReportPersonDetailTypeList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(ReportPersonDetailTypeList));
             }
             else
             {
