@@ -342,10 +342,9 @@ namespace CYDARA
             if (resp.response_code == "200")
             {
                 // Class casten
-                ReportPersonDetailTypeList cl = (ReportPersonDetailTypeList)
+                detailtypes = (ReportPersonDetailTypeList)
                                                 Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(),
                                                                        typeof(ReportPersonDetailTypeList));
-                detailtypes = cl;
             }
             else throw new PriteZoAPIException(Convert.ToInt16(resp.response_code), resp.response_message);
 
