@@ -112,11 +112,11 @@ namespace CYDARA
                 
                 // Preselects the shift from _rpd.shift, which must be non-null here; if no
                 // ShiftValue matches, the combo stays without a selection.
-                foreach(Shift a in feedShifts)
+                foreach(Shift shift in feedShifts)
                 {
-                    if (a.ShiftValue == _rpd.shift.ShiftValue)
+                    if (shift.ShiftValue == _rpd.shift.ShiftValue)
                     {
-                        cmbShift.SelectedItem = a;
+                        cmbShift.SelectedItem = shift;
                         break;
                     }
                 }
