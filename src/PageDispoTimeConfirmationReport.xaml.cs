@@ -128,8 +128,8 @@ namespace CYDARA
             // entries and sends another. Any value other than "groupbyccmitem" groups by client
             // only.
             bool groupByCCM = false;
-            string sG = _data.ConfigData.GetValue("cydara.dispotime.confirmationreportmode", "groupbyclient");
-            if (sG == "groupbyccmitem")
+            string reportMode = _data.ConfigData.GetValue("cydara.dispotime.confirmationreportmode", "groupbyclient");
+            if (reportMode == "groupbyccmitem")
             {
                 groupByCCM = true;
             }
@@ -258,18 +258,18 @@ namespace CYDARA
                         // Invalid or empty base64 for either signature leaves just that image
                         // blank; it does not stop the page from loading.
                         byte[] sig = Convert.FromBase64String(cf.Signature);
-                        MemoryStream stream1 = new MemoryStream(sig);
+                        MemoryStream sigStream = new MemoryStream(sig);
                         // The factory returns the same stream each time, so the stream is read
                         // from its current position.
-                        _imgSig.Source = Xamarin.Forms.ImageSource.FromStream(() => stream1);
+                        _imgSig.Source = Xamarin.Forms.ImageSource.FromStream(() => sigStream);
                     }
                     catch (Exception ex) { }
 
                     try
                     {
                         byte[] sigStaff = Convert.FromBase64String(cf.SignatureStaff);
-                        MemoryStream stream2 = new MemoryStream(sigStaff);
-                        _imgSigStaff.Source = Xamarin.Forms.ImageSource.FromStream(() => stream2);
+                        MemoryStream sigStaffStream = new MemoryStream(sigStaff);
+                        _imgSigStaff.Source = Xamarin.Forms.ImageSource.FromStream(() => sigStaffStream);
                     }
                     catch (Exception ex) { }
 
@@ -341,8 +341,8 @@ namespace CYDARA
                     r.SignatureDate = DateTime.Now;
 
                     bool groupByCCM = false;
-                    string sG = _data.ConfigData.GetValue("cydara.dispotime.confirmationreportmode", "groupbyclient");
-                    if (sG == "groupbyccmitem")
+                    string reportMode = _data.ConfigData.GetValue("cydara.dispotime.confirmationreportmode", "groupbyclient");
+                    if (reportMode == "groupbyccmitem")
                     {
                         groupByCCM = true;
                     }
