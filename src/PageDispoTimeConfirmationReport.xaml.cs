@@ -391,8 +391,7 @@ namespace CYDARA
             // Report an den Server übersenden
             TransferConfirmationReport tr = new TransferConfirmationReport(dr);
             RequestSetDispoTimeConfirmationReport requestSendReport = new RequestSetDispoTimeConfirmationReport(tr);
-            Response response = await requestSendReport.SendRequest();
-            return response;
+            return await requestSendReport.SendRequest();
         }
 
         /// <summary>
@@ -428,8 +427,7 @@ namespace CYDARA
             if (resp.response_code == "200")
             {
                 // The response data is deserialized from XML into a ConfirmationReport.
-                ConfirmationReport jd = (ConfirmationReport)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(ConfirmationReport));
-                return jd;
+                return (ConfirmationReport)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(ConfirmationReport));
             }
             else
             {
