@@ -32,7 +32,7 @@ namespace CYDARA
 
             // When limittoschedule is "1", a group is offered only if the person is marked
             // scheduled in it; otherwise membership alone is enough.
-            bool cydara_dispotime_limittoschedule = _data.ConfigData.GetValue("cydara.dispotime.limittoschedule", "0") == "1";
+            bool isOnlyScheduled = _data.ConfigData.GetValue("cydara.dispotime.limittoschedule", "0") == "1";
 
             List<PersonGroup> personGroups = new List<PersonGroup>();
 
@@ -60,7 +60,7 @@ namespace CYDARA
                 // is added that many times.
                 foreach (PersonGroupPerson pp in (p.PersonGroupPersonList))
                 {
-                    if ((pp.id == id)&&(pp.scheduled=="1" || !cydara_dispotime_limittoschedule))
+                    if ((pp.id == id)&&(pp.scheduled=="1" || !isOnlyScheduled))
                     {               
                         personGroups.Add(p);
                     }
@@ -229,11 +229,11 @@ namespace CYDARA
                         Response resp = await request.SendRequest();
 
 
-                        ReportPersonsDetailsCheckResultList cl;
+                        ReportPersonsDetailsCheckResultList checkResults;
 
                         if (resp.response_code == "200")
                         {
-                            cl = (ReportPersonsDetailsCheckResultList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(ReportPersonsDetailsCheckResultList));
+                            checkResults = (ReportPersonsDetailsCheckResultList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(ReportPersonsDetailsCheckResultList));
                         }
                         else
                         {
@@ -243,7 +243,7 @@ namespace CYDARA
                         }
 
                         // Only the first check result is read; an empty list throws.
-                        frmHint.IsVisible = cl.CheckResult[0].result == "1";
+                        frmHint.IsVisible = checkResults.CheckResult[0].result == "1";
                     }
                 }
             }
