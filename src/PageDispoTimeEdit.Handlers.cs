@@ -32,9 +32,9 @@ namespace CYDARA
 
             // When limittoschedule is "1", a group is offered only if the person is marked
             // scheduled in it; otherwise membership alone is enough.
-            bool cydara_dispotime_limittoschedule = _data.ConfigData.GetValue("cydara.dispotime.limittoschedule", "0") == "1";
+            bool isOnlyScheduled = _data.ConfigData.GetValue("cydara.dispotime.limittoschedule", "0") == "1";
 
-            List<PersonGroup> j1 = new List<PersonGroup>();
+            List<PersonGroup> personGroups = new List<PersonGroup>();
 
 
             // The cast assumes the app property "currentuserid" holds a boxed int; a selected
@@ -50,7 +50,7 @@ namespace CYDARA
                 // membership.
                 if (_job.isinternal == 1 || p.ShowAlways == "1")
                 {
-                    j1.Add((p));
+                    personGroups.Add(p);
                     continue;
                 }
                 
@@ -60,9 +60,9 @@ namespace CYDARA
                 // is added that many times.
                 foreach (PersonGroupPerson pp in (p.PersonGroupPersonList))
                 {
-                    if ((pp.id == id)&&(pp.scheduled=="1" || !cydara_dispotime_limittoschedule))
+                    if ((pp.id == id)&&(pp.scheduled=="1" || !isOnlyScheduled))
                     {               
-                        j1.Add((p));
+                        personGroups.Add(p);
                     }
                 }
 
@@ -73,10 +73,10 @@ namespace CYDARA
             cmbPersonGroup.Clear();
 
             cmbPersonGroup.DisplayMemberPath = "NameAndCcmName";
-            cmbPersonGroup.DataSource = j1;
+            cmbPersonGroup.DataSource = personGroups;
 
             // in the case no entries are assigned allso remove them from the list without a list we can not select a entry
-            if (j1.Count == 0)
+            if (personGroups.Count == 0)
             {
                 cmbPersonGroup.SelectedValue = null;
                 sftPersonGroup.IsVisible = false;
@@ -86,7 +86,7 @@ namespace CYDARA
             {
                 sftPersonGroup.IsVisible = true;
                 bool found = false;
-                foreach (PersonGroup pg in j1)
+                foreach (PersonGroup pg in personGroups)
                 {
                     if (pg.Guid == _rpd.persongroupguid)
                     {
@@ -99,7 +99,7 @@ namespace CYDARA
                 // is always selected while the list is not empty.
                 if (!found)
                 {
-                    this.cmbPersonGroup.SelectedItem = j1[0];
+                    this.cmbPersonGroup.SelectedItem = personGroups[0];
                 }
                 sftPersonGroup.IsVisible = true;
                 cmbPersonGroup.IsVisible = true;
@@ -134,8 +134,7 @@ namespace CYDARA
         /// <param name="args"></param>
         private void OnTypeSelected(object sender, EventArgs args)
         {
-            var itemSelected = this.cmbIntervalType.SelectedItem;
-            ReportPersonDetailType sel = itemSelected as ReportPersonDetailType;
+            ReportPersonDetailType sel = this.cmbIntervalType.SelectedItem as ReportPersonDetailType;
 
             _rpd.detailtype = sel;
 
@@ -194,8 +193,7 @@ namespace CYDARA
             }
             else
             {
-                var itemSelected = cmbResult.SelectedItem;
-                ReportPersonDetailResult sel = itemSelected as ReportPersonDetailResult;
+                ReportPersonDetailResult sel = cmbResult.SelectedItem as ReportPersonDetailResult;
 
                 if (sel == null)
                 {
@@ -231,11 +229,11 @@ namespace CYDARA
                         Response resp = await request.SendRequest();
 
 
-                        ReportPersonsDetailsCheckResultList cl;
+                        ReportPersonsDetailsCheckResultList checkResults;
 
                         if (resp.response_code == "200")
                         {
-                            cl = (ReportPersonsDetailsCheckResultList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(ReportPersonsDetailsCheckResultList));
+                            checkResults = (ReportPersonsDetailsCheckResultList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(ReportPersonsDetailsCheckResultList));
                         }
                         else
                         {
@@ -245,7 +243,7 @@ namespace CYDARA
                         }
 
                         // Only the first check result is read; an empty list throws.
-                        frmHint.IsVisible = cl.CheckResult[0].result == "1";
+                        frmHint.IsVisible = checkResults.CheckResult[0].result == "1";
                     }
                 }
             }
@@ -422,11 +420,11 @@ namespace CYDARA
                         //in den bereiten Strukturen vorhanden, aber nicht immer aktuell.
 
 
-                        ReportPersonsDetailList Rxpdc = await this.GetReportPersonsDetails4Jobs();
+                        ReportPersonsDetailList rpdc = await this.GetReportPersonsDetails4Jobs();
 
 
 
-                        await ReportPersonDetailHelper.StartPresenceRecording(_jobList, Rxpdc.ReportPersonDetails, _data.SelectedDate);
+                        await ReportPersonDetailHelper.StartPresenceRecording(_jobList, rpdc.ReportPersonDetails, _data.SelectedDate);
                     }
                     catch (Exception ex)
                     {
@@ -444,9 +442,9 @@ namespace CYDARA
                 {
                     // Daten erneut einlesen - denn die Leistungszeiterfassung wurde vorher gestoppt.
 
-                    ReportPersonsDetailList Rxpdc = await this.GetReportPersonsDetails4Jobs();
+                    ReportPersonsDetailList rpdc = await this.GetReportPersonsDetails4Jobs();
                     
-                    await ReportPersonDetailHelper.StopPresenceRecording(Rxpdc.ReportPersonDetails);
+                    await ReportPersonDetailHelper.StopPresenceRecording(rpdc.ReportPersonDetails);
 
                 }
                 catch (Exception ex)
@@ -465,7 +463,7 @@ namespace CYDARA
             if (_pageMode == PageModes.STOP4START)
             {
                 // A new start page has to be opened
-                await this.Navigation.PushAsync((Page)new PageDispoTimeEdit(_data, PageModes.START, _jobList, _rpdc,false));
+                await this.Navigation.PushAsync(new PageDispoTimeEdit(_data, PageModes.START, _jobList, _rpdc,false));
 
                 // And the current stop page has to be closed
                 this.Navigation.RemovePage(this);
@@ -623,8 +621,7 @@ namespace CYDARA
 
             if (resp.response_code == "200")
             {
-                ReportPersonDetailTypeList cl = (ReportPersonDetailTypeList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(ReportPersonDetailTypeList));
-                detailtypes = cl;
+                detailtypes = (ReportPersonDetailTypeList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(ReportPersonDetailTypeList));
             }
             else
             {
