@@ -349,7 +349,7 @@ namespace CYDARA
 
         /// <summary>
         /// Loaders named by the column templates above; each hands out the view of its template
-        /// from .3, .4 or .5 (root is this page).
+        /// from the CatalogueTemplates, CountTemplates or FailedTemplates part (root is this page).
         /// </summary>
         private class TemplateLoader
         {
