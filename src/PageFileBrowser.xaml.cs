@@ -39,7 +39,7 @@ namespace CYDARA
             LabelInfo.Text = info;
 
             GridFiles.GridStyle = new DataGridStyle1();
-            GridFiles.QueryCellStyle += GridParts_QueryCellStyle;
+            GridFiles.QueryCellStyle += GridFiles_QueryCellStyle;
 
 
             contextMenu = new SfPopupLayout();
@@ -98,7 +98,7 @@ namespace CYDARA
                 });
             });
         }
-        private void GridParts_QueryCellStyle(object sender, QueryCellStyleEventArgs e)
+        private void GridFiles_QueryCellStyle(object sender, QueryCellStyleEventArgs e)
         {
         }
 

@@ -44,7 +44,7 @@ namespace CYDARA
             GridJobs.GridStyle = new DataGridStyle1();
             GridJobs.GroupCaptionTextFormat = "{Key}";
             GridJobs.GroupingMode = GroupingMode.Single;
-            GridJobs.QueryCellStyle += GridParts_QueryCellStyle;
+            GridJobs.QueryCellStyle += GridJobs_QueryCellStyle;
             
             // Overrides the AppBarColor2 header colour assigned a few lines above, so that earlier
             // assignment has no visible effect.
@@ -204,7 +204,7 @@ namespace CYDARA
             txtReportDate.IsOpen = true;
         }
 
-        private void GridParts_QueryCellStyle(object sender, QueryCellStyleEventArgs e)
+        private void GridJobs_QueryCellStyle(object sender, QueryCellStyleEventArgs e)
         {
 
         }

@@ -183,8 +183,8 @@ namespace CYDARA
                 SelectionMode = Syncfusion.SfDataGrid.XForms.SelectionMode.None,
                 HorizontalScrollBarVisibility = true
             };
-            GridErrorDetails.GridTapped += GridParts_GridTapped;
-            GridErrorDetails.GridLongPressed += GridParts_GridLongPressed;
+            GridErrorDetails.GridTapped += GridErrorDetails_GridTapped;
+            GridErrorDetails.GridLongPressed += GridErrorDetails_GridLongPressed;
 
             object[] TemplateParents(DataTemplate template, GridColumn column) =>
                 new object[] { template, column, GridErrorDetails, errorDetailsLayout, errorDetailsPanel, MainGrid, scrollView, this };

@@ -180,7 +180,7 @@ namespace CYDARA
 			await Insert();
 		}
 
-		void GridParts_GridLongPressed(object sender, Syncfusion.SfDataGrid.XForms.GridLongPressedEventArgs e)
+		void GridErrorDetails_GridLongPressed(object sender, Syncfusion.SfDataGrid.XForms.GridLongPressedEventArgs e)
 		{
 			// RowData is not an ErrorDetail outside data rows, and the menu opens only for an
 			// actual entry. The stored item is what the later Edit and Delete clicks act on.
@@ -192,7 +192,7 @@ namespace CYDARA
 			}
 		}
 
-		async void GridParts_GridTapped(object sender, Syncfusion.SfDataGrid.XForms.GridTappedEventArgs e)
+		async void GridErrorDetails_GridTapped(object sender, Syncfusion.SfDataGrid.XForms.GridTappedEventArgs e)
 		{
 			// A tap on the header row carries no entry, so there is nothing to edit.
 			_contextMenuCurrentClickedItem = e.RowData as ErrorDetail;
