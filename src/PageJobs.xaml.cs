@@ -328,8 +328,7 @@ namespace CYDARA
                 // Any code other than "200" also returns the empty list.
                 if (resp.response_code == "200")
                 {
-                    JobList jd = (JobList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(JobList));
-                    jobList = jd;
+                    jobList = (JobList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(JobList));
                 }
             }
             catch (Exception e)
@@ -352,8 +351,7 @@ namespace CYDARA
 
                 if (resp.response_code == "200")
                 {
-                    JobList jd = (JobList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(JobList));
-                    jobList = jd;
+                    jobList = (JobList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(JobList));
                 }
             }
             catch (Exception e)
