@@ -97,20 +97,20 @@ namespace CYDARA
             {
                 if (c.guid == cguid)
                 {
-                    string _d = c.fullname;
+                    string subtitle = c.fullname;
                     // Long instruction texts are cut to 400 characters plus "...", so a
                     // 1000-character text shows 403 characters; the job line is still added below.
-                    if (_d.Length > 400)
-                        _d = _d.Substring(0, 400) + "...";
+                    if (subtitle.Length > 400)
+                        subtitle = subtitle.Substring(0, 400) + "...";
                     // The blank-line separator is only added when there is text, so an empty name
                     // leaves just the italic job line.
-                    if (_d.Length > 0)
-                        _d += "<br/><br/>";
-                    _d += "<i>"+_job.JobNumberAndTitle+"</i>";
+                    if (subtitle.Length > 0)
+                        subtitle += "<br/><br/>";
+                    subtitle += "<i>"+_job.JobNumberAndTitle+"</i>";
                     await Navigation.PushAsync(new PageFileBrowser(
                         _data, "checkinstructions",
                         _job.jobid.ToString(), c.guid, "", 
-                        "Dateien zur Arbeits-/Prüfanweisung", _d));
+                        "Dateien zur Arbeits-/Prüfanweisung", subtitle));
                 }
             }
         }
@@ -126,13 +126,13 @@ namespace CYDARA
                 {
                     // The part name always ends in a line break, and one more is added before the
                     // job line, giving the same blank line as for instructions.
-                    string _d = p.displayname + "<br/>";
+                    string subtitle = p.displayname + "<br/>";
 
-                    _d += "<br/><i>" + _job.JobNumberAndTitle + "</i>";
+                    subtitle += "<br/><i>" + _job.JobNumberAndTitle + "</i>";
 
                     await Navigation.PushAsync(new PageFileBrowser(
                         _data, "parts", _job.jobid.ToString(), p.guid, "",
-                        "Dateien zum Werkteil", _d));
+                        "Dateien zum Werkteil", subtitle));
                 }
             }
         }
