@@ -35,8 +35,8 @@ namespace CYDARA
             return layoutPart;
         }
 
-        // Header view of the job parts list.
-        View CreatePartsHeaderView()
+        // Header view of the part documents column: left blank above the buttons.
+        View CreatePartDocumentsHeaderView()
         {
             Label label = new Label
             {

@@ -35,7 +35,7 @@ namespace CYDARA
             ColumnCheckinstructionDescription.CellTemplate = CreateDescriptionCellTemplate();
             ColumnPartDescription.HeaderTemplate = CreateDescriptionHeaderTemplate();
             ColumnPartDescription.CellTemplate = new DataTemplate(CreateDescriptionItemView);
-            ColumnPartDocuments.HeaderTemplate = new DataTemplate(CreatePartsHeaderView);
+            ColumnPartDocuments.HeaderTemplate = new DataTemplate(CreatePartDocumentsHeaderView);
             ColumnPartDocuments.CellTemplate = new DataTemplate(CreatePartDocumentsItemView);
 
             ButtonClient.BackgroundColor = _data.AccentColor;
