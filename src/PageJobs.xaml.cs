@@ -44,7 +44,7 @@ namespace CYDARA
             GridJobs.GridStyle = new DataGridStyle1();
             GridJobs.GroupCaptionTextFormat = "{Key}";
             GridJobs.GroupingMode = GroupingMode.Single;
-            GridJobs.QueryCellStyle += GridParts_QueryCellStyle;
+            GridJobs.QueryCellStyle += GridJobs_QueryCellStyle;
             
             // Overrides the AppBarColor2 header colour assigned a few lines above, so that earlier
             // assignment has no visible effect.
@@ -204,7 +204,7 @@ namespace CYDARA
             txtReportDate.IsOpen = true;
         }
 
-        private void GridParts_QueryCellStyle(object sender, QueryCellStyleEventArgs e)
+        private void GridJobs_QueryCellStyle(object sender, QueryCellStyleEventArgs e)
         {
 
         }
@@ -328,8 +328,7 @@ namespace CYDARA
                 // Any code other than "200" also returns the empty list.
                 if (resp.response_code == "200")
                 {
-                    JobList jd = (JobList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(JobList));
-                    jobList = jd;
+                    jobList = (JobList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(JobList));
                 }
             }
             catch (Exception e)
@@ -352,8 +351,7 @@ namespace CYDARA
 
                 if (resp.response_code == "200")
                 {
-                    JobList jd = (JobList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(JobList));
-                    jobList = jd;
+                    jobList = (JobList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(JobList));
                 }
             }
             catch (Exception e)

@@ -183,8 +183,8 @@ namespace CYDARA
                 SelectionMode = Syncfusion.SfDataGrid.XForms.SelectionMode.None,
                 HorizontalScrollBarVisibility = true
             };
-            GridErrorDetails.GridTapped += GridParts_GridTapped;
-            GridErrorDetails.GridLongPressed += GridParts_GridLongPressed;
+            GridErrorDetails.GridTapped += GridErrorDetails_GridTapped;
+            GridErrorDetails.GridLongPressed += GridErrorDetails_GridLongPressed;
 
             object[] TemplateParents(DataTemplate template, GridColumn column) =>
                 new object[] { template, column, GridErrorDetails, errorDetailsLayout, errorDetailsPanel, MainGrid, scrollView, this };
@@ -349,7 +349,7 @@ namespace CYDARA
 
         /// <summary>
         /// Loaders named by the column templates above; each hands out the view of its template
-        /// from .3, .4 or .5 (root is this page).
+        /// from the CatalogueTemplates, CountTemplates or FailedTemplates part (root is this page).
         /// </summary>
         private class TemplateLoader
         {
