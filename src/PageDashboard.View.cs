@@ -642,7 +642,7 @@ namespace CYDARA {
             page0.SetValue(global::Xamarin.Forms.ContentPage.ContentProperty, scrollView0);
         }
 
-        // Column template loaders used above: each one builds its view from the factory in .4 to .7.
+        // Column template loaders used above: each one builds its view from its factory in the PageDashboard.*Templates.cs files.
         private class TemplateLoader { public object[] parentValues; public object root; }
         private class ScheduleDateHeaderTemplate : TemplateLoader { public object LoadDataTemplate() => CreateTimeHeaderTemplate().CreateContent(); }
         private class ScheduleDateCellTemplate : TemplateLoader { public object LoadDataTemplate() => CreateTimeCellTemplate().CreateContent(); }
