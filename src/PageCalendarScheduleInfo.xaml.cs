@@ -1,4 +1,4 @@
-using Syncfusion.XForms.Schedule;
+using Syncfusion.SfSchedule.XForms;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;

@@ -3,7 +3,7 @@ using Syncfusion.SfDataGrid.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using CYDARA.Controls;
-using Syncfusion.SfPopupLayout.XForms;
+using Syncfusion.XForms.PopupLayout;
 using Syncfusion.SfSchedule.XForms;
 
 using Xamarin.Forms.PancakeView;

@@ -20,5 +20,3 @@ namespace Syncfusion.Licensing
 
 // Namespaces the app imports without using anything from them; a namespace exists only with a type in it.
 namespace Syncfusion.Data.Extensions { internal static class NamespaceMarker { } }
-namespace Syncfusion.SfPopupLayout.XForms { internal static class NamespaceMarker { } }
-namespace Syncfusion.XForms.Schedule { internal static class NamespaceMarker { } }
