@@ -97,7 +97,7 @@ namespace CYDARA
 
 
             // Im NavigationStack 2 Rücksprünge machen, so dass wir bei der DueDate Seite herauskommen
-            for (int counter = 1; counter < (2); counter++)
+            for (int counter = 1; counter < 2; counter++)
             {
                 // The loop body runs exactly once. It removes the list page directly beneath this
                 // one, so the PopAsync that follows lands two levels back. Opened from a request in

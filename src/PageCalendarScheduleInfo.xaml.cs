@@ -87,7 +87,7 @@ namespace CYDARA
                 // The contact is null when the server list holds no matching id, or when the
                 // request failed (the error is already shown); then nothing is opened.
                 if (p != null)
-                    await Navigation.PushAsync((new PageContact(_data, p)));
+                    await Navigation.PushAsync(new PageContact(_data, p));
             }
         }
 
@@ -97,7 +97,7 @@ namespace CYDARA
             {
                 Models.Contact p = await GetContact(_job.clientpersonid);
                 if (p != null)
-                    await Navigation.PushAsync((new PageContact(_data, p)));
+                    await Navigation.PushAsync(new PageContact(_data, p));
             }
         }
 
@@ -107,7 +107,7 @@ namespace CYDARA
             {
                 Models.Contact p = await GetContact(_job.locationid);
                 if (p != null)
-                    await Navigation.PushAsync((new PageContact(_data, p)));
+                    await Navigation.PushAsync(new PageContact(_data, p));
             }
 
         }
@@ -118,7 +118,7 @@ namespace CYDARA
             {
                 Models.Contact p = await GetContact(_job.locationpersonid);
                 if (p != null)
-                    await Navigation.PushAsync((new PageContact(_data, p)));
+                    await Navigation.PushAsync(new PageContact(_data, p));
             }
         }
 

@@ -86,7 +86,7 @@ namespace CYDARA {
             this.CurrentPageChanged += (s, e) => {
                 if (this.CurrentPage != null && !(this.CurrentPage is PageDashboard))
                 {
-                    this.LabelTitle.Text = ((Page)this.CurrentPage).Title;
+                    this.LabelTitle.Text = this.CurrentPage.Title;
                 } else
                 {
                     this.LabelTitle.Text = "DispoCalc Mobile";
