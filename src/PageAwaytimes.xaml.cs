@@ -122,8 +122,7 @@ namespace CYDARA {
             RequestGetAwayTimes request = new RequestGetAwayTimes(startDate, stopDate);
             Response resp = await request.SendRequest();
             if (resp.response_code == "200") {
-                AwayTimeList jd = (AwayTimeList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(AwayTimeList));
-                _awayTimeList = jd;
+                _awayTimeList = (AwayTimeList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(AwayTimeList));
             } else {
                 throw new PriteZoAPIException(Convert.ToInt16(resp.response_code), resp.response_message);
             }

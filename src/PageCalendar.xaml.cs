@@ -462,8 +462,7 @@ namespace CYDARA
             if (resp.response_code == "200")
             {
                 // Daten wurden geladen
-                JobList jd = (JobList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(JobList));
-                _jobList = jd;
+                _jobList = (JobList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(JobList));
             }
             else
             {
@@ -483,8 +482,7 @@ namespace CYDARA
             if (resp.response_code == "200")
             {
                 // Daten wurden geladen
-                AwayTimeList jd = (AwayTimeList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(AwayTimeList));
-                _awayTimeList = jd;
+                _awayTimeList = (AwayTimeList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(AwayTimeList));
             }
             else
             {
@@ -504,8 +502,7 @@ namespace CYDARA
             if (resp.response_code == "200")
             {
                 // Daten wurden geladen
-                ReportPersonsDetailList rdl = (ReportPersonsDetailList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(ReportPersonsDetailList));
-                _reportPersonsDetailList = rdl;
+                _reportPersonsDetailList = (ReportPersonsDetailList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(ReportPersonsDetailList));
             }
             else
             {
@@ -522,8 +519,7 @@ namespace CYDARA
             if (resp.response_code == "200")
             {
                 // Daten wurden geladen
-                ScheduleDueDateList sddl = (ScheduleDueDateList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(ScheduleDueDateList));
-                _scheduleDueDateList = sddl;
+                _scheduleDueDateList = (ScheduleDueDateList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(ScheduleDueDateList));
             }
             else
             {

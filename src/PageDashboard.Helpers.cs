@@ -26,8 +26,7 @@ namespace CYDARA
                 Response resp = await request.SendRequest();
                 if (resp.response_code == "200")
                 {
-                    JobList jd = (JobList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(JobList));
-                    return jd;
+                    return (JobList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(JobList));
                 }
                 // Convert.ToInt16 throws itself if the response code is not numeric or exceeds the
                 // Int16 range.
@@ -48,8 +47,7 @@ namespace CYDARA
             Response resp = await request.SendRequest();
             if (resp.response_code == "200")
             {
-                ActivitiesList al = (ActivitiesList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(ActivitiesList));
-                _activities = al;
+                _activities = (ActivitiesList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(ActivitiesList));
             }
             else
             {

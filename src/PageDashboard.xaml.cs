@@ -651,10 +651,8 @@ namespace CYDARA
             {
                 // The same response XML is deserialized twice, once as the day's jobs and once as
                 // the future-job data, so both types read the one payload.
-                var jd = (JobList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(JobList));
-                var jdf = (JobListFutureData)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(JobListFutureData));
-                jobList = jd;
-                jobFutureList = jdf;
+                jobList = (JobList)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(JobList));
+                jobFutureList = (JobListFutureData)Conv.XMLStringToObject(resp.GetData().OuterXml.ToString(), typeof(JobListFutureData));
 
             }
             else
