@@ -32,7 +32,7 @@ namespace CYDARA
             // are always cleared.
             try
             {
-                Response response = await request.SendRequest();
+                await request.SendRequest();
             }
             catch
             {

@@ -106,9 +106,7 @@ namespace CYDARA
         private void ImageryLayer_RequestTileUri(object sender, TileUriArgs e)
         {
             // The layer supplies tile column, row and zoom for each tile it needs.
-            string uri = "http://mt1.google.com/vt/lyrs=m&x=" + e.X.ToString() + "&y=" + e.Y.ToString() + "&z=" + e.ZoomLevel.ToString();
-
-            e.Uri = uri;
+            e.Uri = "http://mt1.google.com/vt/lyrs=m&x=" + e.X.ToString() + "&y=" + e.Y.ToString() + "&z=" + e.ZoomLevel.ToString();
         }
 
 

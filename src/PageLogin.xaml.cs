@@ -83,8 +83,7 @@ namespace CYDARA
                 if ((txtPortalUrl.Text ?? "").Trim() == "" || ((string)_data.GetAppProperty("clientcode", true, "") ?? "").Trim().ToLower()!=(txtClient.Text ?? "").Trim().ToLower()) {
                     try {
                         var wc = new System.Net.WebClient();
-                        var url = wc.DownloadString("https://api.portal.example/interfaces/pritezo_getportalurl.php?code=" + txtClient.Text);
-                        txtPortalUrl.Text = url;
+                        txtPortalUrl.Text = wc.DownloadString("https://api.portal.example/interfaces/pritezo_getportalurl.php?code=" + txtClient.Text);
                     } catch (Exception e) {
                         await DisplayAlert("Fehler bei der Anmeldung", "Der zentrale Anmeldeserver konnte nicht erreicht werden. " + e.Message, "OK");
                         return;
